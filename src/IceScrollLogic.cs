@@ -1,0 +1,6 @@
+/// <summary>
+/// Scroll step; it inherits LogicBase's tag copying on hover.
+/// </summary>
+public class IceScrollLogic : LogicBase
+{
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Copies its BaseObject tag onto the hovered object and resets it to -1 on hover-out.
+/// </summary>
+public class ScoopPaintLogic : BaseLogic
+{
+    private GameObject m_go;
+    // Use this for initialization
+    private void Start()
+    {
+
+    }
+
+    public override void OnHover(GameObject go)
+    {
+        // The base event fires before the tag is copied, so listeners still see the old tag.
+        base.OnHover(go);
+        m_go = go;
+        m_go.GetComponent<BaseObject>().tag = GetComponent<BaseObject>().tag;
+    }
+
+    public override void OnHoverOut()
+    {
+        base.OnHoverOut();
+        // Throws if OnHoverOut arrives with no OnHover before it.
+        m_go.GetComponent<BaseObject>().tag = -1;
+    }
+}
