@@ -1,0 +1,32 @@
+/// <summary>
+/// Scene changes go through the loading page (SceneLoading), which fades out, loads the scene,
+/// and is removed once the new scene is in.
+/// </summary>
+public class MySceneManager
+{
+    private static MySceneManager m_instance;
+
+    public static MySceneManager Instance
+    {
+        get
+        {
+            if (m_instance == null)
+            {
+                m_instance = new MySceneManager();
+            }
+            return m_instance;
+        }
+    }
+
+    public void ReplaceScene(string sceneName, float delay = 0f, bool showAd = true)
+    {
+        SceneLoading loading = SceneLoading.Create(sceneName, showAd, delay);
+        loading.OnLoadEnd -= OnLoadEnd;
+        loading.OnLoadEnd += OnLoadEnd;
+    }
+
+    void OnLoadEnd(SceneLoading loading)
+    {
+        loading.Remove();
+    }
+}
