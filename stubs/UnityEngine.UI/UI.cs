@@ -16,6 +16,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
+        public string text = "";
     }
 
     public class Selectable : MonoBehaviour

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public class Material : Object
     {
+        public Color color = Color.white;
     }
 
     public class Texture : Object
@@ -23,6 +24,8 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
+        public Sprite sprite;
+        public Color color = Color.white;
     }
 
     public class LineRenderer : Renderer
