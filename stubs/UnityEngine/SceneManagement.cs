@@ -123,6 +123,8 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            s_build.Clear();
+            s_unlisted.Clear();
             s_pending.Clear();
             s_active = new Scene { name = "", buildIndex = -1 };
         }

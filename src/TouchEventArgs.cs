@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// What TouchManager reports of a touch: where it is, in screen pixels.
+/// </summary>
+public class TouchEventArgs
+{
+    public Vector3 touchedPos;
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from an empty engine: no objects, time zero, no input, no saved prefs and
+/// no event listeners. The log is kept so a test can see what the game reported.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected const float Dt = 1f / 60f;
+    protected readonly List<string> m_log = new List<string>();
+
+    protected EngineTest()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        Messenger.Cleanup();
+        Application.logMessageReceived += OnLog;
+    }
+
+    public virtual void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+    }
+
+    void OnLog(string message, string stackTrace, LogType type)
+    {
+        m_log.Add(type + ": " + message);
+    }
+
+    protected static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Step(Dt);
+        }
+    }
+
+    protected static void Seconds(float seconds)
+    {
+        Engine.Run(seconds, Dt);
+    }
+}
