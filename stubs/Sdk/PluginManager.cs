@@ -19,9 +19,11 @@ public class PluginManager : MonoBehaviour
 
     public static bool netAvailable = true;
 
-    public event Action<AdType> OnAdsShowHandler;
-    public event Action<AdType> OnAdsRemoveHandler;
-    public event Action<AdType> OnAdsWillRemoveHandler;
+    // The SDK's ad events; the stand-in raises the close events on OnAdsCollapsed and never
+    // shows an ad itself.
+    public Action<AdType> OnAdsShowHandler;
+    public Action<AdType> OnAdsRemoveHandler;
+    public Action<AdType> OnAdsWillRemoveHandler;
     public Action OnInterstitialRewardAction;
 
     public int showBannerSceneIdx = 2;
