@@ -10,3 +10,4 @@ namespace ChiperCostsCode { }
 namespace GameConfigs { }
 namespace FenvoVan.Config.Bake { }
 namespace UnityEngine.UI.Extensions { }
+namespace UnityEngine.Serialization { }

@@ -197,7 +197,7 @@ namespace UnityEngine
                 {
                     if (pair.Key is Component c)
                     {
-                        Serialization.CopyFields(c, (Component)pair.Value, map);
+                        FieldCopy.CopyFields(c, (Component)pair.Value, map);
                     }
                 }
             }

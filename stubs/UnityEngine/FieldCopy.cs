@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    internal static class Serialization
+    internal static class FieldCopy
     {
         static readonly Dictionary<Type, List<FieldInfo>> s_fields = new Dictionary<Type, List<FieldInfo>>();
 
