@@ -1,0 +1,162 @@
+// Stand-in for UnityEngine.Camera and Screen (headless .NET build): the screen is a fixed size
+// that the host may set, and a camera maps screen pixels to the world and back. The main camera
+// also sends OnMouseDown to the collider under the pointer when the left button goes down, as
+// Unity's mouse events do. Nothing is drawn.
+using System;
+
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        static int s_width = 1080;
+        static int s_height = 1920;
+
+        // In pixels; a portrait phone screen unless the host sets another size.
+        public static int width
+        {
+            get { return s_width; }
+        }
+
+        public static int height
+        {
+            get { return s_height; }
+        }
+
+        // Host: sets the screen size in pixels (it stays across Engine.Reset).
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            if (width <= 0 || height <= 0)
+            {
+                throw new ArgumentException("Screen size must be positive: " + width + "x" + height);
+            }
+            s_width = width;
+            s_height = height;
+        }
+    }
+
+    // Looks along its transform's forward axis over the whole screen. Orthographic: the view is
+    // centred on the camera, 2 * orthographicSize high and aspect times that wide. Perspective:
+    // fieldOfView is the vertical angle. Screen points carry in z the distance in front of the
+    // camera.
+    public sealed class Camera : Behaviour
+    {
+        [SerializeField] bool m_Orthographic = true;
+        [SerializeField] float m_OrthographicSize = 5f;
+        [SerializeField] float m_FieldOfView = 60f;
+
+        static Camera()
+        {
+            Engine.s_afterCoroutines += SendMouseEvents;
+        }
+
+        // The first enabled camera tagged "MainCamera" on an active object in the running scene.
+        public static Camera main
+        {
+            get
+            {
+                foreach (Object o in Engine.AllLiveObjects(typeof(Camera)))
+                {
+                    Camera c = (Camera)o;
+                    if (c.enabled && c.CompareTag("MainCamera"))
+                    {
+                        return c;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public bool orthographic
+        {
+            get { return m_Orthographic; }
+            set { m_Orthographic = value; }
+        }
+
+        public float orthographicSize
+        {
+            get { return m_OrthographicSize; }
+            set { m_OrthographicSize = value; }
+        }
+
+        public float fieldOfView
+        {
+            get { return m_FieldOfView; }
+            set { m_FieldOfView = value; }
+        }
+
+        public float aspect
+        {
+            get { return (float)Screen.width / Screen.height; }
+        }
+
+        // Half the view's height at distance depth in front of the camera.
+        float HalfHeight(float depth)
+        {
+            return m_Orthographic ? m_OrthographicSize : depth * Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float depth = position.z;
+            float halfHeight = HalfHeight(depth);
+            float halfWidth = halfHeight * aspect;
+            Vector3 local = new Vector3(
+                (position.x / Screen.width * 2f - 1f) * halfWidth,
+                (position.y / Screen.height * 2f - 1f) * halfHeight,
+                depth);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float halfHeight = HalfHeight(local.z);
+            float halfWidth = halfHeight * aspect;
+            return new Vector3(
+                (local.x / halfWidth + 1f) * 0.5f * Screen.width,
+                (local.y / halfHeight + 1f) * 0.5f * Screen.height,
+                local.z);
+        }
+
+        // Sends OnMouseDown, on the frame the left button goes down, to the scripts of the
+        // nearest collider under the pointer (or of its rigidbody's object), as seen by the main
+        // camera.
+        static void SendMouseEvents()
+        {
+            if (!Input.GetMouseButtonDown(0))
+            {
+                return;
+            }
+            Camera cam = main;
+            if (cam == null)
+            {
+                return;
+            }
+            Vector3 p = cam.ScreenToWorldPoint(Input.mousePosition);
+            Collider2D hit = null;
+            float nearest = float.PositiveInfinity;
+            foreach (Collider2D c in Physics2D.OverlapPointAll(p))
+            {
+                float depth = Vector3.Dot(c.transform.position - cam.transform.position, cam.transform.forward);
+                if (depth >= 0f && depth < nearest)
+                {
+                    nearest = depth;
+                    hit = c;
+                }
+            }
+            if (hit == null)
+            {
+                return;
+            }
+            Rigidbody2D body = hit.attachedRigidbody;
+            GameObject target = body != null ? body.gameObject : hit.gameObject;
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+            {
+                if (mb)
+                {
+                    Messages.Send(mb, "OnMouseDown", null);
+                }
+            }
+        }
+    }
+}
