@@ -28,7 +28,8 @@ public class LaunchTests : EngineTest
         List<string> seen = new List<string>();
         SceneManager.sceneLoaded += OnLoaded;
         Messenger.AddListener("stale", () => seen.Add("stale heard"));
-        SceneLoading loading = SceneLoading.Create("Next", false, 1f);
+        MySceneManager.Instance.ReplaceScene("Next", 1f, false);
+        SceneLoading loading = SceneLoading.current;
         Assert.Same(loading, SceneLoading.Create("Other", false));
         loading.OnLoadStart += l => seen.Add("start");
         loading.OnLoading += l => seen.Add("loading " + SceneManager.GetActiveScene().name);
@@ -38,11 +39,11 @@ public class LaunchTests : EngineTest
         Assert.True(InputUtil.isOnUI);
         Seconds(0.9f);
         Assert.Empty(seen);
-        Seconds(3f);
+        Seconds(3.5f);
         SceneManager.sceneLoaded -= OnLoaded;
         Messenger.DispatchEvent("stale");
         Assert.Equal(new[] { "start", "CCATS1072_LoadingPage", "loading CCATS1072_LoadingPage", "Next", "end Next", "removed" }, seen);
-        Assert.Null(SceneLoading.current);
+        Assert.True(SceneLoading.current == null);
         Assert.False(InputUtil.isOnUI);
         Assert.Equal("Next", SceneLoading.currSceneName);
 

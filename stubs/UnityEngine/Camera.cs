@@ -46,7 +46,7 @@ namespace UnityEngine
 
         static Camera()
         {
-            Engine.s_afterCoroutines += SendMouseEvents;
+            Engine.s_beforeUpdate += SendMouseEvents;
         }
 
         // The first enabled camera tagged "MainCamera" on an active object in the running scene.

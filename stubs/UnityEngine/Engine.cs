@@ -29,7 +29,9 @@ namespace UnityEngine
         internal static Phase s_phase;
         static bool s_booted;
 
-        // Called each frame after the coroutines, for the tween engine.
+        // Called each frame before Update, for physics and mouse events, and after the
+        // coroutines, for the tween engine.
+        internal static event Action s_beforeUpdate;
         internal static event Action s_afterCoroutines;
 
         class Timer
@@ -150,6 +152,7 @@ namespace UnityEngine
                     Messages.Call(b, "Start");
                 }
             }
+            s_beforeUpdate?.Invoke();
             foreach (MonoBehaviour b in behaviours)
             {
                 if (b.m_enabledState && b.m_started && !b.m_destroyed)

@@ -517,7 +517,7 @@ namespace UnityEngine
                 return;
             }
             s_hooked = true;
-            Engine.s_afterCoroutines += Step;
+            Engine.s_beforeUpdate += Step;
             Engine.ResetHook += () => s_touching.Clear();
         }
 
