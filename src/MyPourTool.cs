@@ -71,6 +71,9 @@ public class MyPourTool : MonoBehaviour {
 	public void DoPourIngredient ()
 	{
 		isPouring = true;
+		if (onPourBegin != null) {
+			onPourBegin ();
+		}
 
 		Sequence pourSeque = DOTween.Sequence();
 
@@ -101,8 +104,6 @@ public class MyPourTool : MonoBehaviour {
 			Vector3 offset = transform.localPosition;
 		}
 
-		if(canGotoPourFish)
-		{
 		pourSeque.AppendCallback (() => {
 				
 			if(onPourFinish != null)
@@ -111,7 +112,14 @@ public class MyPourTool : MonoBehaviour {
 			}
 		});
 
+		if(canGotoPourFish)
+		{
 		pourSeque.Append (this.gameObject.transform.DORotate (new Vector3 (0f, 0f, - rotateAngle), 0.5f, RotateMode.LocalAxisAdd));
+			pourSeque.AppendCallback (() => {
+				if (onPourFinishRotate != null) {
+					onPourFinishRotate ();
+				}
+			});
 
 			pourSeque.Append (this.gameObject.transform.DOMove (new Vector3 (10,0,0), tweenTimeDisappear ).SetEase( Ease.InOutBack));
 
@@ -121,6 +129,13 @@ public class MyPourTool : MonoBehaviour {
 					Destroy(this.gameObject.gameObject);
 				});
 		}
+
+		pourSeque.AppendCallback (() => {
+			isPouring = false;
+			if (onPourEnd != null) {
+				onPourEnd ();
+			}
+		});
 
 	}
 }

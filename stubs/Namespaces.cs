@@ -11,3 +11,4 @@ namespace GameConfigs { }
 namespace FenvoVan.Config.Bake { }
 namespace UnityEngine.UI.Extensions { }
 namespace UnityEngine.Serialization { }
+namespace UnityEngine.Analytics { }

@@ -779,7 +779,7 @@ namespace cottoncandy
             }
 
             Debug.Log("======OnClickCallback");
-            RewardManager rm = sprincleScroll.GetComponent<RewardManager>();
+            RewardManager rm = stickScroll.GetComponent<RewardManager>();
             if (rm != null)
             {
                 bool hit = rm.Requeset(go);

@@ -417,14 +417,16 @@ namespace cottoncandy
         protected override void OnEnable()
         {
             base.OnEnable();
-            // The eat-again event is only heard while this step is enabled.
+            // The eat and eat-again events are only heard while this step is enabled.
             Messenger.AddListener("EVENT_CLICK_EATAGAIN_BTN", onEatAgainButtonClick);
+            Messenger.AddListener("EVENT_CLICK_EAT_BTN", onEatButtonClick);
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
             Messenger.RemoveListener("EVENT_CLICK_EATAGAIN_BTN", onEatAgainButtonClick);
+            Messenger.RemoveListener("EVENT_CLICK_EAT_BTN", onEatButtonClick);
         }
 
         private void onEatButtonClick()//点击eat

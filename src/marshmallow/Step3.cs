@@ -275,9 +275,9 @@ namespace marshmallow
             Vector3 dropOffset = new Vector3();
             GameObject go = null;
             GameObject go1 = null;
-            if (bottle.GetComponent<PourTool>())
+            if (bottle.GetComponent<MyPourTool>())
             {
-                bottle.GetComponent<PourTool>().onPouring = delegate ()
+                bottle.GetComponent<MyPourTool>().onPouring = delegate ()
                 {
 
                     bottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -298,7 +298,7 @@ namespace marshmallow
 
                 };
 
-                bottle.GetComponent<PourTool>().onPourFinish = delegate ()
+                bottle.GetComponent<MyPourTool>().onPourFinish = delegate ()
                 {
                     bottle.GetComponent<DynamicAsset>().url = "4MarshmallowWands/4/bottle" + m_SelectMold + ".png";
                     Destroy(go);
@@ -318,7 +318,7 @@ namespace marshmallow
 
                 };
               
-                bottle.GetComponent<PourTool>().onPourEnd = delegate ()
+                bottle.GetComponent<MyPourTool>().onPourEnd = delegate ()
                 {
                     if (menuLayer)
                     {
@@ -343,7 +343,7 @@ namespace marshmallow
 
                 bottle.GetComponent<MySpriteDrag>().enabled = false;
 
-                bottle.GetComponent<PourTool>().DoPourIngredient();
+                bottle.GetComponent<MyPourTool>().DoPourIngredient();
                
             }
         }

@@ -125,7 +125,7 @@ namespace module.Lv1
 
             // _go is the object hovering the bowl. Its PourTool is aimed at this bowl before the
             // pour starts.
-            _go.GetComponent<PourTool>().target = bowl1;
+            _go.GetComponent<MyPourTool>().target = bowl1;
 
 
             // While pouring, the blender must stay where it is. Its sprites are raised to 200/201
@@ -140,7 +140,7 @@ namespace module.Lv1
 
             // onPouring and onPourEnd live on the one blender PourTool. Each bowl handler replaces
             // the previous bowl's callbacks, so only the bowl now being poured reacts.
-            blender.GetComponent<PourTool>().onPouring = delegate ()
+            blender.GetComponent<MyPourTool>().onPouring = delegate ()
             {
                 // While pouring, the blender drops back to the item layer at order 40, with its
                 // contents at 41. The contents fade out over 3 s while this bowl's cheese fades
@@ -164,7 +164,7 @@ namespace module.Lv1
                 }
             };
 
-            blender.GetComponent<PourTool>().onPourEnd = delegate ()
+            blender.GetComponent<MyPourTool>().onPourEnd = delegate ()
             {
                 bowl1.GetComponentInChildren<ParticleSystem>().Play();
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_loading3);
@@ -227,7 +227,7 @@ namespace module.Lv1
             blender.GetComponent<MySpriteDrag>().SetDefaultRotation();
             blender.GetComponent<MySpriteDrag>().SetDefaultScale();
             blender.GetComponent<MySpriteDrag>().enabled = false;
-            blender.GetComponent<PourTool>().DoPourIngredient();
+            blender.GetComponent<MyPourTool>().DoPourIngredient();
         }
 
 
@@ -241,7 +241,7 @@ namespace module.Lv1
 
             m_isPourCheese2 = true;
 
-            _go.GetComponent<PourTool>().target = bowl2;
+            _go.GetComponent<MyPourTool>().target = bowl2;
 
 
             blender.GetComponent<MySpriteDrag>().releaseAutoBack = false;
@@ -252,7 +252,7 @@ namespace module.Lv1
                 if (sr.gameObject != blender) sr.sortingOrder = 201;
             }
 
-            blender.GetComponent<PourTool>().onPouring = delegate ()
+            blender.GetComponent<MyPourTool>().onPouring = delegate ()
             {
                 blender.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                 blender.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -272,7 +272,7 @@ namespace module.Lv1
                 }
             };
 
-            blender.GetComponent<PourTool>().onPourEnd = delegate ()
+            blender.GetComponent<MyPourTool>().onPourEnd = delegate ()
             {
                 bowl2.GetComponentInChildren<ParticleSystem>().Play();
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_loading3);
@@ -328,7 +328,7 @@ namespace module.Lv1
             blender.GetComponent<MySpriteDrag>().SetDefaultRotation();
             blender.GetComponent<MySpriteDrag>().SetDefaultScale();
             blender.GetComponent<MySpriteDrag>().enabled = false;
-            blender.GetComponent<PourTool>().DoPourIngredient();
+            blender.GetComponent<MyPourTool>().DoPourIngredient();
 
 
         }
@@ -343,7 +343,7 @@ namespace module.Lv1
 
             m_isPourCheese3 = true;
 
-            _go.GetComponent<PourTool>().target = bowl3;
+            _go.GetComponent<MyPourTool>().target = bowl3;
 
 
             blender.GetComponent<MySpriteDrag>().releaseAutoBack = false;
@@ -354,7 +354,7 @@ namespace module.Lv1
                 if (sr.gameObject != blender) sr.sortingOrder = 201;
             }
 
-            blender.GetComponent<PourTool>().onPouring = delegate ()
+            blender.GetComponent<MyPourTool>().onPouring = delegate ()
             {
                 blender.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                 blender.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -374,7 +374,7 @@ namespace module.Lv1
                 }
             };
 
-            blender.GetComponent<PourTool>().onPourEnd = delegate ()
+            blender.GetComponent<MyPourTool>().onPourEnd = delegate ()
             {
                 bowl3.GetComponentInChildren<ParticleSystem>().Play();
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_loading3);
@@ -428,7 +428,7 @@ namespace module.Lv1
             blender.GetComponent<MySpriteDrag>().SetDefaultRotation();
             blender.GetComponent<MySpriteDrag>().SetDefaultScale();
             blender.GetComponent<MySpriteDrag>().enabled = false;
-            blender.GetComponent<PourTool>().DoPourIngredient();
+            blender.GetComponent<MyPourTool>().DoPourIngredient();
 
         }
 

@@ -255,8 +255,8 @@ namespace module.Lv1
             // Order 200 keeps the bottle above the bowl while it moves into place; onPouring then
             // drops it to the item layer at order 40.
             ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 200;
-            ColorBottle.GetComponent<PourTool>().target = m_Bowl1;
-            ColorBottle.GetComponent<PourTool>().onPouring = () =>
+            ColorBottle.GetComponent<MyPourTool>().target = m_Bowl1;
+            ColorBottle.GetComponent<MyPourTool>().onPouring = () =>
             {
                 ColorBottle.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                 ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -313,7 +313,7 @@ namespace module.Lv1
                     });
                 }
             };
-            ColorBottle.GetComponent<PourTool>().onPourEnd = () =>
+            ColorBottle.GetComponent<MyPourTool>().onPourEnd = () =>
             {
                 // Once the pour ends the base cheese takes the new colour too, so a later pour
                 // into this bowl cross-fades from this colour.
@@ -334,15 +334,15 @@ namespace module.Lv1
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultRotation();
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultScale();
             ColorBottle.GetComponent<MySpriteDrag>().enabled = false;
-            ColorBottle.GetComponent<PourTool>().DoPourIngredient();
+            ColorBottle.GetComponent<MyPourTool>().DoPourIngredient();
         }
 
         private void OnPourColor2(GameObject _go)
         {
             ColorBottle.GetComponent<MySpriteDrag>().releaseAutoBack = false;
             ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 200;
-            ColorBottle.GetComponent<PourTool>().target = m_Bowl2;
-            ColorBottle.GetComponent<PourTool>().onPouring = () =>
+            ColorBottle.GetComponent<MyPourTool>().target = m_Bowl2;
+            ColorBottle.GetComponent<MyPourTool>().onPouring = () =>
             {             
                 ColorBottle.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                 ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -383,7 +383,7 @@ namespace module.Lv1
                     });
                 }
             };
-            ColorBottle.GetComponent<PourTool>().onPourEnd = () =>
+            ColorBottle.GetComponent<MyPourTool>().onPourEnd = () =>
             {
                 m_BowlCheese2.GetComponent<DynamicAsset>().url = "Lv1_Step4/chheese" + m_selectColor + ".png";
                 BowlColor2 = m_selectColor;
@@ -395,15 +395,15 @@ namespace module.Lv1
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultRotation();
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultScale();
             ColorBottle.GetComponent<MySpriteDrag>().enabled = false;
-            ColorBottle.GetComponent<PourTool>().DoPourIngredient();
+            ColorBottle.GetComponent<MyPourTool>().DoPourIngredient();
         }
 
         private void OnPourColor3(GameObject _go)
         {
             ColorBottle.GetComponent<MySpriteDrag>().releaseAutoBack = false;
             ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 200;
-            ColorBottle.GetComponent<PourTool>().target = m_Bowl3;
-            ColorBottle.GetComponent<PourTool>().onPouring = () =>
+            ColorBottle.GetComponent<MyPourTool>().target = m_Bowl3;
+            ColorBottle.GetComponent<MyPourTool>().onPouring = () =>
             {
                 ColorBottle.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                 ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
@@ -444,7 +444,7 @@ namespace module.Lv1
                     });
                 }
             };
-            ColorBottle.GetComponent<PourTool>().onPourEnd = () =>
+            ColorBottle.GetComponent<MyPourTool>().onPourEnd = () =>
             {
                 m_BowlCheese3.GetComponent<DynamicAsset>().url = "Lv1_Step4/chheese" + m_selectColor + ".png";
                 BowlColor3 = m_selectColor;
@@ -456,7 +456,7 @@ namespace module.Lv1
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultRotation();
             ColorBottle.GetComponent<MySpriteDrag>().SetDefaultScale();
             ColorBottle.GetComponent<MySpriteDrag>().enabled = false;
-            ColorBottle.GetComponent<PourTool>().DoPourIngredient();
+            ColorBottle.GetComponent<MyPourTool>().DoPourIngredient();
         }
 
         void nextButtonClick()

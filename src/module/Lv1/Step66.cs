@@ -123,13 +123,13 @@ namespace module.Lv1
 			Vector3 dropOffset = new Vector3(0,0,0);
 			GameObject cheese = null;
 
-			if (kettle.GetComponent<PourTool>())
+			if (kettle.GetComponent<MyPourTool>())
 			{
-				kettle.GetComponent<PourTool> ().target = m_BreadPart1;
+				kettle.GetComponent<MyPourTool> ().target = m_BreadPart1;
 				// Each part gets its own tilt: 60 for part 1, 30 for part 2 and -60 for part 3,
 				// which tips the bowl the other way.
-				kettle.GetComponent<PourTool> ().rotateAngle = 60f;
-				kettle.GetComponent<PourTool>().onPouring = delegate() {				
+				kettle.GetComponent<MyPourTool> ().rotateAngle = 60f;
+				kettle.GetComponent<MyPourTool>().onPouring = delegate() {				
 					kettle.GetComponent<SpriteRenderer> ().sortingLayerName = itemsortingLayerName;
 					kettle.GetComponent<SpriteRenderer> ().sortingOrder = 40;
 					kettle.transform.Find ("cheese").GetComponent<SpriteRenderer> ().DOFade (0, 3f);
@@ -185,7 +185,7 @@ namespace module.Lv1
 				});
 				};
 
-				kettle.GetComponent<PourTool>().onPourFinish = delegate() {
+				kettle.GetComponent<MyPourTool>().onPourFinish = delegate() {
 					AudioManager.Instance.PlaySoundEffect (SoundConfig.Great4_1());
 					// The stream is moved off the kettle before it shrinks so it does not follow
 					// the kettle as it returns.
@@ -200,7 +200,7 @@ namespace module.Lv1
 					seq.Append(cheese.transform.DOMove(endPos + new Vector3(0 , -1.2f / (referenceCanvas.transform.localScale.y *100) , 0), 0.5f));
 					seq.Join(cheese.transform.DOScale(new Vector3(1,0,1), 0.5f));
 				};
-				kettle.GetComponent<PourTool>().onPourEnd = delegate()
+				kettle.GetComponent<MyPourTool>().onPourEnd = delegate()
 				{
 					// Part colours go to Step7 only when a pour ends, while Step9 gets them as the
 					// pour begins.
@@ -233,7 +233,7 @@ namespace module.Lv1
 				kettle.GetComponent<MySpriteDrag>().SetDefaultScale();
 				// Disabling drag stops the player moving the bowl during its pour.
 				kettle.GetComponent<MySpriteDrag>().enabled = false;
-				kettle.GetComponent<PourTool>().DoPourIngredient();
+				kettle.GetComponent<MyPourTool>().DoPourIngredient();
 			}
 		}
 
@@ -256,11 +256,11 @@ namespace module.Lv1
 			Vector3 dropOffset = new Vector3(0,0,0);
 			GameObject cheese = null;
 
-			if (kettle.GetComponent<PourTool>())
+			if (kettle.GetComponent<MyPourTool>())
 			{
-				kettle.GetComponent<PourTool> ().target = m_BreadPart2;
-				kettle.GetComponent<PourTool> ().rotateAngle = 30;
-				kettle.GetComponent<PourTool>().onPouring = delegate() {
+				kettle.GetComponent<MyPourTool> ().target = m_BreadPart2;
+				kettle.GetComponent<MyPourTool> ().rotateAngle = 30;
+				kettle.GetComponent<MyPourTool>().onPouring = delegate() {
 					kettle.GetComponent<SpriteRenderer> ().sortingLayerName = itemsortingLayerName;
 					kettle.GetComponent<SpriteRenderer> ().sortingOrder = 40;
 
@@ -307,7 +307,7 @@ namespace module.Lv1
 
 				};
 
-				kettle.GetComponent<PourTool>().onPourFinish = delegate() {
+				kettle.GetComponent<MyPourTool>().onPourFinish = delegate() {
 					AudioManager.Instance.PlaySoundEffect (SoundConfig.Great4_1());
 					cheese.transform.SetParent(kettle.transform.parent);
 					cheese.GetComponent<AnimationHelp> ().StopAnimation ();
@@ -318,7 +318,7 @@ namespace module.Lv1
 					seq.Append(cheese.transform.DOMove(endPos + new Vector3(0 , -1.2f / (referenceCanvas.transform.localScale.y *100) , 0), 0.5f));
 					seq.Join(cheese.transform.DOScale(new Vector3(1,0,1), 0.5f));
 				};
-				kettle.GetComponent<PourTool>().onPourEnd = delegate()
+				kettle.GetComponent<MyPourTool>().onPourEnd = delegate()
 				{
 					transform.parent.Find ("Step7").GetComponent<Step7> ().part2Color = int.Parse(kettle.name);
 					m_PourCheeseCount--;
@@ -342,7 +342,7 @@ namespace module.Lv1
 				kettle.GetComponent<MySpriteDrag>().SetDefaultRotation();
 				kettle.GetComponent<MySpriteDrag>().SetDefaultScale();
 				kettle.GetComponent<MySpriteDrag>().enabled = false;
-				kettle.GetComponent<PourTool>().DoPourIngredient();
+				kettle.GetComponent<MyPourTool>().DoPourIngredient();
 			}
 		}
 		private void PourCheese3(GameObject kettle)
@@ -361,11 +361,11 @@ namespace module.Lv1
 			Vector3 dropOffset = new Vector3(0,0,0);
 			GameObject cheese = null;
 
-			if (kettle.GetComponent<PourTool>())
+			if (kettle.GetComponent<MyPourTool>())
 			{
-				kettle.GetComponent<PourTool> ().target = m_BreadPart3;
-				kettle.GetComponent<PourTool> ().rotateAngle = -60;
-				kettle.GetComponent<PourTool>().onPouring = delegate() {
+				kettle.GetComponent<MyPourTool> ().target = m_BreadPart3;
+				kettle.GetComponent<MyPourTool> ().rotateAngle = -60;
+				kettle.GetComponent<MyPourTool>().onPouring = delegate() {
 					kettle.GetComponent<SpriteRenderer> ().sortingLayerName = itemsortingLayerName;
 					kettle.GetComponent<SpriteRenderer> ().sortingOrder = 40;
 
@@ -409,7 +409,7 @@ namespace module.Lv1
 
 				};
 					
-				kettle.GetComponent<PourTool>().onPourFinish = delegate() {
+				kettle.GetComponent<MyPourTool>().onPourFinish = delegate() {
 					AudioManager.Instance.PlaySoundEffect (SoundConfig.Great4_1());
 					cheese.transform.SetParent(kettle.transform.parent);
 					cheese.GetComponent<AnimationHelp> ().StopAnimation ();
@@ -422,7 +422,7 @@ namespace module.Lv1
 					seq.Append(cheese.transform.DOMove(endPos + new Vector3(0 , -1.2f / (referenceCanvas.transform.localScale.y *100) , 0), 0.5f));
 					seq.Join(cheese.transform.DOScale(new Vector3(1,0,1), 0.5f));
 				};
-				kettle.GetComponent<PourTool>().onPourEnd = delegate()
+				kettle.GetComponent<MyPourTool>().onPourEnd = delegate()
 				{
 					transform.parent.Find ("Step7").GetComponent<Step7> ().part3Color = int.Parse(kettle.name);
 					m_isInPouring = false;
@@ -444,7 +444,7 @@ namespace module.Lv1
 				kettle.GetComponent<MySpriteDrag>().SetDefaultRotation();
 				kettle.GetComponent<MySpriteDrag>().SetDefaultScale();
 				kettle.GetComponent<MySpriteDrag>().enabled = false;
-				kettle.GetComponent<PourTool>().DoPourIngredient();
+				kettle.GetComponent<MyPourTool>().DoPourIngredient();
 			}
 		}
 

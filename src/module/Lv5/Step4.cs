@@ -125,7 +125,7 @@ namespace module.Lv5
             // Hovering any ingredient over the cup sends that ingredient to
             // OnDragActionTriggerEvent.
             m_cup.GetComponent<PourLogic>().OnHoverEvent += OnDragActionTriggerEvent;
-            PourTool tilt = m_bowl.GetComponent<PourTool>();
+            MyPourTool tilt = m_bowl.GetComponent<MyPourTool>();
             tilt.target = m_cup;
 
 
@@ -140,12 +140,12 @@ namespace module.Lv5
         //机器倾倒触发倒入食物事件
         public void OnDragActionTriggerEvent(GameObject go)
         {
-            PourTool tilter = go.GetComponent<PourTool>();
+            MyPourTool tilter = go.GetComponent<MyPourTool>();
             int ingredientTag = go.gameObject.GetComponent<BaseObject>().tag;
             Debug.Log("============add Ingredient "+ingredientTag);
             // While another pour is running, the ingredient is sent back and this call is dropped,
             // so the player can hover it again later.
-            if (PourTool.isPouring)//倾倒奶瓶时候不能倾倒水果
+            if (MyPourTool.isPouring)//倾倒奶瓶时候不能倾倒水果
             {
                 go.GetComponent<MySpriteDrag>().BackPosition();
                 return;
@@ -190,10 +190,10 @@ namespace module.Lv5
                 // Order 200 lifts the carton above everything while it is tilted. It is dropped to
                 // -1 on the front layer once the pour starts.
                 Coconut.GetComponent<SpriteRenderer>().sortingOrder = 200;
-                if (Coconut.GetComponent<PourTool> ())
+                if (Coconut.GetComponent<MyPourTool> ())
                 {
 					
-                       Coconut.GetComponent<PourTool>().onPouring = delegate
+                       Coconut.GetComponent<MyPourTool>().onPouring = delegate
                        {
 						   Coconut.GetComponent<SpriteRenderer> ().sortingLayerName = frontsortingLayerName;
                            Coconut.GetComponent<SpriteRenderer>().sortingOrder = -1;
@@ -240,7 +240,7 @@ namespace module.Lv5
                         });
                     };
 
-                       Coconut.GetComponent<PourTool>().onPourFinish = delegate
+                       Coconut.GetComponent<MyPourTool>().onPourFinish = delegate
                        {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_great, 1.0f, 0.0f);
                         // The stream is detached from the carton so it can shrink away in place
@@ -261,7 +261,7 @@ namespace module.Lv5
                     };
 					// Completion for the coconut is flagged on onPourEnd, while the fruit is
 					// flagged on onPourFinish.
-					Coconut.GetComponent<PourTool> ().onPourEnd = delegate {
+					Coconut.GetComponent<MyPourTool> ().onPourEnd = delegate {
 						m_isPourCoconutFinish = true;
 						if(m_isPourFruitFinish){
 							StepEnd ();

@@ -104,9 +104,9 @@ namespace module.Lv5
 			Blender.GetComponent<SpriteRenderer> ().sortingOrder = 200;
 			Vector3 dropOffset = new Vector3 ();
 			Vector3 startPos = new Vector3 (), endPos = new Vector3 ();
-			if (Blender.GetComponent<PourTool> ()) {
+			if (Blender.GetComponent<MyPourTool> ()) {
 				GameObject go = null;
-				Blender.GetComponent<PourTool> ().onPouring = delegate {
+				Blender.GetComponent<MyPourTool> ().onPouring = delegate {
 					Blender.transform.Find ("Cup_down").GetComponent<SpriteRenderer> ().sortingLayerName = itemsortingLayerName;
 					Blender.GetComponent<SpriteRenderer> ().sortingOrder = 40;
 					Sequence s = DOTween.Sequence ();
@@ -145,7 +145,7 @@ namespace module.Lv5
 						});
 					});
 				};
-				Blender.GetComponent<PourTool> ().onPourFinish = delegate {
+				Blender.GetComponent<MyPourTool> ().onPourFinish = delegate {
 					AudioManager.Instance.PlaySoundEffect (SoundConfig.Vo_kids_laughing_2);
 					go.transform.SetParent (Blender.transform.parent);
 					go.GetComponent<AnimationHelp> ().StopAnimation (true);
@@ -155,7 +155,7 @@ namespace module.Lv5
 					s2.Join (go.transform.DOScale (new Vector3 (1, 0, 1), 0.5f));
 				};
 				// With a single ingredient, StepEnd runs as soon as the pour ends.
-				Blender.GetComponent<PourTool> ().onPourEnd = delegate {
+				Blender.GetComponent<MyPourTool> ().onPourEnd = delegate {
 					Debug.Log ("11111111111111111111111111111111111________________" + Blender.transform.Find ("foodmask").GetComponent<SpriteMask> ().maskSize.position);
 					m_isPourJuiceFinish = true;
 					if (m_isPourJuiceFinish) {
@@ -166,7 +166,7 @@ namespace module.Lv5
 				Blender.GetComponent<MySpriteDrag>().SetDefaultRotation();
 				Blender.GetComponent<MySpriteDrag>().SetDefaultScale();
 				Blender.GetComponent<MySpriteDrag>().enabled = false;
-				Blender.GetComponent<PourTool>().DoPourIngredient();
+				Blender.GetComponent<MyPourTool>().DoPourIngredient();
 			}
 
 		}

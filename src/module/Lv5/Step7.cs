@@ -73,19 +73,19 @@ namespace module.Lv5
 			Bottle.GetComponent<SpriteRenderer> ().sortingOrder = 200;
 			if (m_pourCount == 1)
 			{
-				Bottle.GetComponent<PourTool> ().targetOffset = new Vector3 (1f, 4f, 0f);
+				Bottle.GetComponent<MyPourTool> ().targetOffset = new Vector3 (1f, 4f, 0f);
 			}
 			else if (m_pourCount == 2)
 			{
-				Bottle.GetComponent<PourTool> ().targetOffset = new Vector3 (2f, 4f, 0f);
+				Bottle.GetComponent<MyPourTool> ().targetOffset = new Vector3 (2f, 4f, 0f);
 			}
 			else if (m_pourCount == 3)
 			{
-				Bottle.GetComponent<PourTool> ().targetOffset = new Vector3 (1f, 3f, 0f);
+				Bottle.GetComponent<MyPourTool> ().targetOffset = new Vector3 (1f, 3f, 0f);
 			}
 			else if (m_pourCount == 4)
 			{
-				Bottle.GetComponent<PourTool> ().targetOffset = new Vector3 (2f, 3f, 0f);
+				Bottle.GetComponent<MyPourTool> ().targetOffset = new Vector3 (2f, 3f, 0f);
 			}
 			Vector3 startPos = Vector3.zero;
 			Vector3 endPos = Vector3.zero;
@@ -93,9 +93,9 @@ namespace module.Lv5
 			// The drop object is shared by onPouring and onPourFinish through this captured local;
 			// onPourFinish assumes onPouring already created it.
 			GameObject go = null;
-			if (Bottle.GetComponent<PourTool>())
+			if (Bottle.GetComponent<MyPourTool>())
 			{
-				Bottle.GetComponent<PourTool>().onPouring = () =>
+				Bottle.GetComponent<MyPourTool>().onPouring = () =>
 				{
 					Bottle.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
 					Bottle.GetComponent<SpriteRenderer>().sortingOrder = 40;//ice层级数据
@@ -151,9 +151,9 @@ namespace module.Lv5
 					});
 				};
 			}
-			if (Bottle.GetComponent<PourTool>())
+			if (Bottle.GetComponent<MyPourTool>())
 			{
-				Bottle.GetComponent<PourTool>().onPourFinish = () =>
+				Bottle.GetComponent<MyPourTool>().onPourFinish = () =>
 				{
 					go.transform.SetParent (Bottle.transform.parent);
 					go.GetComponent<AnimationHelp>().StopAnimation(true);
@@ -168,9 +168,9 @@ namespace module.Lv5
 					});
 				};
 			}
-			if (Bottle.GetComponent<PourTool>())
+			if (Bottle.GetComponent<MyPourTool>())
 			{
-				Bottle.GetComponent<PourTool>().onPourEnd = () =>
+				Bottle.GetComponent<MyPourTool>().onPourEnd = () =>
 					{
 					// After the fourth pour the count becomes 5, which ends pouring and leaves
 					// m_isPourWater set so no fifth pour starts.
@@ -200,7 +200,7 @@ namespace module.Lv5
 
 					};
 			}
-			if (Bottle.GetComponent<PourTool>())
+			if (Bottle.GetComponent<MyPourTool>())
 			{
 				// Running tweens are stopped and the drag is disabled so nothing moves the kettle
 				// while the pour plays.
@@ -208,7 +208,7 @@ namespace module.Lv5
 				Bottle.GetComponent<MySpriteDrag>().SetDefaultRotation ();
 				Bottle.GetComponent<MySpriteDrag>().SetDefaultScale ();
 				Bottle.GetComponent<MySpriteDrag> ().enabled = false;
-				Bottle.GetComponent<PourTool>().DoPourIngredient();
+				Bottle.GetComponent<MyPourTool>().DoPourIngredient();
 			}
 		}
         void nextButtonClick()

@@ -75,7 +75,7 @@ namespace module.Lv5
 			m_iceModel.GetComponent<MySpriteDrag>().OnEndDragAction+=OnEndDragActionFood;
 			m_iceModel.GetComponent<MySpriteDrag>().OnTweenBackAction+=OnTweenBackActionFood;
 
-            PourTool pourTool = m_iceModel.GetComponent<PourTool>();
+            MyPourTool pourTool = m_iceModel.GetComponent<MyPourTool>();
             pourTool.target = m_cup;
 
 			_moveinEndAction += ()=>{
@@ -104,7 +104,7 @@ namespace module.Lv5
 
 
 			go.GetComponent<MySpriteDrag>().releaseAutoBack = false;
-            PourTool pourTool = go.GetComponent<PourTool>();
+            MyPourTool pourTool = go.GetComponent<MyPourTool>();
 			go.GetComponent<SpriteRenderer>().sortingLayerName = frontsortingLayerName;
             Container container = go.GetComponent<Container>();
             // The mould is drawn on the front layer during the pour so it stays above the cup.
@@ -172,7 +172,7 @@ namespace module.Lv5
             go.GetComponent<MySpriteDrag>().SetDefaultRotation();
             go.GetComponent<MySpriteDrag>().SetDefaultScale();
             go.GetComponent<MySpriteDrag>().enabled = false;
-            go.GetComponent<PourTool>().DoPourIngredient();
+            go.GetComponent<MyPourTool>().DoPourIngredient();
         }
         void nextButtonClick()
 		{

@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Drags a sprite with the pointer. A press on the object's 2D collider picks it up (when it is
+/// the first draggable under the pointer, canDrag is on, and with dragCheckUGUI the pointer is
+/// not on the UI); while it is held it follows the pointer, turned by dragChangeRotate. Its pour
+/// point (its "trigger" child, or the object itself) is tested against the colliders under it:
+/// each target there hears OnHover(the dragged object) every frame, and on leaving it both the
+/// target and the dragged object hear OnHoverOut; on release the targets hear OnDrop, then
+/// OnHoverOut. The drag raises OnBeginDragAction and OnEndDragAction; with releaseAutoBack (or
+/// BackPosition) it tweens back to where it was picked up and raises OnTweenBackAction there.
+/// </summary>
+public class MySpriteDrag : MonoBehaviour
+{
+    public bool canDrag = true;
+    public bool releaseAutoBack = true;
+    public bool dragCheckUGUI = false;
+    public float dragChangeRotate = 0f;
+
+    public event Action<MySpriteDrag> OnBeginDragAction;
+    public event Action<MySpriteDrag> OnEndDragAction;
+    public event Action<MySpriteDrag> OnTweenBackAction;
+
+    private const float BackTime = 0.3f;
+
+    private Vector3 m_homePosition;
+    private Quaternion m_defaultRotation;
+    private Vector3 m_defaultScale;
+    private Vector3 m_grabOffset;
+    private bool m_isDragging;
+    private Tween m_backTween;
+    private List<GameObject> m_hovered = new List<GameObject>();
+
+    void Awake()
+    {
+        m_homePosition = transform.position;
+        m_defaultRotation = transform.localRotation;
+        m_defaultScale = transform.localScale;
+    }
+
+    void Update()
+    {
+        if (m_isDragging)
+        {
+            if (Input.GetMouseButton(0))
+            {
+                Follow();
+            }
+            else
+            {
+                Release();
+            }
+            return;
+        }
+        if (canDrag && Input.GetMouseButtonDown(0) && !(dragCheckUGUI && InputUtil.isOnUI) && IsFirstUnderPointer())
+        {
+            BeginDrag();
+        }
+    }
+
+    // A drag stopped by disabling the component ends without events.
+    void OnDisable()
+    {
+        m_isDragging = false;
+        m_hovered.Clear();
+    }
+
+    /// <summary>
+    /// Ends any drag and tweens the object back to where it was picked up.
+    /// </summary>
+    public void BackPosition()
+    {
+        if (m_isDragging)
+        {
+            m_isDragging = false;
+            LeaveTargets(false);
+        }
+        TweenBack();
+    }
+
+    public void SetDefaultRotation()
+    {
+        transform.localRotation = m_defaultRotation;
+    }
+
+    public void SetDefaultScale()
+    {
+        transform.localScale = m_defaultScale;
+    }
+
+    private bool IsFirstUnderPointer()
+    {
+        if (Camera.main == null)
+        {
+            return false;
+        }
+        foreach (Collider2D hit in Physics2D.OverlapPointAll(PointerWorld()))
+        {
+            MySpriteDrag drag = hit.GetComponentInParent<MySpriteDrag>();
+            if (drag != null && drag.enabled && drag.canDrag)
+            {
+                return drag == this;
+            }
+        }
+        return false;
+    }
+
+    private void BeginDrag()
+    {
+        if (m_backTween != null)
+        {
+            m_backTween.Kill();
+        }
+        else
+        {
+            m_homePosition = transform.position;
+        }
+        m_backTween = null;
+        m_isDragging = true;
+        m_grabOffset = transform.position - PointerWorld();
+        if (dragChangeRotate != 0f)
+        {
+            transform.localRotation = m_defaultRotation * Quaternion.Euler(0, 0, dragChangeRotate);
+        }
+        if (OnBeginDragAction != null)
+        {
+            OnBeginDragAction(this);
+        }
+        if (m_isDragging)
+        {
+            Follow();
+        }
+    }
+
+    private void Follow()
+    {
+        Vector3 pointer = PointerWorld();
+        transform.position = new Vector3(pointer.x + m_grabOffset.x, pointer.y + m_grabOffset.y, transform.position.z);
+        UpdateTargets();
+    }
+
+    private void Release()
+    {
+        m_isDragging = false;
+        LeaveTargets(true);
+        if (OnEndDragAction != null)
+        {
+            OnEndDragAction(this);
+        }
+        if (releaseAutoBack)
+        {
+            TweenBack();
+        }
+    }
+
+    private void TweenBack()
+    {
+        if (m_backTween != null)
+        {
+            m_backTween.Kill();
+        }
+        if (dragChangeRotate != 0f)
+        {
+            transform.localRotation = m_defaultRotation;
+        }
+        m_backTween = transform.DOMove(m_homePosition, BackTime).OnComplete(() =>
+        {
+            m_backTween = null;
+            if (OnTweenBackAction != null)
+            {
+                OnTweenBackAction(this);
+            }
+        });
+    }
+
+    // The targets under the pour point now: the objects of the colliders there, not counting the
+    // dragged object's own.
+    private void UpdateTargets()
+    {
+        Transform trigger = transform.Find("trigger");
+        Vector3 point = trigger != null ? trigger.position : transform.position;
+        List<GameObject> targets = new List<GameObject>();
+        foreach (Collider2D hit in Physics2D.OverlapPointAll(point))
+        {
+            if (!hit.transform.IsChildOf(transform) && !targets.Contains(hit.gameObject))
+            {
+                targets.Add(hit.gameObject);
+            }
+        }
+        foreach (GameObject old in m_hovered)
+        {
+            if (!targets.Contains(old))
+            {
+                HoverOut(old);
+            }
+        }
+        m_hovered = targets;
+        foreach (GameObject target in targets)
+        {
+            if (m_isDragging && target != null)
+            {
+                target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    private void LeaveTargets(bool drop)
+    {
+        List<GameObject> targets = m_hovered;
+        m_hovered = new List<GameObject>();
+        if (drop)
+        {
+            foreach (GameObject target in targets)
+            {
+                if (target != null)
+                {
+                    target.SendMessage("OnDrop", gameObject, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+        foreach (GameObject target in targets)
+        {
+            HoverOut(target);
+        }
+    }
+
+    private void HoverOut(GameObject target)
+    {
+        if (target != null)
+        {
+            target.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
+        }
+        gameObject.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    private Vector3 PointerWorld()
+    {
+        return Camera.main.ScreenToWorldPoint(Input.mousePosition);
+    }
+}

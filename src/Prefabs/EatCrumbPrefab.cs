@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// The prefab "Prefab/EatCrumb": the crumbs flying from a bite, a particle system with its
+/// renderer.
+/// </summary>
+public static class EatCrumbPrefab
+{
+    [RuntimeInitializeOnLoadMethod]
+    static void Register()
+    {
+        Resources.Register("Prefab/EatCrumb", Build);
+    }
+
+    static void Build()
+    {
+        new GameObject("EatCrumb", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+    }
+}

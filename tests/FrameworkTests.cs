@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A level's scene: a main camera looking at the origin, and the pointer driven in world
+/// coordinates.
+/// </summary>
+public abstract class LevelTest : EngineTest
+{
+    protected static Camera MakeCamera()
+    {
+        GameObject go = new GameObject("Main Camera");
+        go.tag = "MainCamera";
+        go.transform.position = new Vector3(0, 0, -10);
+        Camera camera = go.AddComponent<Camera>();
+        camera.orthographic = true;
+        camera.orthographicSize = 5f;
+        return camera;
+    }
+
+    protected static Vector3 ScreenAt(Vector3 world)
+    {
+        return Camera.main.WorldToScreenPoint(world);
+    }
+
+    protected static void Press(Vector3 world)
+    {
+        Input.SetMousePosition(ScreenAt(world));
+        Input.SetMouseButton(0, true);
+        Frames(1);
+    }
+
+    protected static void MoveTo(Vector3 world, int frames = 1)
+    {
+        Input.SetMousePosition(ScreenAt(world));
+        Frames(frames);
+    }
+
+    protected static void Release()
+    {
+        Input.SetMouseButton(0, false);
+        Frames(1);
+    }
+
+    protected static void Tap(Vector3 world)
+    {
+        Press(world);
+        Release();
+    }
+
+    protected static void AssertNear(Vector3 expected, Vector3 actual)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < 1e-4f, "expected " + expected + " but was " + actual);
+    }
+
+    protected static GameObject Box(string name, Vector3 position, Vector2 size)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>().size = size;
+        return go;
+    }
+}
+
+public class FrameworkTests : LevelTest
+{
+    [Fact]
+    public void ADraggedObjectHoversItsTargetEachFrameLeavesAndDropsOnItThenTweensHome()
+    {
+        MakeCamera();
+        List<string> seen = new List<string>();
+        GameObject machine = Box("machine", new Vector3(1.5f, 0, 0), new Vector2(2, 2));
+        PourLogic target = machine.AddComponent<PourLogic>();
+        target.OnHoverEvent += go => seen.Add("hover " + go.name);
+        target.OnHoverOutEvent += go => seen.Add("target out");
+        target.OnDropEvent += go => seen.Add("drop " + go.name);
+        GameObject cup = Box("cup", new Vector3(-1.5f, 0, 0), Vector2.one);
+        cup.AddComponent<MixLogic>().OnHoverOutEvent += go => seen.Add("cup out");
+        GameObject trigger = new GameObject("trigger");
+        trigger.transform.SetParent(cup.transform, false);
+        trigger.transform.localPosition = new Vector3(0.4f, 0, 0);
+        MySpriteDrag drag = cup.AddComponent<MySpriteDrag>();
+        drag.OnBeginDragAction += d => seen.Add("begin");
+        drag.OnEndDragAction += d => seen.Add("end");
+        drag.OnTweenBackAction += d => seen.Add("back");
+        Frames(1);
+
+        Press(new Vector3(-1.5f, 0.2f, 0));
+        MoveTo(new Vector3(0.3f, 0.2f, 0), 3);
+        AssertNear(new Vector3(0.3f, 0, 0), cup.transform.position);
+        MoveTo(new Vector3(-1f, 0.2f, 0));
+        MoveTo(new Vector3(1f, 0.2f, 0));
+        Release();
+        Assert.Equal(new[] { "begin", "hover cup", "hover cup", "hover cup", "target out", "cup out", "hover cup", "drop cup", "target out", "cup out", "end" }, seen);
+        Seconds(0.4f);
+        Assert.Equal("back", seen[seen.Count - 1]);
+        AssertNear(new Vector3(-1.5f, 0, 0), cup.transform.position);
+    }
+
+    [Fact]
+    public void OnlyTheFirstDraggableUnderThePointerIsPickedUpAndOnlyWhenItMayBe()
+    {
+        MakeCamera();
+        GameObject front = Box("front", new Vector3(0, 0, -1), Vector2.one);
+        MySpriteDrag frontDrag = front.AddComponent<MySpriteDrag>();
+        frontDrag.releaseAutoBack = false;
+        GameObject back = Box("back", Vector3.zero, Vector2.one);
+        back.AddComponent<MySpriteDrag>();
+        Frames(1);
+
+        Press(Vector3.zero);
+        MoveTo(new Vector3(1, 1, 0));
+        Release();
+        AssertNear(new Vector3(1, 1, -1), front.transform.position);
+        AssertNear(Vector3.zero, back.transform.position);
+
+        frontDrag.canDrag = false;
+        front.transform.position = new Vector3(0, 0, -1);
+        Press(Vector3.zero);
+        MoveTo(new Vector3(-1, -1, 0));
+        AssertNear(new Vector3(-1, -1, 0), back.transform.position);
+        AssertNear(new Vector3(0, 0, -1), front.transform.position);
+        Release();
+    }
+
+    [Fact]
+    public void ThePainterRubsOutWhereThePenGoesAndTheCheckerMeasuresTheVisiblePartCovered()
+    {
+        MakeCamera();
+        Texture2D source = new Texture2D(200, 100);
+        Color[] pixels = new Color[200 * 100];
+        for (int i = 0; i < pixels.Length; i++)
+        {
+            pixels[i] = i % 200 < 100 ? Color.red : Color.clear;
+        }
+        source.SetPixels(pixels);
+        GameObject food = new GameObject("food", typeof(SpriteRenderer));
+        RenderTexturePainter painter = food.AddComponent<RenderTexturePainter>();
+        painter.isEraser = true;
+        PaintCompleteChecker checker = food.AddComponent<PaintCompleteChecker>();
+        painter.sourceTexture = source;
+        checker.Reset();
+        Texture2D canvas = food.GetComponent<SpriteRenderer>().sprite.texture;
+        Assert.Equal(Color.red, canvas.GetPixel(50, 50));
+
+        Vector3 left = ScreenAt(new Vector3(-0.5f, 0, 0));
+        painter.ClickDraw(left);
+        checker.ClickDraw(left);
+        Assert.Equal(0f, canvas.GetPixel(50, 50).a);
+        Assert.Equal(0f, canvas.GetPixel(50, 81).a);
+        Assert.Equal(1f, canvas.GetPixel(50, 83).a);
+        Assert.InRange(checker.Progress, 0.30f, 0.34f);
+
+        Vector3 right = ScreenAt(new Vector3(0.5f, 0, 0));
+        painter.ClickDraw(right);
+        checker.ClickDraw(right);
+        Assert.InRange(checker.Progress, 0.30f, 0.34f);
+
+        checker.Drawing(ScreenAt(new Vector3(-0.9f, -0.2f, 0)));
+        checker.Drawing(ScreenAt(new Vector3(-0.1f, -0.2f, 0)));
+        checker.Drawing(ScreenAt(new Vector3(-0.1f, 0.3f, 0)));
+        checker.Drawing(ScreenAt(new Vector3(-0.9f, 0.3f, 0)));
+        Assert.Equal(1f, checker.Progress);
+
+        painter.ShowScribbleComplete();
+        Assert.Equal(0f, canvas.GetPixel(10, 10).a);
+        painter.ResetCanvas();
+        checker.Reset();
+        Assert.Equal(Color.red, canvas.GetPixel(50, 50));
+        Assert.Equal(0f, checker.Progress);
+    }
+
+    [Fact]
+    public void AContainerStacksFoodAndPoursOutOnlyWhatWasInIt()
+    {
+        GameObject bowl = new GameObject("bowl", typeof(SpriteRenderer));
+        bowl.GetComponent<SpriteRenderer>().sortingOrder = 10;
+        Container container = bowl.AddComponent<Container>();
+        container.m_foodTextureArr.Add("bowl/base.png");
+        Frames(1);
+        GameObject milk = container.AddFood("bowl/milk.png", null, true, false, 1f, new Vector2(0, 0.5f));
+        Assert.Equal(0f, milk.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal("bowl/milk.png", milk.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(12, milk.GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.Same(container.foodRoot.transform, milk.transform.parent);
+        Seconds(1f);
+        Assert.Equal(1f, milk.GetComponent<SpriteRenderer>().color.a, 3);
+
+        container.PourFood(true, 0.5f, 0, true);
+        GameObject fruit = container.AddFood("bowl/fruit.png");
+        Assert.Equal(new List<GameObject> { fruit }, container.GetFood());
+        Seconds(0.55f);
+        Assert.False(milk);
+        Assert.True(fruit);
+        Assert.Equal(1, container.foodRoot.transform.childCount);
+
+        container.Reset();
+        Frames(1);
+        Assert.Empty(container.GetFood());
+        Assert.Equal(0, container.foodRoot.transform.childCount);
+    }
+
+    [Fact]
+    public void APourToolTellsEachStageOfItsPourAndEndsIt()
+    {
+        List<string> seen = new List<string>();
+        GameObject bowl = new GameObject("bowl");
+        bowl.transform.position = new Vector3(2, 0, 0);
+        GameObject bottle = new GameObject("bottle");
+        MyPourTool tool = bottle.AddComponent<MyPourTool>();
+        tool.target = bowl;
+        tool.pourTime = 1f;
+        tool.canGotoPourFish = true;
+        tool.onPourBegin = () => seen.Add("begin");
+        tool.onPouring = () => seen.Add("pouring at " + Mathf.Round(bottle.transform.position.x));
+        tool.onPourFinish = () => seen.Add("finish");
+        tool.onPourFinishRotate = () => seen.Add("upright");
+        tool.onPourEnd = () => seen.Add("end");
+        Frames(1);
+
+        tool.DoPourIngredient();
+        Assert.True(MyPourTool.isPouring);
+        Seconds(1.8f);
+        Assert.Equal(new[] { "begin", "pouring at 2" }, seen);
+        Seconds(2.4f);
+        Assert.Equal(new[] { "begin", "pouring at 2", "finish", "upright", "end" }, seen);
+        Assert.False(MyPourTool.isPouring);
+        Assert.False(bottle);
+    }
+}
