@@ -65,7 +65,7 @@ public class MySpriteDrag : MonoBehaviour
     void OnDisable()
     {
         m_isDragging = false;
-        m_hovered.Clear();
+        m_hovered = new List<GameObject>();
     }
 
     /// <summary>
