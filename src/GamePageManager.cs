@@ -70,13 +70,13 @@ public abstract class GamePageManager : BasePageManager
     /// </summary>
     protected void RemoveLoading()
     {
-        if (Loading.current)
+        if (SceneLoading.current)
         {
-            Loading.current.OnRemoved += (loading) =>
+            SceneLoading.current.OnRemoved += (loading) =>
             {
                 OnLoadingRemoved();
             };
-            Loading.current.Remove();
+            SceneLoading.current.Remove();
         }
         else
         {

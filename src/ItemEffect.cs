@@ -60,11 +60,11 @@ public class ItemEffect : ItemEffectBase
 
 
         Sequence sy = DOTween.Sequence();
-        sy.Append(m_transform.DOScaleY(m_originalScale.x * 1.15f, 0.2f));
-        sy.Append(m_transform.DOScaleY(m_originalScale.x * 0.9f, 0.2f));
-        sy.Append(m_transform.DOScaleY(m_originalScale.x * 1.15f, 0.2f));
-        sy.Append(m_transform.DOScaleY(m_originalScale.x * 0.9f, 0.2f));
-        sy.Append(m_transform.DOScaleY(m_originalScale.x * 1f, 0.2f));
+        sy.Append(m_transform.DOScaleY(m_originalScale.y * 1.15f, 0.2f));
+        sy.Append(m_transform.DOScaleY(m_originalScale.y * 0.9f, 0.2f));
+        sy.Append(m_transform.DOScaleY(m_originalScale.y * 1.15f, 0.2f));
+        sy.Append(m_transform.DOScaleY(m_originalScale.y * 0.9f, 0.2f));
+        sy.Append(m_transform.DOScaleY(m_originalScale.y * 1f, 0.2f));
         sy.Play();
     }
 

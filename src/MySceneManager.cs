@@ -25,8 +25,15 @@ public class MySceneManager
         loading.OnLoadEnd += OnLoadEnd;
     }
 
+    /// <summary>
+    /// A scene with a page script (BasePageManager) removes the loading page itself once its
+    /// preload is done, so it is removed here only for scenes without one.
+    /// </summary>
     void OnLoadEnd(SceneLoading loading)
     {
-        loading.Remove();
+        if (UnityEngine.Object.FindObjectOfType<BasePageManager>() == null)
+        {
+            loading.Remove();
+        }
     }
 }

@@ -199,6 +199,12 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL: " + url);
         }
 
+        // A headless player does not quit; the request is logged.
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+        }
+
         internal static void Log(string message, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(message, stackTrace, type);
