@@ -14,6 +14,6 @@ public class ScaleEffect : MonoBehaviour
     {
         transform.DOKill();
         transform.localScale = Vector3.one * scaleFrom;
-        transform.DOScale(Vector3.one * scaleTo, duration).SetEase(Ease.OutBack);
+        transform.DOScale(Vector3.one * scaleTo, duration).SetEase(Ease.OutQuad);
     }
 }

@@ -44,7 +44,7 @@ public class UIEffect : MonoBehaviour
             return;
         }
         transform.DOKill();
-        transform.DOScale(m_originalScale, duration).SetEase(Ease.OutBack).OnComplete(() =>
+        transform.DOScale(m_originalScale, duration).SetEase(Ease.OutCubic).OnComplete(() =>
         {
             if (OnShowEnd != null)
             {
@@ -71,7 +71,7 @@ public class UIEffect : MonoBehaviour
     public void Disappear()
     {
         transform.DOKill();
-        transform.DOScale(Vector3.zero, duration).SetEase(Ease.InBack).OnComplete(() =>
+        transform.DOScale(Vector3.zero, duration).SetEase(Ease.InQuad).OnComplete(() =>
         {
             if (destroyOnDisappear)
             {

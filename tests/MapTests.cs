@@ -39,6 +39,7 @@ public class MapTests : EngineTest
         }
         m_scroll = scroll.AddComponent<ScrollRectExtends>();
         m_scroll.content = content.GetComponent<RectTransform>();
+        m_scroll.movementType = ScrollRect.MovementType.Unrestricted;
         if (locked.Length > 0)
         {
             scroll.AddComponent<RewardManager>().m_lockedItems.AddRange(locked);
