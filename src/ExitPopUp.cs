@@ -10,7 +10,7 @@ public class ExitPopUp : MonoBehaviour
 {
     public Image btnYes;
     public Image btnNo;
-    private bool btnClickEnable = true;
+    private bool m_btnClickEnable = true;
 
     void Start()
     {
@@ -21,21 +21,21 @@ public class ExitPopUp : MonoBehaviour
 
     public void OnClickYes(GameObject go, PointerEventData eventData)
     {
-        if (!btnClickEnable)
+        if (!m_btnClickEnable)
         {
             return;
         }
-        btnClickEnable = false;
+        m_btnClickEnable = false;
         Application.Quit();
     }
 
     public void OnClickNo(GameObject go, PointerEventData eventData)
     {
-        if (!btnClickEnable)
+        if (!m_btnClickEnable)
         {
             return;
         }
-        btnClickEnable = false;
+        m_btnClickEnable = false;
         gameObject.GetComponent<UIEffect>().Disappear();
     }
 

@@ -1,14 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Records which screen (module) the player is on, as a screen-begin event in the log, and shows
+/// Reports each screen (module) the player enters as a screen-begin event in the log, and shows
 /// an interstitial on entering a screen when asked to.
 /// </summary>
 public class ModuleManager
 {
     private static ModuleManager m_instance;
-
-    private string m_currentModule = string.Empty;
 
     public static ModuleManager Instance
     {
@@ -28,8 +26,7 @@ public class ModuleManager
     /// </summary>
     public void EnterModule(string moduleName, bool showAd = false)
     {
-        m_currentModule = moduleName;
-        Debug.Log("ScreenBegin: " + m_currentModule);
+        Debug.Log("ScreenBegin: " + moduleName);
         if (showAd)
         {
             PluginManager.Instance.adsPlugin.ShowAd((int)AdType.Interstitial_Ad);

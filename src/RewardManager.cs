@@ -14,8 +14,8 @@ public class RewardManager : MonoBehaviour
     public bool m_isDecoration = false;
 
     /// <summary>
-    /// index and flag are the callers' own arguments (the item's reward index and whether it is
-    /// offered by itself); the gate answers the same for any of them.
+    /// The unlock popup opens on the root canvas. The callers' index and flag do not change the
+    /// answer: only the item's name and the unlocked content do.
     /// </summary>
     public bool Requeset(GameObject item, int index = 0, bool flag = false)
     {
