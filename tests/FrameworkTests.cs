@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
@@ -8,6 +9,13 @@ using Xunit;
 /// </summary>
 public abstract class LevelTest : EngineTest
 {
+    // A script that throws is logged by the engine and play goes on; here it fails the test.
+    public override void Dispose()
+    {
+        Assert.DoesNotContain(m_log, line => line.StartsWith("Exception"));
+        base.Dispose();
+    }
+
     protected static Camera MakeCamera()
     {
         GameObject go = new GameObject("Main Camera");
@@ -54,6 +62,12 @@ public abstract class LevelTest : EngineTest
         Assert.True(Vector3.Distance(expected, actual) < 1e-4f, "expected " + expected + " but was " + actual);
     }
 
+    protected static void TapUI(GameObject go)
+    {
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Frames(1);
+    }
+
     protected static GameObject Box(string name, Vector3 position, Vector2 size)
     {
         GameObject go = new GameObject(name);
@@ -63,8 +77,119 @@ public abstract class LevelTest : EngineTest
     }
 }
 
+/// <summary>
+/// A step that goes on to nextStep when Next is tapped, noting that it heard the tap.
+/// </summary>
+public class RelayStep : StepBase
+{
+    public int nextStep;
+    public List<string> heard = new List<string>();
+
+    void Start()
+    {
+        _nextButtonClick += () =>
+        {
+            heard.Add("next");
+            goStep(nextStep);
+        };
+    }
+
+    public void Finish()
+    {
+        StepEnd();
+    }
+
+    public void SlideIn(GameObject go)
+    {
+        _moveinEndAction = () => heard.Add("in");
+        Movein(go, 0.5f, -4f, new Vector3(0, 1, 0));
+    }
+
+    public void SlideOut(GameObject go, bool destroy)
+    {
+        _moveoutEndAction = () => heard.Add("out");
+        Moveout(go, 0.5f, destroy);
+    }
+}
+
+/// <summary>
+/// A level whose step list names Step1 and Step2 only.
+/// </summary>
+public class RelayLevel : ModuleBase
+{
+    protected override void Start()
+    {
+        base.Start();
+        InitSteps(new[] { "Step1", "Step2" });
+    }
+}
+
 public class FrameworkTests : LevelTest
 {
+    [Fact]
+    public void NextTakesTheStepBeingPlayedToTheSiblingItNamesListedOrNot()
+    {
+        GameUIManager ui = null;
+        Transform level = null;
+        Engine.Build(() =>
+        {
+            ui = new GameObject("UI").AddComponent<GameUIManager>();
+            GameObject next = new GameObject("Btn_Next");
+            next.transform.SetParent(ui.transform, false);
+            next.SetActive(false);
+            level = new GameObject("Level").AddComponent<RelayLevel>().transform;
+            foreach (int n in new[] { 1, 66, 2 })
+            {
+                GameObject step = new GameObject("Step" + n);
+                step.transform.SetParent(level, false);
+                step.SetActive(false);
+                step.AddComponent<RelayStep>().nextStep = n == 1 ? 66 : n == 66 ? 2 : 1;
+            }
+        });
+        Frames(2);
+        RelayStep step1 = level.Find("Step1").GetComponent<RelayStep>();
+        RelayStep step66 = level.Find("Step66").GetComponent<RelayStep>();
+        RelayStep step2 = level.Find("Step2").GetComponent<RelayStep>();
+        GameObject nextButton = ui.transform.Find("Btn_Next").gameObject;
+        Assert.Equal(new[] { true, false, false }, new[] { step1.gameObject.activeSelf, step66.gameObject.activeSelf, step2.gameObject.activeSelf });
+
+        step1.Finish();
+        Assert.True(nextButton.activeSelf);
+        TapUI(nextButton);
+        Assert.Equal(new[] { false, true, false }, new[] { step1.gameObject.activeSelf, step66.gameObject.activeSelf, step2.gameObject.activeSelf });
+        Seconds(1.1f);
+        Assert.False(nextButton.activeSelf);
+
+        step66.Finish();
+        Seconds(1.1f);
+        TapUI(nextButton);
+        Assert.Equal(new[] { false, false, true }, new[] { step1.gameObject.activeSelf, step66.gameObject.activeSelf, step2.gameObject.activeSelf });
+        Assert.Equal(new[] { "next" }, step1.heard);
+        Assert.Equal(new[] { "next" }, step66.heard);
+        Assert.Empty(step2.heard);
+    }
+
+    [Fact]
+    public void MoveinSlidesAnObjectToItsPlaceAndMoveoutTakesItAwayEachTellingTheStep()
+    {
+        RelayStep step = new GameObject("Step1").AddComponent<RelayStep>();
+        GameObject bowl = new GameObject("bowl");
+        bowl.transform.position = new Vector3(1, 0, 0);
+        GameObject lid = new GameObject("lid");
+
+        step.SlideIn(bowl);
+        AssertNear(new Vector3(-3, 1, 0), bowl.transform.position);
+        Seconds(0.6f);
+        AssertNear(new Vector3(1, 1, 0), bowl.transform.position);
+        step.SlideOut(bowl, false);
+        step.SlideOut(lid, true);
+        Seconds(0.6f);
+        AssertNear(new Vector3(11, 1, 0), bowl.transform.position);
+        Assert.False(bowl.activeSelf);
+        Assert.False(lid);
+        Assert.Equal(new[] { "in", "out", "out" }, step.heard);
+    }
+
     [Fact]
     public void ADraggedObjectHoversItsTargetEachFrameLeavesAndDropsOnItThenTweensHome()
     {
