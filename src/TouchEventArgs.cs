@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// What TouchManager reports of a touch: where it is, in screen pixels.
+/// What TouchManager reports of a touch: where it is, in the world.
 /// </summary>
 public class TouchEventArgs
 {

@@ -8,7 +8,12 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent
+    // What every event has in common; a copy made by Instantiate starts with no listeners.
+    public abstract class UnityEventBase
+    {
+    }
+
+    public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> m_listeners = new List<UnityAction>();
 
@@ -38,7 +43,7 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
 

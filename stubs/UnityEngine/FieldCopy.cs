@@ -61,6 +61,11 @@ namespace UnityEngine
                 return map.TryGetValue(o, out copy) ? copy : o;
             }
             Type type = value.GetType();
+            // Listeners added at run time are not serialized, so a clone's event has none.
+            if (value is UnityEngine.Events.UnityEventBase)
+            {
+                return Activator.CreateInstance(type, true);
+            }
             if (value is Array array)
             {
                 Array result = Array.CreateInstance(type.GetElementType(), array.Length);
