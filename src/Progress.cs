@@ -211,8 +211,7 @@ public class Progress : MonoBehaviour
         okMark.AddComponent<Image>();
         Image image = okMark.GetComponent<Image>();
         image.sprite = Sprite.Create(okTexture, new Rect(0, 0, okTexture.width, okTexture.height), Vector2.one * 0.5f, 100f, 0, SpriteMeshType.FullRect);
-        // Sized from the check texture, so m_checkTexture must be set whenever m_okTexture is.
-        image.GetComponent<RectTransform>().sizeDelta = new Vector2(m_checkTexture.width, m_checkTexture.height);
+        image.GetComponent<RectTransform>().sizeDelta = new Vector2(okTexture.width, okTexture.height);
         okMark.transform.SetParent(m_check.transform, false);
         okMark.transform.position = m_bar.transform.position + new Vector3(2, 0, 0);
 

@@ -13,8 +13,8 @@ public class RainbowLatteController : ModuleBase
 	public static float animateOutDuration = 1f;
 
     /// <summary>
-    /// Order matters: the index passed to goStep picks from this array, so "Step55" makes index 7
-    /// map to "Step6", not 6.
+    /// The first starts the level; goStep(n) finds "Step" + n by name, so "Step55" shifts none of
+    /// the others.
     /// </summary>
     private string[] stepNames = { "Step0", "Step1", "Step2", "Step3", "Step4", "Step5", "Step55", "Step6", "Step7", "Step8", "Step9", "Step10", "Step11", "Step12", "Step13" };
 

@@ -222,6 +222,7 @@ namespace module.Lv5
                                 // The reward leaves m_RewardList and goes back to the pool only
                                 // when the move finishes, 0.5 s later. Until then it stays in the
                                 // list.
+                                reward.transform.DOKill();
                                 reward.transform.DOMove(Box.transform.position, 0.4f).SetDelay(0.1f).OnComplete(() => {
                                 Debug.Log("销毁了～");
                                 m_RewardList.Remove(reward);
@@ -319,6 +320,7 @@ namespace module.Lv5
                             {
                                 // Every reward still out is flown to the box, with a longer delay
                                 // than a click gives.
+                                reward.transform.DOKill();
                                 reward.transform.DOMove(Box.transform.position, 0.4f).SetDelay(0.5f).OnComplete(()=> {
                                     Debug.Log("销毁了～");
                                     m_RewardList.Remove(reward);

@@ -45,7 +45,7 @@ namespace module.Lv5
             {
                 // If the reward manager accepts the request, the choice is deferred and nothing
                 // else happens in this click.
-                bool requested = rManager.Requeset(m_ChooseBlender.transform.Find("Frame").Find(itemsortingLayerName+blenderType).gameObject, 0,true);
+                bool requested = rManager.Requeset(m_ChooseBlender.transform.Find("Frame").Find("Item"+blenderType).gameObject, 0,true);
                 Debug.Log("======request==="+ requested);
                 if (requested)
                 {

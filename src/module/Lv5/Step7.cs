@@ -144,7 +144,7 @@ namespace module.Lv5
 
 							//修改配料背景坐标
 							Transform waterfood = transform.parent.Find ("Step7").Find("Shape");
-							waterfood.GetComponent<Container>().m_foodTextureArr.Add("Lv5/Lv5_Step6/water1_1.png");
+							waterfood.GetComponent<Container>().m_foodTextureArr.Add("Lv5/Lv5_Step6/water" + selectShape + "_" + m_pourCount + ".png");
 							waterfood.GetComponent<Container>().m_foodTexturePos.Add(Vector2.zero);
 						});
 							
