@@ -186,6 +186,7 @@ namespace module.Lv5
 						m_isPourWater = false;
 						Debug.Log("BackPos!!!!");
 						Bottle.GetComponent<MySpriteDrag>().releaseAutoBack = true;
+						Bottle.GetComponent<MySpriteDrag>().enabled = true;
 						Bottle.GetComponent<MySpriteDrag>().BackPosition();
 						
 					}
