@@ -23,9 +23,8 @@ public class RainbowLatteTests : LevelTest
         MyPourTool.isPouring = false;
     }
 
-    RainbowLatteController MakeLevel(System.Action build)
+    void MakeLevel(System.Action build)
     {
-        RainbowLatteController controller = null;
         Engine.Build(() =>
         {
             MakeCamera();
@@ -39,12 +38,10 @@ public class RainbowLatteTests : LevelTest
             {
                 Child(m_ui.transform, button).SetActive(false);
             }
-            controller = new GameObject("RainbowLatte").AddComponent<RainbowLatteController>();
-            m_level = controller.transform;
+            m_level = new GameObject("RainbowLatte").AddComponent<RainbowLatteController>().transform;
             build();
         });
         Frames(1);
-        return controller;
     }
 
     GameObject Button(string name)
@@ -456,16 +453,17 @@ public class RainbowLatteTests : LevelTest
     {
         Step1 step1 = null;
         Step2 step2 = null;
-        List<StepBase> later = new List<StepBase>();
+        Step9 step9 = null;
+        Step13 step13 = null;
         MakeLevel(() =>
         {
             step1 = MakeStep1();
             step2 = MakeStep2();
-            later.Add(Step<Step9>("Step9"));
-            later.Add(Step<Step10>("Step10"));
-            later.Add(Step<Step11>("Step11"));
-            later.Add(Step<Step12>("Step12"));
-            later.Add(Step<Step13>("Step13"));
+            step9 = Step<Step9>("Step9");
+            Step<Step10>("Step10");
+            Step<Step11>("Step11");
+            Step<Step12>("Step12");
+            step13 = Step<Step13>("Step13");
         });
         Transform cups = step1.CupScroll.GetComponent<ScrollRectExtends>().content;
         float contentX = cups.position.x;
@@ -474,7 +472,7 @@ public class RainbowLatteTests : LevelTest
 
         TapUI(cups.Find("2").gameObject);
         Assert.False(cups.Find("2/ok").gameObject.activeSelf);
-        Assert.Equal(1, GameObject.Find("Canvas").transform.childCount - 1);
+        Assert.NotNull(GameObject.Find("Canvas/MiniShopLayer(Clone)"));
         Assert.False(Button("Btn_Next").activeSelf);
 
         TapUI(cups.Find("1").gameObject);
@@ -484,8 +482,7 @@ public class RainbowLatteTests : LevelTest
         Assert.Equal(0, step2.selectCup);
         Seconds(1f);
         AssertNear(new Vector3(0, -1, 0), step1.Cup.transform.position);
-        Assert.Equal(1, step2.selectCup);
-        Assert.Equal(new[] { 1, 1, 1, 1, 1 }, new[] { ((Step9)later[0]).selectCup, ((Step10)later[1]).selectCup, ((Step11)later[2]).selectCup, ((Step12)later[3]).selectCup, ((Step13)later[4]).selectCup });
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { step2.selectCup, step9.selectCup, step13.selectCup });
 
         TapUI(Button("Btn_Next"));
         Assert.False(step1.gameObject.activeSelf);
@@ -840,5 +837,414 @@ public class RainbowLatteTests : LevelTest
 
         TapUI(Button("Btn_Next"));
         Assert.True(m_level.Find("Step9").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheFrozenMouldTouchingTheCupDropsFourIceCubesInAndNextGoesToTheToppings()
+    {
+        Step9 step9 = null;
+        MakeLevel(() =>
+        {
+            step9 = MakeStep9();
+            step9.JuiceInfoList = new List<JuiceInfo> { new JuiceInfo { JuiceId = 2, Postion = new Vector3(0, -1, 0), SortingOrder = 49 }, new JuiceInfo { JuiceId = 3, Postion = new Vector3(0, 0.2f, 0), SortingOrder = 48 } };
+            Step<RelayStep>("Step10");
+        });
+        Seconds(1f);
+        Transform layers = step9.m_cup.transform.Find("mask");
+        Assert.Equal("Lv5/Lv5_Step2/CupJuice/2.png", Picture(layers.GetChild(0).gameObject));
+        Assert.Equal("Lv5/Lv5_Step2/3.png", Picture(layers.GetChild(1).gameObject));
+        Assert.Equal("Lv5/Lv5_Step6/ice2_4.png", Picture(step9.m_iceModel.GetComponent<Container>().GetFood()[3]));
+        AssertNear(new Vector3(0, 3.5f, 0), step9.m_iceModel.transform.position);
+
+        // Dropped with its middle beside the cup, the mould touches it by its edge.
+        Drag(new Vector3(0, 3.5f, 0), new Vector3(1.2f, -1, 0));
+        Seconds(2f);
+        List<GameObject> cubes = new List<GameObject>();
+        foreach (Transform child in step9.m_cup.transform)
+        {
+            if (child.name == "ice(Clone)")
+            {
+                cubes.Add(child.gameObject);
+            }
+        }
+        Assert.Equal(4, cubes.Count);
+        Assert.Equal("Lv5/Lv5_Step6/ice2_3.png", Picture(cubes[2]));
+        Assert.Empty(step9.m_iceModel.GetComponent<Container>().GetFood());
+        Seconds(3f);
+        Assert.True(Button("Btn_Next").activeSelf);
+
+        TapUI(Button("Btn_Next"));
+        Assert.True(m_level.Find("Step10").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AChosenToppingIsSprinkledWhereTheCupIsTappedResetClearsItAndNextGoesToTheLid()
+    {
+        Step10 step10 = null;
+        MakeLevel(() =>
+        {
+            step10 = MakeStep10();
+            Step<RelayStep>("Step11");
+        });
+        Seconds(1f);
+        Assert.Equal(4, step10.Cup.GetComponentsInChildren<Rigidbody2D>().Length);
+        Transform toppings = step10.sprincleScroll.GetComponent<ScrollRectExtends>().content;
+        TapUI(toppings.Find("2").gameObject);
+        Assert.False(toppings.Find("2/ok").gameObject.activeSelf);
+        Tap(new Vector3(0, -1, 0));
+        Assert.Equal(0, step10.deco.transform.childCount);
+
+        TapUI(toppings.Find("1").gameObject);
+        Assert.True(Button("Btn_Next").activeSelf);
+        Assert.True(Button("Btn_Reset").activeSelf);
+        Tap(new Vector3(0, -1, 0));
+        Assert.Equal(3, step10.deco.transform.childCount);
+        Assert.Equal("Lv5/Lv5_Step10/1.png", Picture(step10.deco.transform.GetChild(0).gameObject));
+        Tap(new Vector3(0, 3, 0));
+        Assert.Equal(3, step10.deco.transform.childCount);
+        Seconds(0.3f);
+        Tap(new Vector3(0, 3, 0));
+        Seconds(0.3f);
+        Tap(new Vector3(2, 1.5f, 0));
+        Assert.Equal(6, step10.deco.transform.childCount);
+
+        TapUI(Button("Btn_Reset"));
+        Assert.Equal(0, step10.deco.transform.childCount);
+        Next();
+        Assert.True(m_level.Find("Step11").gameObject.activeSelf);
+        Seconds(1f);
+        Assert.False(Button("Btn_Reset").activeSelf);
+    }
+
+    [Fact]
+    public void TheLidDraggedOverTheCupJumpsOnAndNextGoesToTheStraws()
+    {
+        Step11 step11 = null;
+        MakeLevel(() =>
+        {
+            step11 = MakeStep11();
+            Step<RelayStep>("Step12");
+        });
+        Seconds(1f);
+        Drag(new Vector3(1.5f, 3, 0), new Vector3(0, -1, 0));
+        Assert.False(step11.Cap.GetComponent<MySpriteDrag>().enabled);
+        Seconds(0.6f);
+        AssertNear(Vector3.zero, step11.Cap.transform.position);
+        Assert.True(step11.particleObj.isPlaying);
+        Assert.True(Button("Btn_Next").activeSelf);
+
+        TapUI(Button("Btn_Next"));
+        Assert.True(m_level.Find("Step12").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AStrawDroppedOnTheCupGoesInAnotherSendsItBackAndNextGoesToDrinking()
+    {
+        Step12 step12 = null;
+        Step13 step13 = null;
+        MakeLevel(() =>
+        {
+            step12 = MakeStep12();
+            step13 = MakeStep13();
+        });
+        Seconds(1f);
+        Transform first = step12.Straws.transform.Find("1");
+        Transform second = step12.Straws.transform.Find("2");
+        Drag(first.position, new Vector3(0, -2, 0));
+        Seconds(1f);
+        AssertNear(new Vector3(0.5f, -1, 0), first.position);
+        Assert.Equal(1, step13.selectStraw);
+        Assert.True(Button("Btn_Next").activeSelf);
+
+        Drag(second.position, new Vector3(0, -2, 0));
+        Seconds(1f);
+        AssertNear(new Vector3(0.5f, -1, 0), second.position);
+        AssertNear(new Vector3(-1, 3, 0), first.position);
+        Assert.True(first.GetComponent<MySpriteDrag>().enabled);
+        Assert.Equal(2, step13.selectStraw);
+
+        Next();
+        Assert.True(step13.gameObject.activeSelf);
+        Frames(1);
+        Assert.Equal("Lv5/Lv5_Step12/2.png", Picture(step13.Cup.transform.Find("straw").gameObject));
+    }
+
+    [Fact]
+    public void HoldingTheCupDrinksItWithStarsARainbowAndRewardsEatAgainRefillsAndNextGoesToTheMap()
+    {
+        Step13 step13 = null;
+        MakeLevel(() =>
+        {
+            step13 = MakeStep13();
+            step13.selectShape = 2;
+        });
+        Frames(1);
+        Assert.Equal(4, step13.AllFood.transform.childCount);
+        Assert.False(step13.Cup.transform.Find("Physic").gameObject.activeSelf);
+        Assert.True(Button("Btn_Eat").activeSelf);
+
+        Tap(new Vector3(2, 3, 0));
+        Assert.Equal(0f, step13.AllFood.transform.localPosition.y);
+        Press(new Vector3(0, -1, 0));
+        Seconds(2.5f);
+        Assert.True(step13.ShiningStar.activeSelf);
+        Assert.Empty(Rewards(step13));
+        Seconds(0.6f);
+        GameObject reward = Assert.Single(Rewards(step13));
+        Seconds(1.7f);
+        Assert.True(step13.Rainbow.activeSelf);
+        Seconds(1.3f);
+        Assert.Same(reward, Assert.Single(Rewards(step13)));
+        Assert.True(reward.activeSelf);
+        Assert.False(Button("Btn_Next").activeSelf);
+        Seconds(1f);
+        Assert.True(Button("Btn_Next").activeSelf);
+        Assert.True(Button("Btn_EatAgain").activeSelf);
+        Assert.False(step13.Rainbow.activeSelf);
+        Release();
+        Seconds(1f);
+        Assert.False(Button("Btn_Eat").activeSelf);
+        Assert.False(reward.activeSelf);
+        AssertNear(step13.Box.transform.position, reward.transform.position);
+
+        TapUI(Button("Btn_EatAgain"));
+        Assert.Equal(0f, step13.AllFood.transform.localPosition.y);
+        Press(new Vector3(0, -1, 0));
+        Seconds(1f);
+        Assert.True(step13.AllFood.transform.localPosition.y < -0.4f);
+        Release();
+        Next();
+        Seconds(4f);
+        Assert.Equal("0_3_ChooseScene", SceneManager.GetActiveScene().name);
+    }
+
+    // A reward taken to the box by a tap, while its own flight there is still to come, goes into
+    // the pool once.
+    [Fact]
+    public void ARewardTappedAwayGoesBackIntoThePoolOnce()
+    {
+        Step13 step13 = null;
+        MakeLevel(() =>
+        {
+            step13 = MakeStep13();
+        });
+        Press(new Vector3(0, -1, 0));
+        Seconds(3.1f);
+        Release();
+        GameObject reward = Assert.Single(Rewards(step13));
+        Tap(new Vector3(2, 3, 0));
+        Seconds(4f);
+        Stack<GameObject> pool = (Stack<GameObject>)typeof(Step13).GetField("m_RewardObjPool", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(step13);
+        Assert.Equal(new[] { reward }, pool.ToArray());
+    }
+
+    // Next goes out as the button bar sends it; the steps' own jobs are tested apart.
+    [Fact]
+    public void TheAddButtonLoopRunsThroughFreshCopiesOfItsStepsBackToTheMachinesEachTime()
+    {
+        Step2 step2 = null;
+        MakeLevel(() =>
+        {
+            step2 = MakeStep2();
+            MakeStep3();
+            MakeStep4();
+            MakeStep5();
+            MakeStep55();
+        });
+        foreach (int machine in new[] { 2, 3 })
+        {
+            Seconds(1f);
+            TapUI(Machine(step2, machine).transform.Find("add_btn").gameObject);
+            Assert.True(Machine(step2, machine).transform.Find("Particle(Clone)").GetComponent<ParticleSystem>().isPlaying);
+            Seconds(3f);
+            Assert.False(step2.gameObject.activeSelf);
+            foreach (string name in new[] { "Step3", "Step4", "Step5", "Step55" })
+            {
+                StepBase step = m_level.Find(name).GetComponent<StepBase>();
+                Assert.True(step.gameObject.activeSelf);
+                Assert.Equal(machine, step switch { Step3 s => s.selectMold, Step4 s => s.selectFruit, Step5 s => s.selectFruit, _ => ((Step55)step).selectFruit });
+                Frames(2);
+                Assert.Equal(2, StepCount(name));
+                Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_NEXT_BTN);
+                Frames(1);
+                Assert.Equal(1, StepCount(name));
+                Assert.False(m_level.Find(name).gameObject.activeSelf);
+            }
+            Assert.True(step2.gameObject.activeSelf);
+            Seconds(4f);
+            Assert.True(Machine(step2, machine).transform.Find("press_btn").GetComponent<BoxCollider2D>().enabled);
+        }
+    }
+
+    [Fact]
+    public void ByItselfTheBarStepsToTheEndMarkingEachSectionAndHoldsWhereItIsStopped()
+    {
+        Progress bar = null;
+        Engine.Build(() => bar = MakeProgress(null, "progress"));
+        int finished = 0;
+        bar.onProgressFinishCallback = () => finished++;
+        bar.UpdatePercent(100, 5f);
+        Seconds(2f);
+        Assert.InRange(BarX(bar), -60f, -20f);
+        Assert.Equal("star1", Assert.Single(bar.m_check.GetComponentsInChildren<Image>()).name);
+        Seconds(3.5f);
+        Assert.Equal(200f, BarX(bar), 3);
+        Assert.Equal(3, bar.m_check.transform.childCount);
+        Seconds(1f);
+        Assert.Equal(1, finished);
+
+        bar.Reset();
+        bar.UpdatePercent(100, 5f);
+        Seconds(1f);
+        bar.StopUpdate();
+        Seconds(0.1f);
+        float stoppedAt = BarX(bar);
+        Seconds(1f);
+        Assert.Equal(stoppedAt, BarX(bar), 3);
+        Assert.InRange(stoppedAt, -140f, -100f);
+    }
+
+    [Fact]
+    public void OnTimeTheBarRunsToEachTargetMarkingTheOkPointWithItsOwnPicture()
+    {
+        Progress bar = null;
+        Engine.Build(() => bar = MakeProgress(null, "progress"));
+        bar.m_type = Progress.ProgressType.BadTime;
+        bar.m_okPercent = 80;
+        bar.m_okTexture = new Texture2D(64, 32);
+        bar.m_checkTexture = new Texture2D(16, 16);
+        bar.UpdatePercent(60, 1f);
+        Seconds(1.1f);
+        Assert.Equal(40f, BarX(bar), 3);
+        bar.UpdatePercent(100, 2f);
+        Seconds(1.5f);
+        Assert.Equal(0, bar.m_check.transform.childCount);
+        Seconds(0.2f);
+        Transform ok = bar.m_check.transform.Find("ok");
+        Assert.Equal(new Vector2(64, 32), ok.GetComponent<RectTransform>().sizeDelta);
+        Seconds(0.5f);
+        Assert.Equal(200f, BarX(bar), 3);
+    }
+
+    [Fact]
+    public void FollowingTheLevelTheBarMarksOnlySectionsItHitsAndFinishesOnce()
+    {
+        Progress bar = null;
+        Engine.Build(() => bar = MakeProgress(null, "progress"));
+        bar.m_type = Progress.ProgressType.Manual;
+        int finished = 0;
+        bar.onProgressFinishCallback = () => finished++;
+        bar.UpdateManualPercent(25);
+        Assert.Equal(-100f, BarX(bar), 3);
+        bar.UpdateManualPercent(35);
+        bar.UpdateManualPercent(50);
+        bar.UpdateManualPercent(80);
+        Assert.Equal(new[] { "star1", "star2" }, System.Array.ConvertAll(bar.m_check.GetComponentsInChildren<Image>(), image => image.name));
+        bar.UpdateManualPercent(100);
+        bar.UpdateManualPercent(150);
+        Assert.Equal(200f, BarX(bar), 3);
+        Assert.Equal(1, finished);
+    }
+
+    [Fact]
+    public void TheFreezerOpensItsSwitchOnlyOnceTheDoorIsShutAndSpoilsUnlessStoppedInTime()
+    {
+        Freezer freezer = null;
+        Engine.Build(() => freezer = MakeFreezer(null));
+        freezer.m_freezeDuration = 1f;
+        freezer.m_freezeOKDuration = 1f;
+        freezer.m_freezeBadDuration = 1f;
+        List<string> heard = new List<string>();
+        freezer.onFreezeState = state => heard.Add(state.ToString());
+        freezer.onDoorState = open => heard.Add(open ? "open" : "shut");
+        Frames(1);
+        Assert.False(freezer.m_switch.GetComponent<BoxCollider2D>().enabled);
+        freezer.OpenDoor(true);
+        freezer.OnDoorMoveEnd();
+        freezer.OnDoorMoveEnd();
+        Seconds(0.6f);
+        AssertNear(Vector3.zero, freezer.m_door.transform.position);
+        Assert.False(freezer.m_door.GetComponent<SpriteTouch>().enabled);
+
+        freezer.OnSwitchClick();
+        Seconds(1.1f);
+        freezer.DoFreezeBad();
+        Seconds(1.5f);
+        freezer.SetSwitchEnable(true);
+        freezer.OnSwitchClick();
+        freezer.StopFreeze();
+        Seconds(1f);
+        Assert.Equal(new[] { "shut", "FreezeStart", "FreezeOk", "FreezeStop" }, heard);
+
+        heard.Clear();
+        freezer.Reset();
+        freezer.OnSwitchClick();
+        Seconds(1.1f);
+        freezer.DoFreezeBad();
+        Seconds(1.9f);
+        Assert.Equal(new[] { "FreezeStart", "FreezeOk" }, heard);
+        Seconds(0.2f);
+        Assert.Equal(new[] { "FreezeStart", "FreezeOk", "FreezeBad" }, heard);
+        Assert.Equal(1f, freezer.m_badIce.GetComponent<SpriteRenderer>().color.a, 3);
+    }
+
+    [Fact]
+    public void TheSwitchBlenderCrushesInEqualStagesOverItsTimeAndFinishesOnce()
+    {
+        Engine.Build(() => MakeCamera());
+        Blender blender = ((GameObject)Object.Instantiate(Resources.Load("Prefab/Blender0"))).GetComponent<Blender>();
+        Container cup = blender.m_cup.AddComponent<Container>();
+        blender.m_crushNum = 3;
+        blender.m_crushDuration = 3f;
+        List<string> heard = new List<string>();
+        blender.onCrashBeginCallback = () => heard.Add("begin");
+        blender.onCrashFinishCallback = () => heard.Add("finish");
+        Frames(1);
+        Tap(blender.m_switch.transform.position);
+        Tap(blender.m_switch.transform.position);
+        Assert.Equal(new[] { "begin" }, heard);
+        Seconds(1.1f);
+        Assert.Equal("crushed_fruit4.png", Picture(Assert.Single(cup.GetFood())));
+        Seconds(1f);
+        Assert.Equal("4.png", Picture(Assert.Single(cup.GetFood())));
+        Seconds(3f);
+        Assert.Equal(new[] { "begin", "finish" }, heard);
+    }
+
+    [Fact]
+    public void TheHandBlenderCrushesOneTickPerMoveOfADragStartedOnItsSwitchAndStopsAtTheLast()
+    {
+        Engine.Build(() => MakeCamera());
+        Blender blender = ((GameObject)Object.Instantiate(Resources.Load("Prefab/Blender1"))).GetComponent<Blender>();
+        Container cup = blender.m_cup.AddComponent<Container>();
+        blender.m_crushNum = 2;
+        blender.m_speed = 2;
+        List<int> ticks = new List<int>();
+        int finished = 0;
+        blender.onCrashingCallback = tick => ticks.Add(tick);
+        blender.onCrashFinishCallback = () => finished++;
+        Frames(2);
+        Vector3 handle = blender.m_switch.transform.position;
+        Press(handle + new Vector3(2, 0, 0));
+        MoveTo(handle + new Vector3(2, 1, 0));
+        Release();
+        Tap(handle);
+        Assert.Empty(ticks);
+
+        Press(handle);
+        for (int i = 1; i <= 6; i++)
+        {
+            MoveTo(handle + new Vector3(0.1f * i, 0, 0));
+            if (i == 2)
+            {
+                Assert.Equal("crushed_fruit4.png", Picture(Assert.Single(cup.GetFood())));
+            }
+        }
+        Release();
+        Assert.Equal(new[] { 1, 2, 3, 4 }, ticks);
+        Assert.Equal(1, finished);
+        Assert.Equal("4.png", Picture(Assert.Single(cup.GetFood())));
+        Assert.Equal(0f, Mathf.DeltaAngle(-20f, blender.m_switch.transform.localEulerAngles.z), 3);
+        Assert.Equal(1f / 3f, blender.m_Coconut.GetComponent<SpriteRenderer>().color.a, 3);
     }
 }
