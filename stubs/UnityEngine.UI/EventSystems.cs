@@ -78,6 +78,28 @@ namespace UnityEngine.EventSystems
             s_systems.Remove(this);
             base.OnDisable();
         }
+
+        // Whether the pointer is over a UI object: an active and enabled Graphic under a Canvas
+        // whose rectangle holds Input.mousePosition. As with ScrollRect, the canvas is taken as
+        // Screen Space Overlay, so the pointer's screen position is its position in the world.
+        public bool IsPointerOverGameObject()
+        {
+            Vector3 pointer = Input.mousePosition;
+            foreach (Object o in Engine.AllLiveObjects(typeof(UI.Graphic)))
+            {
+                UI.Graphic graphic = (UI.Graphic)o;
+                RectTransform rt = graphic.transform as RectTransform;
+                if (graphic.isActiveAndEnabled && rt != null && graphic.GetComponentInParent<Canvas>() != null)
+                {
+                    Vector3 local = rt.InverseTransformPoint(new Vector3(pointer.x, pointer.y, rt.position.z));
+                    if (rt.rect.Contains(new Vector2(local.x, local.y)))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
     }
 
     public class BaseEventData
