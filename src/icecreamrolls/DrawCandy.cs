@@ -46,9 +46,7 @@ namespace icecreamrolls
             }
 
             Transform pa = container;
-            // The limit counts this object's own children, not dropItems, so candies parented
-            // under container may never trigger removal.
-            if (this.transform.childCount >= maxCount)
+            if (dropItems.Count >= maxCount)
             {
                 removeFrontItem();
             }

@@ -41,8 +41,7 @@ namespace icecreamrolls
                 return;
             }
             Transform pa = container;
-            // Counts this object's own children, while stickers are parented under container.
-            if (this.transform.childCount >= maxCount)
+            if (dropItems.Count >= maxCount)
             {
                 removeFrontItem();
             }

@@ -310,8 +310,7 @@ namespace icecreamrolls
 			m_scoop = ud.transform.gameObject;
 
 			m_ice=ud.transform.Find("ice").gameObject;
-			// A handler is added on every drag start and never removed, so repeated drags stack
-			// extra calls to onHoverCollision.
+			ud.transform.GetComponent<DragTool>().m_onHoverCollisions-=onHoverCollision;
 			ud.transform.GetComponent<DragTool>().m_onHoverCollisions+=onHoverCollision;
 
 			AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_drag_corn);

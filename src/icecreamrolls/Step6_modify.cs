@@ -572,8 +572,7 @@ namespace icecreamrolls
 				return;
 			}
 			Debug.Log ("======OnClickCallback");
-			// This asks the sprinkle bar's RewardManager, not a cup bar's.
-			RewardManager rm = sprincleScroll.GetComponent<RewardManager>();
+			RewardManager rm = stickScroll.GetComponent<RewardManager>();
 			if (rm != null) {
 				bool isSuccess = rm.Requeset(go,0,true);
 				Debug.Log ("======request==="+isSuccess);
