@@ -61,11 +61,12 @@ public class MySpriteDrag : MonoBehaviour
         }
     }
 
-    // A drag stopped by disabling the component ends without events.
+    // A drag stopped by disabling the component ends without events. A target may stop it from
+    // OnHover, while the hovered list is being walked, so the list is replaced, not cleared.
     void OnDisable()
     {
         m_isDragging = false;
-        m_hovered.Clear();
+        m_hovered = new List<GameObject>();
     }
 
     /// <summary>
