@@ -8,6 +8,8 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
     public class UnityEvent
     {
         readonly List<UnityAction> m_listeners = new List<UnityAction>();
@@ -62,6 +64,24 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> listener in m_listeners.ToArray())
             {
                 listener(arg0);
+            }
+        }
+    }
+
+    public class UnityEvent<T0, T1>
+    {
+        readonly List<UnityAction<T0, T1>> m_listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            m_listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> listener in m_listeners.ToArray())
+            {
+                listener(arg0, arg1);
             }
         }
     }
