@@ -166,6 +166,7 @@ namespace module.Lv1 {
             base.OnEnable();
 
             Messenger.AddListener("EVENT_CLICK_EATAGAIN_BTN", onEatAgainButtonClick);
+            Messenger.AddListener("EVENT_CLICK_EAT_BTN", onEatButtonClick);
         }
 
         protected override void OnDisable()
@@ -173,6 +174,7 @@ namespace module.Lv1 {
             base.OnDisable();
 
             Messenger.RemoveListener("EVENT_CLICK_EATAGAIN_BTN", onEatAgainButtonClick);
+            Messenger.RemoveListener("EVENT_CLICK_EAT_BTN", onEatButtonClick);
         }
 
         private void onEatButtonClick()
@@ -263,6 +265,7 @@ namespace module.Lv1 {
                         if (IsClicked(reward))
                         {
                             isClickLand = true;
+                                reward.transform.DOKill();
                                 // The list is only changed in this delayed callback, so the
                                 // foreach above does not modify the list it is walking.
                                 reward.transform.DOMove(Box.transform.position, 0.4f).SetDelay(0.1f).OnComplete(() =>
@@ -324,6 +327,7 @@ namespace module.Lv1 {
                     // callbacks, after the loop has finished.
                     foreach (GameObject reward in m_RewardList)
                     {
+                        reward.transform.DOKill();
                         reward.transform.DOMove(Box.transform.position, 0.4f).SetDelay(0.5f).OnComplete(() =>
                         {
                             Debug.Log("销毁了～");

@@ -197,6 +197,7 @@ namespace module.Lv1
                             Sequence sequence = DOTween.Sequence();
                             sequence.Append(sr.DOFade(0f, 0.5f));
                             sequence.Append(sr.DOFade(1f, 0.2f));
+                            sequence.Append(m_Bowl_Cheese.GetComponent<SpriteRenderer>().DOFade((m_PourCount - 1) / 2f, 0.2f));
                             sequence.AppendCallback(() =>
                             {
                                 // m_PourCount has already dropped here. With 2 left the source
@@ -232,7 +233,7 @@ namespace module.Lv1
 
 
         /// <summary>
-        /// This matches PourCheese1 but targets bowl 2, and it also fades the source bowl's cheese.
+        /// This matches PourCheese1 but targets bowl 2.
         /// </summary>
         private void PourCheese2(GameObject _go)
         {

@@ -78,6 +78,8 @@ namespace module.Lv1
 
 		void OnBreadHover(GameObject go)
 		{
+			// Once slice 2 is done the step has ended, and later hovers do nothing.
+			if (m_isFinishBread2) return;
 			AudioManager.Instance.PlayMusic(SoundConfig.Sound_pouring_sauce, 1f, true, false);
 
 			if (!m_isFinishBread1 && m_Alpha1<1) 
@@ -137,7 +139,7 @@ namespace module.Lv1
 				else
 				{
 					m_isFinishBread2 = true;
-					m_Alpha1 = 0;
+					m_Alpha2 = 0;
 
 					// Set before moving the knife out so the butter box leaves once the knife's
 					// move-out ends.
@@ -157,8 +159,8 @@ namespace module.Lv1
 				}
 			}
 
-			// Both flags stay true, so every later hover event stops the pouring sound and calls
-			// StepEnd again.
+			// Reached once, on the hover that finishes slice 2: the pouring sound stops and the
+			// step ends.
 			if (m_isFinishBread1 && m_isFinishBread2) 
 			{
 				AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_pouring_sauce);

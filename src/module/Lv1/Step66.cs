@@ -173,14 +173,6 @@ namespace module.Lv1
 						// reference height, so it stretches with the screen; for 1536 over 768 at
 						// scale 0.01 the y scale is 1.4 × 2 = 2.8.
 						seq2.Join(cheese.transform.DOScale(new Vector3(1.2f,1.4f *  referenceCanvas.GetComponent<RectTransform> ().rect.height  / referenceCanvas.referenceResolution.y / (referenceCanvas.transform.localScale.y * 100), 1), 1f));
-						seq2.AppendCallback (delegate {
-							// The same texture is added both to this part and to the Step2 pot so
-							// later steps show it.
-							m_BreadPart1.GetComponent<Container>().AddFood("2corn_flakes_cut/water2.png"); 
-							Transform pot = transform.parent.Find("Step2").Find("Pot");
-							pot.GetComponent<Container>().m_foodTextureArr.Add("2corn_flakes_cut/water2.png");
-							pot.GetComponent<Container>().m_foodTexturePos.Add(new Vector2(0, 0));
-						});
 
 				});
 				};
@@ -296,12 +288,6 @@ namespace module.Lv1
 						var seq2 = DOTween.Sequence();
 						seq2.Append(cheese.transform.DOMoveY(endPos.y, 1f));
 						seq2.Join(cheese.transform.DOScale(new Vector3(1.2f,1.4f *  referenceCanvas.GetComponent<RectTransform> ().rect.height  / referenceCanvas.referenceResolution.y / (referenceCanvas.transform.localScale.y * 100), 1), 1f));
-						seq2.AppendCallback (delegate {
-							m_BreadPart2.GetComponent<Container>().AddFood("2corn_flakes_cut/water2.png"); 
-							Transform pot = transform.parent.Find("Step2").Find("Pot");
-							pot.GetComponent<Container>().m_foodTextureArr.Add("2corn_flakes_cut/water2.png");
-							pot.GetComponent<Container>().m_foodTexturePos.Add(new Vector2(0, 0));
-						});
 
 					});
 
@@ -399,12 +385,6 @@ namespace module.Lv1
 						var seq2 = DOTween.Sequence();
 						seq2.Append(cheese.transform.DOMoveY(endPos.y, 1f));
 						seq2.Join(cheese.transform.DOScale(new Vector3(1.2f,1.4f *  referenceCanvas.GetComponent<RectTransform> ().rect.height  / referenceCanvas.referenceResolution.y / (referenceCanvas.transform.localScale.y * 100), 1), 1f));
-						seq2.AppendCallback (delegate {
-							m_BreadPart3.GetComponent<Container>().AddFood("2corn_flakes_cut/water2.png"); 
-							Transform pot = transform.parent.Find("Step2").Find("Pot");
-							pot.GetComponent<Container>().m_foodTextureArr.Add("2corn_flakes_cut/water2.png");
-							pot.GetComponent<Container>().m_foodTexturePos.Add(new Vector2(0, 0));
-						});
 					});
 
 				};
