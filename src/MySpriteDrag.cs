@@ -69,10 +69,12 @@ public class MySpriteDrag : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends any drag and tweens the object back to where it was picked up.
+    /// Ends any drag and tweens the object back to where it was picked up, draggable again (a
+    /// tool switched off for a pour comes back ready for the next one).
     /// </summary>
     public void BackPosition()
     {
+        enabled = true;
         if (m_isDragging)
         {
             m_isDragging = false;
