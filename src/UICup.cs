@@ -51,9 +51,8 @@ public class UICup : MonoBehaviour
 
 	/// <summary>
 	/// Each file is m_cupPath + (m_cupIndex + 1) + suffix + ".png", so index 0 with suffix "_b"
-	/// loads "&lt;path&gt;1_b.png". Body and lids load only while the body has no sprite, but the
-	/// front reloads on every call. m_body must be assigned whenever a lid is, because its sprite
-	/// is read for the lid checks.
+	/// loads "&lt;path&gt;1_b.png". Body and lids each load only while they have no sprite, but the
+	/// front reloads on every call.
 	/// </summary>
 	void UpdateCup()
 	{
@@ -75,12 +74,12 @@ public class UICup : MonoBehaviour
             Debug.Log("=================m_bodyFront =====" + m_cupPath + (m_cupIndex + 1) + m_cupFrontSuf + ".png"); 
 
         }
-		if (m_lidBack && m_body.GetComponent<SpriteRenderer>().sprite == null)
+		if (m_lidBack && m_lidBack.GetComponent<SpriteRenderer>().sprite == null)
 		{
 			StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_cupPath + (m_cupIndex + 1) + m_lidBackSuf + ".png", m_lidBack));
 		}
 
-		if (m_lidFront && m_body.GetComponent<SpriteRenderer>().sprite == null)
+		if (m_lidFront && m_lidFront.GetComponent<SpriteRenderer>().sprite == null)
 		{
 			StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_cupPath + (m_cupIndex + 1) + m_lidFrontSuf + ".png", m_lidFront));
 		}
