@@ -53,6 +53,36 @@ public class UnlockManager
     }
 
     /// <summary>
+    /// Records a pack that was paid for and tells the levels, with the pack's number in the shop
+    /// (0 everything, 1 food, 2 decorations). Everything also removes the ads, as the no-ads pack
+    /// does, which has no event.
+    /// </summary>
+    public void UnlockAll()
+    {
+        isAllUnlocked = true;
+        PluginManager.Instance.IsAdRemovedByIAP = true;
+        Messenger.DispatchEvent<int>("event_unlock_all", 0);
+    }
+
+    public void UnlockFood()
+    {
+        isFoodUnlocked = true;
+        Messenger.DispatchEvent<int>("event_unlock_food", 1);
+    }
+
+    public void UnlockDecoration()
+    {
+        isDecorationUnlocked = true;
+        Messenger.DispatchEvent<int>("event_unlock_decoration", 2);
+    }
+
+    public void UnlockAds()
+    {
+        isAdsUnlocked = true;
+        PluginManager.Instance.IsAdRemovedByIAP = true;
+    }
+
+    /// <summary>
     /// Counts one more completed level.
     /// </summary>
     public void SaveLvCompleteCount()
