@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -183,5 +184,28 @@ public class ShopTests : EngineTest
         Assert.True(popup == null);
         Assert.False(gate.Requeset(new GameObject("a")));
         Assert.False(gate.Requeset(new GameObject("b")));
+    }
+
+    // A level opened with its lock picture, which it returns.
+    Image LevelLock()
+    {
+        cottoncandy.CottonCandy level = new GameObject("CottonCandy").AddComponent<cottoncandy.CottonCandy>();
+        level.ScreenLock = new GameObject("lock", typeof(RectTransform), typeof(Image));
+        Frames(1);
+        return level.ScreenLock.GetComponent<Image>();
+    }
+
+    [Fact]
+    public void TheLevelLockLiftsWhenTheFoodIsBoughtAndStaysLiftedNextVisit()
+    {
+        Image screenLock = LevelLock();
+        Assert.True(screenLock.enabled);
+        Billing.SetPaid(true);
+        Transform shop = OpenShop();
+        Tap(shop, "decPack");
+        Assert.True(screenLock.enabled);
+        Tap(shop, "foodPack");
+        Assert.False(screenLock.enabled);
+        Assert.False(LevelLock().enabled);
     }
 }
