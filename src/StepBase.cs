@@ -87,11 +87,12 @@ public class StepBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Slides go in along x from offsetX units away to where it stands now plus offset, over
-    /// duration seconds, then calls _moveinEndAction.
+    /// Shows go (one slid out before comes back) and slides it in along x from offsetX units away
+    /// to where it stands now plus offset, over duration seconds, then calls _moveinEndAction.
     /// </summary>
     protected void Movein(GameObject go, float duration = 0.8f, float offsetX = 10f, Vector3 offset = default(Vector3))
     {
+        go.SetActive(true);
         Vector3 end = go.transform.position + offset;
         go.transform.position = end + new Vector3(offsetX, 0, 0);
         go.transform.DOMove(end, duration).OnComplete(() =>
