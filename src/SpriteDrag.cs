@@ -42,15 +42,6 @@ public class SpriteDrag : MonoBehaviour
         }
     }
 
-    // A drag stopped by disabling the component ends where the tool is.
-    void OnDisable()
-    {
-        if (m_isDragging)
-        {
-            EndDrag();
-        }
-    }
-
     /// <summary>
     /// Ends the drag where the tool is and keeps it from being picked up until ResetDragState.
     /// </summary>

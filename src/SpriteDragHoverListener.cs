@@ -31,7 +31,7 @@ public class SpriteDragHoverListener : MonoBehaviour
 
     public void addSpecifiedTarget(Collider2D target)
     {
-        if (target != null && !m_specifiedTargets.Contains(target))
+        if (!m_specifiedTargets.Contains(target))
         {
             m_specifiedTargets.Add(target);
         }
@@ -58,8 +58,7 @@ public class SpriteDragHoverListener : MonoBehaviour
     {
         foreach (Collider2D target in m_specifiedTargets.ToArray())
         {
-            bool inside = target != null && target.OverlapPoint(point);
-            if (!inside)
+            if (!target.OverlapPoint(point))
             {
                 m_hovered.Remove(target);
             }
