@@ -287,8 +287,8 @@ namespace marshmallow
                     {
 
                         // Two drops, the second started 0.5 s later.
-                        StartCoroutine(DropColor(go, dropOffset, startPos, endPos));
-                        StartCoroutine(DropColor(go, dropOffset, startPos, endPos, 0.5f));
+                        StartCoroutine(DropColor((drop, end) => { go = drop; endPos = end; }, dropOffset, startPos, endPos));
+                        StartCoroutine(DropColor((drop, end) => { go1 = drop; endPos = end; }, dropOffset, startPos, endPos, 0.5f));
 
                     });
 
@@ -301,7 +301,6 @@ namespace marshmallow
                 bottle.GetComponent<MyPourTool>().onPourFinish = delegate ()
                 {
                     bottle.GetComponent<DynamicAsset>().url = "4MarshmallowWands/4/bottle" + m_SelectMold + ".png";
-                    Destroy(go);
                     Destroy(go1);
                     go.transform.SetParent(bottle.transform.parent);
                     go.GetComponent<AnimationHelp>().StopAnimation(true);
@@ -311,6 +310,7 @@ namespace marshmallow
                     // same screen distance at any canvas scale.
                     seq1.Append(go.transform.DOMove(endPos + new Vector3(0, -1.2f/(referenceCanvas.transform.localScale.y * 100), 0), 0.5f));
                     seq1.Join(go.transform.DOScale(new Vector3(1f, 0f, 1f), 0.5f));
+                    seq1.OnComplete(() => Destroy(go));
                    
 
 
@@ -349,11 +349,11 @@ namespace marshmallow
         }
 
 
-        IEnumerator DropColor(GameObject go,Vector3 dropOffset,Vector3 startPos,Vector3 endPos,float timeValue = 0)
+        IEnumerator DropColor(System.Action<GameObject, Vector3> onDrop,Vector3 dropOffset,Vector3 startPos,Vector3 endPos,float timeValue = 0)
         {
             yield return new WaitForSeconds(timeValue);
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_water_drop);
-            go =
+            GameObject go =
            (GameObject)Instantiate(Resources.Load("Prefab/color")) as GameObject;
 
           
@@ -367,14 +367,14 @@ namespace marshmallow
             go.transform.SetParent(bottle.transform);
             go.transform.localScale = new Vector3(1f, 0f, 1f);
             go.transform.position = bottle.transform.Find("trigger").transform.position + new Vector3(-1f, -1f, 0);
-            // dropOffset, startPos and endPos are parameters, so these values stay inside this
-            // coroutine and are not seen by the caller.
             dropOffset = bowl.transform.position -
                              bottle.transform.Find("trigger").transform.position;
             startPos = go.transform.position + new Vector3(0.6f, 1.3f, 0);
             // With a canvas scale of 0.01 the divisor is 1, so endPos is 1.75 units below
             // startPos.
             endPos = startPos + new Vector3(0, -1.75f / (referenceCanvas.transform.localScale.y * 100), 0);
+            // The caller gets the drop and where it falls to.
+            onDrop(go, endPos);
 
             Debug.Log ("startPos      " + startPos + "     endPos      " + endPos);
 

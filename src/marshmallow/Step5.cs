@@ -124,10 +124,9 @@ namespace marshmallow
 
         void Update()
         {
-            // Checked every frame. After four pours, StepEnd and the delayed move-out coroutine
-            // run again on every frame while the count stays at 4. Only the particle and sound are
-            // guarded to play once.
-            if (m_hoverCount == 4)
+            // Checked every frame. After four pours, the step ends, the spoon and bowl move out and
+            // the particle and sound play, once.
+            if (m_hoverCount == 4 && !m_showParticle)
             {
                 StepEnd();
                 StartCoroutine(DelayMoveOut());
@@ -166,7 +165,7 @@ namespace marshmallow
         /// </summary>
         protected override void OnEndDragActionFood(MySpriteDrag spriteDrag)
         {
-            base.OnTweenBackActionFood(spriteDrag);
+            base.OnEndDragActionFood(spriteDrag);
             switch (spriteDrag.gameObject.name)
             {
                 case "spoon":
@@ -315,9 +314,9 @@ namespace marshmallow
             Sequence seq = DOTween.Sequence();
             seq.Append(spoon.transform.DOJump(spoon.transform.position + new Vector3(0, 0.3f, 0), 1f, 1, 1f)).SetDelay(0.2f);
             seq.Append(spoon.gameObject.transform.DORotate(new Vector3(0, 15, 0), 0.5f, RotateMode.LocalAxisAdd));
-            // Sequence OnComplete replaces the earlier callback, so only the last assigned one,
-            // after the 4 s front fade, actually runs.
-            seq.Append(spoon_mixture.GetComponent<SpriteRenderer>().DOFade(0, 0.8f)).OnComplete(() =>
+            // Once the spoon is empty it goes back to its place and may be dragged again; the slot
+            // is counted after the 4 s front fade.
+            seq.Append(spoon_mixture.GetComponent<SpriteRenderer>().DOFade(0, 0.8f)).AppendCallback(() =>
             {
                 spoon.GetComponent<MySpriteDrag>().dragChangeRotate = 60f;
                 spoon.transform.DOMove(originPos, 0.4f).OnComplete(() =>
@@ -328,7 +327,7 @@ namespace marshmallow
                 spoon.transform.rotation = Quaternion.Euler(0, 0, -30);
                 isMixOnSpoon = false;
                 spoon_mixture.SetActive(false);
-                seq.Append(spoon_mixture.GetComponent<SpriteRenderer>().DOFade(1, 0.1f));
+                spoon_mixture.GetComponent<SpriteRenderer>().DOFade(1, 0.1f);
                 isPourMix = false;
             });
             seq.Append(temp.GetComponent<SpriteRenderer>().DOFade(0, 4f)).OnComplete(() =>
@@ -340,7 +339,7 @@ namespace marshmallow
                 spoon.GetComponent<SpriteRenderer>().sortingLayerName = defaultsortingLayerName;
                 isMixOnSpoon = false;
                 spoon_mixture.SetActive(false);
-                seq.Append(spoon_mixture.GetComponent<SpriteRenderer>().DOFade(1, 0.1f));
+                spoon_mixture.GetComponent<SpriteRenderer>().DOFade(1, 0.1f);
                 // The counter goes up once per finished pour. The slot's collider is turned off
                 // 0.6 s later, so the same slot isn't counted twice.
                 m_hoverCount += 1;

@@ -87,6 +87,7 @@ namespace marshmallow
         private void Start()
         {
             _nextButtonClick += nextButtonClick;
+            CookFood();
             chocolate.SetActive(false);
             dish.SetActive(false);
             spoon.SetActive(false);
@@ -147,9 +148,6 @@ namespace marshmallow
             // BlenderProgress only advances while the spoon hovers over the pot, so it can run
             // every frame.
             BlenderProgress();
-            // Called every frame, so the switch rotation and light fade tweens are started again
-            // each frame.
-            CookFood();
         }
 
         /// <summary>
