@@ -61,11 +61,11 @@ public class MySpriteDrag : MonoBehaviour
         }
     }
 
-    // A drag stopped by disabling the component ends without events.
+    // A drag stopped by disabling the component (a hover callback may do it) ends without events.
     void OnDisable()
     {
         m_isDragging = false;
-        m_hovered.Clear();
+        m_hovered = new List<GameObject>();
     }
 
     /// <summary>
