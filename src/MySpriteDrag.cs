@@ -61,7 +61,7 @@ public class MySpriteDrag : MonoBehaviour
         }
     }
 
-    // A drag stopped by disabling the component (a hover callback may do it) ends without events.
+    // A drag stopped by disabling the component ends without events.
     void OnDisable()
     {
         m_isDragging = false;
