@@ -61,8 +61,7 @@ public class MySpriteDrag : MonoBehaviour
         }
     }
 
-    // A drag stopped by disabling the component ends without events. A target may stop it from
-    // OnHover, while the hovered list is being walked, so the list is replaced, not cleared.
+    // A drag stopped by disabling the component ends without events.
     void OnDisable()
     {
         m_isDragging = false;
@@ -70,10 +69,12 @@ public class MySpriteDrag : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends any drag and tweens the object back to where it was picked up.
+    /// Ends any drag and tweens the object back to where it was picked up, draggable again (a
+    /// tool switched off for a pour comes back ready for the next one).
     /// </summary>
     public void BackPosition()
     {
+        enabled = true;
         if (m_isDragging)
         {
             m_isDragging = false;
