@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The prefabs "Prefab/Gem" and "Prefab/Gold": a gem or a gold coin that pops out while the
-/// food is eaten. The art is left blank.
+/// The prefabs "Prefab/Gem" and "Prefab/Gold": a gem or a gold coin thrown up by a bite of the
+/// food and collected into the box, a sprite drawn above the food. The art is left blank.
 /// </summary>
 public static class EatRewardPrefab
 {

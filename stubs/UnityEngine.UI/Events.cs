@@ -8,6 +8,8 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
     // What every event has in common; a copy made by Instantiate starts with no listeners.
     public abstract class UnityEventBase
     {
@@ -67,6 +69,24 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> listener in m_listeners.ToArray())
             {
                 listener(arg0);
+            }
+        }
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        readonly List<UnityAction<T0, T1>> m_listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            m_listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> listener in m_listeners.ToArray())
+            {
+                listener(arg0, arg1);
             }
         }
     }
