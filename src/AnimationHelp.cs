@@ -2,15 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Frame animation by picture paths: while playing, the object's picture steps through
-/// m_animationPath every tenth of a second, from the first frame, round again when it loops,
-/// otherwise holding the last. The picture goes through the object's DynamicAsset.
+/// m_animationPath every tenth of a second, from the first frame and round again (the callers
+/// always ask for a loop). The picture goes through the object's DynamicAsset.
 /// </summary>
 public class AnimationHelp : MonoBehaviour
 {
     public string[] m_animationPath = new string[3];
     private const float FrameTime = 0.1f;
 
-    private bool m_loop = true;
     private bool m_isPlaying;
     private int m_frame;
     private float m_timer;
@@ -25,7 +24,6 @@ public class AnimationHelp : MonoBehaviour
         {
             m_animationPath[i - from] = prefix + i + ".png";
         }
-        m_loop = loop;
     }
 
     public void SetAnimationList(string[] paths)
@@ -64,29 +62,16 @@ public class AnimationHelp : MonoBehaviour
         while (m_timer >= FrameTime)
         {
             m_timer -= FrameTime;
-            if (m_frame + 1 < m_animationPath.Length)
-            {
-                m_frame++;
-            }
-            else if (m_loop)
-            {
-                m_frame = 0;
-            }
-            else
-            {
-                m_isPlaying = false;
-                return;
-            }
+            m_frame = (m_frame + 1) % m_animationPath.Length;
             ShowFrame();
         }
     }
 
     private void ShowFrame()
     {
-        DynamicAsset asset = GetComponent<DynamicAsset>();
-        if (asset != null && m_frame < m_animationPath.Length && !string.IsNullOrEmpty(m_animationPath[m_frame]))
+        if (m_frame < m_animationPath.Length && !string.IsNullOrEmpty(m_animationPath[m_frame]))
         {
-            asset.url = m_animationPath[m_frame];
+            GetComponent<DynamicAsset>().url = m_animationPath[m_frame];
         }
     }
 }

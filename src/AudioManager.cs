@@ -30,7 +30,6 @@ public class AudioManager : MonoBehaviour
 
     public float bgMusicVolume
     {
-        get { return m_bgMusicVolume; }
         set
         {
             m_bgMusicVolume = value;
@@ -86,7 +85,7 @@ public class AudioManager : MonoBehaviour
     public void PlayMusic(string path, float volume = 1f, bool loop = true, bool replay = true)
     {
         AudioSource source;
-        if (!m_musicSources.TryGetValue(path, out source) || source == null)
+        if (!m_musicSources.TryGetValue(path, out source))
         {
             source = NewSource(Resources.Load<AudioClip>(path), volume, loop);
             m_musicSources[path] = source;
@@ -108,7 +107,7 @@ public class AudioManager : MonoBehaviour
     void PlayMusic(string key, AudioClip clip)
     {
         AudioSource source;
-        if (!m_musicSources.TryGetValue(key, out source) || source == null)
+        if (!m_musicSources.TryGetValue(key, out source))
         {
             source = NewSource(clip, 1f, true);
             m_musicSources[key] = source;
@@ -119,7 +118,7 @@ public class AudioManager : MonoBehaviour
     public void StopMusicByPath(string path)
     {
         AudioSource source;
-        if (m_musicSources.TryGetValue(path, out source) && source != null)
+        if (m_musicSources.TryGetValue(path, out source))
         {
             source.Stop();
         }
@@ -128,7 +127,7 @@ public class AudioManager : MonoBehaviour
     public void PlaySoundEffect(string path, float volume = 1f, float delay = 0f)
     {
         AudioSource source;
-        if (!m_effectSources.TryGetValue(path, out source) || source == null)
+        if (!m_effectSources.TryGetValue(path, out source))
         {
             source = NewSource(Resources.Load<AudioClip>(path), volume, false);
             m_effectSources[path] = source;
@@ -140,7 +139,7 @@ public class AudioManager : MonoBehaviour
     public void StopSoundEffect(string path)
     {
         AudioSource source;
-        if (m_effectSources.TryGetValue(path, out source) && source != null)
+        if (m_effectSources.TryGetValue(path, out source))
         {
             source.Stop();
         }

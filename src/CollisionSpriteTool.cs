@@ -20,10 +20,7 @@ public class CollisionSpriteTool : MonoBehaviour
     public void updateContainer()
     {
         m_colliders.Clear();
-        if (collidersContainer != null)
-        {
-            m_colliders.AddRange(collidersContainer.GetComponentsInChildren<Collider2D>());
-        }
+        m_colliders.AddRange(collidersContainer.GetComponentsInChildren<Collider2D>());
     }
 
     void Update()

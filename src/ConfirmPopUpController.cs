@@ -8,16 +8,11 @@ public static class ConfirmPopUpController
     public static PopupLayer CreateAlert()
     {
         var preb = Resources.Load<RectTransform>("Prefab/ConfirmLayer");
-        if (preb)
-        {
-            var layer = Object.Instantiate(preb) as RectTransform;
-            // Placed at the centre of the root canvas at scale 1.
-            layer.SetParent(GameObject.Find("/Canvas").transform, false);
-            layer.localScale = Vector3.one;
-            layer.localPosition = Vector3.zero;
+        var layer = Object.Instantiate(preb) as RectTransform;
+        layer.SetParent(GameObject.Find("/Canvas").transform, false);
+        layer.localScale = Vector3.one;
+        layer.localPosition = Vector3.zero;
 
-            return layer.GetComponent<PopupLayer>();
-        }
-        return null;
+        return layer.GetComponent<PopupLayer>();
     }
 }

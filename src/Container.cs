@@ -71,20 +71,19 @@ public class Container : MonoBehaviour
 
     /// <summary>
     /// Puts a layer showing path into the container, fading in over fadeTime seconds, at offset
-    /// from foodRoot and at scale (a zero scale means the layer's own size). It is drawn above the
-    /// layers in it, or at sortingOrder when that is not -1, with mat when one is given.
-    /// isMulOnly and isMask choose how the layer blends with and is clipped to the container; they
-    /// change only what is drawn.
+    /// from foodRoot, at its own size. It is drawn above the layers in it, with mat when one is
+    /// given. isMulOnly and isMask choose how the layer blends with and is clipped to the
+    /// container; they change only what is drawn. The callers pass scale and sortingOrder only as
+    /// zero or one and -1, which change nothing.
     /// </summary>
     public GameObject AddFood(string path, Material mat = null, bool isMulOnly = false, bool isMask = false, float fadeTime = 0f, Vector2 offset = default(Vector2), Vector3 scale = default(Vector3), int sortingOrder = -1)
     {
         GameObject food = new GameObject("food" + m_foods.Count);
         food.transform.SetParent(foodRoot.transform, false);
         food.transform.localPosition = new Vector3(offset.x, offset.y, 0);
-        food.transform.localScale = scale == Vector3.zero ? Vector3.one : scale;
 
         SpriteRenderer spriteRenderer = food.AddComponent<SpriteRenderer>();
-        spriteRenderer.sortingOrder = sortingOrder == -1 ? NextOrder() : sortingOrder;
+        spriteRenderer.sortingOrder = NextOrder();
         if (!string.IsNullOrEmpty(m_sortingLayerName))
         {
             spriteRenderer.sortingLayerName = m_sortingLayerName;
@@ -111,10 +110,10 @@ public class Container : MonoBehaviour
     }
 
     /// <summary>
-    /// Pours out every layer in the container, after delay seconds: with closePourEffect the
-    /// layers go over pourRate seconds as m_pourAnimationType shows, otherwise at once. The poured
-    /// layers are destroyed with destroyFood, otherwise left hidden under foodRoot. Layers added
-    /// after the call stay.
+    /// Pours out every layer in the container over pourRate seconds, as m_pourAnimationType
+    /// shows. The poured layers are destroyed with destroyFood, otherwise left hidden under
+    /// foodRoot. Layers added after the call stay. The callers always ask for the effect
+    /// (closePourEffect) and no delay.
     /// </summary>
     public void PourFood(bool closePourEffect = true, float pourRate = 1f, float delay = 0f, bool destroyFood = false)
     {
@@ -122,7 +121,7 @@ public class Container : MonoBehaviour
         m_foods = new List<GameObject>();
         foreach (GameObject food in poured)
         {
-            Pour(food, closePourEffect ? pourRate : 0f, delay, destroyFood);
+            Pour(food, pourRate, destroyFood);
         }
     }
 
@@ -214,17 +213,13 @@ public class Container : MonoBehaviour
         return order + 1;
     }
 
-    private void Pour(GameObject food, float time, float delay, bool destroyFood)
+    private void Pour(GameObject food, float time, bool destroyFood)
     {
         Sequence pour = DOTween.Sequence();
-        pour.AppendInterval(delay);
-        if (time > 0f)
+        pour.Append(food.GetComponent<SpriteRenderer>().DOFade(0f, time));
+        if (m_pourAnimationType == PourAnimationType.Normal)
         {
-            pour.Append(food.GetComponent<SpriteRenderer>().DOFade(0f, time));
-            if (m_pourAnimationType == PourAnimationType.Normal)
-            {
-                pour.Join(food.transform.DOLocalMoveY(food.transform.localPosition.y - PourSlide, time));
-            }
+            pour.Join(food.transform.DOLocalMoveY(food.transform.localPosition.y - PourSlide, time));
         }
         pour.AppendCallback(() =>
         {

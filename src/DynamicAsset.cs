@@ -22,14 +22,12 @@ public class DynamicAsset : MonoBehaviour
     }
 
     /// <summary>
-    /// A new asset for the picture at url, not yet loaded; keep asks ResManager to keep it once
-    /// it is loaded.
+    /// A new asset for the picture at url, not yet loaded.
     /// </summary>
     public static ResManager.Asset CreateAsset(string url, bool keep)
     {
         ResManager.Asset asset = new ResManager.Asset();
         asset.url = url;
-        asset.keep = keep;
         return asset;
     }
 

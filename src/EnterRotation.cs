@@ -11,7 +11,6 @@ public class EnterRotation : MonoBehaviour
     private float m_angleVelocity;
     private Vector3 m_center;
     private float m_radius;
-    private bool m_isInit;
     private bool m_isPlaying;
 
     public void Init(float startAngle, float angleVelocity, Vector3 center, float radius)
@@ -20,7 +19,6 @@ public class EnterRotation : MonoBehaviour
         m_angleVelocity = angleVelocity;
         m_center = center;
         m_radius = radius;
-        m_isInit = true;
     }
 
     public void Play()
@@ -31,10 +29,6 @@ public class EnterRotation : MonoBehaviour
 
     void Update()
     {
-        if (!m_isInit)
-        {
-            return;
-        }
         m_angle += m_angleVelocity * Time.deltaTime;
         if (m_isPlaying)
         {

@@ -39,21 +39,14 @@ public class ExitPopUp : MonoBehaviour
         gameObject.GetComponent<UIEffect>().Disappear();
     }
 
-    /// <summary>
-    /// Placed at the centre of the root canvas at scale 1.
-    /// </summary>
     public static ExitPopUp CreateAlert()
     {
         var preb = Resources.Load<RectTransform>("Prefab/ExitLayer");
-        if (preb)
-        {
-            var layer = Instantiate(preb) as RectTransform;
-            layer.SetParent(GameObject.Find("/Canvas").transform, false);
-            layer.localScale = Vector3.one;
-            layer.localPosition = Vector3.zero;
+        var layer = Instantiate(preb) as RectTransform;
+        layer.SetParent(GameObject.Find("/Canvas").transform, false);
+        layer.localScale = Vector3.one;
+        layer.localPosition = Vector3.zero;
 
-            return layer.GetComponent<ExitPopUp>();
-        }
-        return null;
+        return layer.GetComponent<ExitPopUp>();
     }
 }

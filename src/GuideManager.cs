@@ -5,17 +5,15 @@ using DG.Tweening;
 
 /// <summary>
 /// Shows the player's hints: a finger tapping a point (touch), a finger dragging from one point
-/// to another (move) and an arrow pointing a direction. A hint loops until it is removed, or
-/// plays once and goes when loop is false; delay holds it back for that many seconds. Hints
-/// belong to the scene and go with it.
+/// to another (move) and an arrow pointing left or down. A hint loops until it is removed (the
+/// callers never clear loop); delay holds it back for that many seconds. Hints belong to the
+/// scene and go with it.
 /// </summary>
 public class GuideManager : MonoBehaviour
 {
     public enum Direction
     {
         left,
-        right,
-        up,
         down
     }
 
@@ -47,15 +45,13 @@ public class GuideManager : MonoBehaviour
     {
         Transform finger = AddGuide(GuideTouch, "FingerIndicator", pos);
         Vector3 scale = finger.localScale;
-        // Presses in and out twice a second.
-        Play(finger, delay, loop, () => finger.DOScale(scale * 0.8f, 0.25f).SetLoops(loop ? -1 : 2, LoopType.Yoyo));
+        Play(finger, delay, () => finger.DOScale(scale * 0.8f, 0.25f).SetLoops(-1, LoopType.Yoyo));
     }
 
     public void ShowGuideMove(Vector3 from, Vector3 to, bool loop = true, float delay = 0f)
     {
         Transform finger = AddGuide(GuideMove, "FingerIndicator", from);
-        // Drags to the target in 1 s, rests there, and starts again from the source.
-        Play(finger, delay, loop, () =>
+        Play(finger, delay, () =>
         {
             Sequence drag = DOTween.Sequence();
             drag.Append(finger.DOMove(to, 1f).SetEase(Ease.InOutQuad));
@@ -64,7 +60,7 @@ public class GuideManager : MonoBehaviour
             {
                 finger.position = from;
             });
-            return drag.SetLoops(loop ? -1 : 1);
+            return drag.SetLoops(-1);
         });
     }
 
@@ -79,18 +75,10 @@ public class GuideManager : MonoBehaviour
                 way = Vector3.left;
                 angle = -90f;
                 break;
-            case Direction.right:
-                way = Vector3.right;
-                angle = 90f;
-                break;
-            case Direction.up:
-                way = Vector3.up;
-                angle = 180f;
-                break;
         }
-        // The arrow art points down; it nods half a unit along the direction and back.
+        // The arrow art points down.
         arrow.localEulerAngles = new Vector3(0, 0, angle);
-        Play(arrow, delay, loop, () => arrow.DOMove(pos + way * 0.5f, 0.5f).SetEase(Ease.InOutQuad).SetLoops(loop ? -1 : 2, LoopType.Yoyo));
+        Play(arrow, delay, () => arrow.DOMove(pos + way * 0.5f, 0.5f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo));
     }
 
     public void RemoveGuideTouch(int index = -1)
@@ -109,7 +97,6 @@ public class GuideManager : MonoBehaviour
     /// </summary>
     public void RemoveGuide(string guideName, int index = -1)
     {
-        m_guides.RemoveAll(g => g == null);
         List<GameObject> named = m_guides.FindAll(g => g.name == guideName);
         if (index >= 0)
         {
@@ -144,16 +131,15 @@ public class GuideManager : MonoBehaviour
         return guide.transform;
     }
 
-    void Play(Transform guide, float delay, bool loop, System.Func<Tween> play)
+    void Play(Transform guide, float delay, System.Func<Tween> play)
     {
-        StartCoroutine(Appear(guide.gameObject, delay, loop, play));
+        StartCoroutine(Appear(guide.gameObject, delay, play));
     }
 
     /// <summary>
-    /// The hint shows and its tween starts once the delay is over; a hint that plays once goes
-    /// when its tween ends.
+    /// The hint shows and its tween starts once the delay is over.
     /// </summary>
-    IEnumerator Appear(GameObject guide, float delay, bool loop, System.Func<Tween> play)
+    IEnumerator Appear(GameObject guide, float delay, System.Func<Tween> play)
     {
         if (delay > 0f)
         {
@@ -162,15 +148,7 @@ public class GuideManager : MonoBehaviour
         if (guide)
         {
             guide.SetActive(true);
-            Tween tween = play();
-            m_tweens[guide] = tween;
-            if (!loop)
-            {
-                tween.OnComplete(() =>
-                {
-                    Remove(guide);
-                });
-            }
+            m_tweens[guide] = play();
         }
     }
 

@@ -95,10 +95,6 @@ public class MySpriteDrag : MonoBehaviour
 
     private bool IsFirstUnderPointer()
     {
-        if (Camera.main == null)
-        {
-            return false;
-        }
         foreach (Collider2D hit in Physics2D.OverlapPointAll(PointerWorld()))
         {
             MySpriteDrag drag = hit.GetComponentInParent<MySpriteDrag>();
@@ -202,7 +198,7 @@ public class MySpriteDrag : MonoBehaviour
         m_hovered = targets;
         foreach (GameObject target in targets)
         {
-            if (m_isDragging && target != null)
+            if (m_isDragging)
             {
                 target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
             }

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Measures how much of a picture a pen has gone over. It keeps its own record, a texture with
-/// one pixel for every step-th pixel of the picture, marked where the pen's dabs have covered
-/// it; Progress is the part of the picture's visible pixels (alpha above zero) that is marked,
+/// Measures how much of a picture a pen has gone over. It keeps its own record, a mark for every
+/// step-th pixel of the picture, set where the pen's dabs have covered it; Progress is the part of the picture's visible pixels (alpha above zero) that is marked,
 /// from 0 to 1. The picture, pen and scale come from SetDataByTexture, or else from the
 /// RenderTexturePainter on the same object when the checker is reset or first drawn on. The pen
 /// goes as the painter's does, through the camera onto the picture.
@@ -18,7 +17,9 @@ public class PaintCompleteChecker : MonoBehaviour
     private int m_step = DefaultStep;
     private bool m_isSet;
 
-    private Texture2D m_record;
+    private bool[] m_marked;
+    private int m_width;
+    private int m_height;
     private bool[] m_counted;
     private int m_total;
     private int m_covered;
@@ -38,7 +39,7 @@ public class PaintCompleteChecker : MonoBehaviour
         m_source = source;
         m_pen = pen;
         m_penScale = brushScale;
-        m_step = Mathf.Max(1, step);
+        m_step = step;
         m_isSet = true;
         Build();
     }
@@ -78,23 +79,16 @@ public class PaintCompleteChecker : MonoBehaviour
         }
         m_lastPoint = point;
         m_isDrawing = true;
-        m_record.Apply();
     }
 
     /// <summary>
-    /// One dab at screenPos; with drawLine it goes on the stroke under way instead.
+    /// One dab at screenPos, apart from any stroke (the callers never ask for drawLine).
     /// </summary>
     public void ClickDraw(Vector3 screenPos, Camera camera = null, bool drawLine = false)
     {
-        if (!drawLine)
-        {
-            EndDraw();
-        }
+        EndDraw();
         Drawing(screenPos, camera);
-        if (!drawLine)
-        {
-            EndDraw();
-        }
+        EndDraw();
     }
 
     public void EndDraw()
@@ -116,56 +110,51 @@ public class PaintCompleteChecker : MonoBehaviour
 
     private bool Ready()
     {
-        if (m_record == null)
+        if (m_marked == null)
         {
             Reset();
         }
-        return m_record != null;
+        return m_marked != null;
     }
 
-    // The record has one pixel per step-th pixel of the source; the visible ones are counted.
+    // The record has one mark per step-th pixel of the source; the visible ones are counted.
     private void Build()
     {
         m_isDrawing = false;
         if (m_source == null)
         {
-            m_record = null;
+            m_marked = null;
             m_total = 0;
             m_covered = 0;
             return;
         }
-        int width = (m_source.width + m_step - 1) / m_step;
-        int height = (m_source.height + m_step - 1) / m_step;
-        m_record = new Texture2D(width, height);
-        Color[] marks = new Color[width * height];
-        m_counted = new bool[width * height];
+        m_width = (m_source.width + m_step - 1) / m_step;
+        m_height = (m_source.height + m_step - 1) / m_step;
+        m_marked = new bool[m_width * m_height];
+        m_counted = new bool[m_width * m_height];
         m_total = 0;
         m_covered = 0;
-        for (int y = 0; y < height; y++)
+        for (int y = 0; y < m_height; y++)
         {
-            for (int x = 0; x < width; x++)
+            for (int x = 0; x < m_width; x++)
             {
-                marks[y * width + x] = Color.clear;
                 if (m_source.GetPixel(x * m_step, y * m_step).a > 0f)
                 {
-                    m_counted[y * width + x] = true;
+                    m_counted[y * m_width + x] = true;
                     m_total++;
                 }
             }
         }
-        m_record.SetPixels(marks);
-        m_record.Apply();
     }
 
     private void Dab(Vector2 center)
     {
         float size = RenderTexturePainter.PenSize(m_pen, m_penScale);
         float half = size / 2f;
-        int width = m_record.width;
         int xMin = Mathf.Max(0, Mathf.FloorToInt((center.x - half) / m_step));
-        int xMax = Mathf.Min(width - 1, Mathf.CeilToInt((center.x + half) / m_step));
+        int xMax = Mathf.Min(m_width - 1, Mathf.CeilToInt((center.x + half) / m_step));
         int yMin = Mathf.Max(0, Mathf.FloorToInt((center.y - half) / m_step));
-        int yMax = Mathf.Min(m_record.height - 1, Mathf.CeilToInt((center.y + half) / m_step));
+        int yMax = Mathf.Min(m_height - 1, Mathf.CeilToInt((center.y + half) / m_step));
         for (int y = yMin; y <= yMax; y++)
         {
             for (int x = xMin; x <= xMax; x++)
@@ -174,12 +163,12 @@ public class PaintCompleteChecker : MonoBehaviour
                 // half a pixel in.
                 float dx = x * m_step + 0.5f - center.x;
                 float dy = y * m_step + 0.5f - center.y;
-                if (RenderTexturePainter.PenAlpha(m_pen, size, dx, dy) <= 0.5f || m_record.GetPixel(x, y).a > 0f)
+                if (RenderTexturePainter.PenAlpha(m_pen, size, dx, dy) <= 0.5f || m_marked[y * m_width + x])
                 {
                     continue;
                 }
-                m_record.SetPixel(x, y, Color.white);
-                if (m_counted[y * width + x])
+                m_marked[y * m_width + x] = true;
+                if (m_counted[y * m_width + x])
                 {
                     m_covered++;
                 }

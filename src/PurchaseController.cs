@@ -27,11 +27,7 @@ public class PurchaseController : MonoBehaviour
     protected void onOpen()
     {
         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_popup);
-        UIEffect effect = GetComponent<UIEffect>();
-        if (effect != null)
-        {
-            effect.Show();
-        }
+        GetComponent<UIEffect>().Show();
     }
 
     /// <summary>

@@ -82,8 +82,7 @@ public class RenderTexturePainter : MonoBehaviour
     }
 
     /// <summary>
-    /// One dab of the pen at screenPos; pen and penScale stand in for penTex and brushScale for
-    /// this dab.
+    /// One dab of penTex at screenPos, at brushScale times penScale. The callers pass no pen.
     /// </summary>
     public void ClickDraw(Vector3 screenPos, Camera camera = null, Texture2D pen = null, float penScale = 1f)
     {
@@ -91,7 +90,7 @@ public class RenderTexturePainter : MonoBehaviour
         {
             return;
         }
-        Dab(ToPixel(transform, screenPos, camera, m_canvas.width, m_canvas.height), pen != null ? pen : penTex, brushScale * penScale);
+        Dab(ToPixel(transform, screenPos, camera, m_canvas.width, m_canvas.height), penTex, brushScale * penScale);
         m_canvas.Apply();
     }
 

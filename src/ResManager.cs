@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Loads pictures by path and keeps the ones asked to be kept, so a picture shown in many places
-/// is read once. GetAsset answers a kept picture or null; LoadAsset reads the asset's picture and
-/// then calls back.
+/// Loads pictures by path and keeps them, so a picture shown in many places is read once.
+/// GetAsset answers a kept picture or null; LoadAsset reads the asset's picture and then calls
+/// back.
 /// </summary>
 public class ResManager
 {
@@ -13,7 +13,6 @@ public class ResManager
     {
         public string url;
         public Texture texture;
-        public bool keep;
     }
 
     public enum AssetPath
@@ -46,11 +45,8 @@ public class ResManager
 
     public void LoadAsset(Asset asset, Action<Asset> onLoaded)
     {
-        asset.texture = SpriteLoader.ReadTexture(SpriteLoader.ResourceType.StreamingAssets, asset.url);
-        if (asset.keep)
-        {
-            m_assets[asset.url] = asset;
-        }
+        asset.texture = SpriteLoader.ReadTexture(asset.url);
+        m_assets[asset.url] = asset;
         if (onLoaded != null)
         {
             onLoaded(asset);

@@ -2,20 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// Captures what the screen shows into a texture the size of the screen, for a painter to take
-/// bites out of. Nothing is rendered in this build, so the capture is blank: opaque black, or
-/// clear when hasAlpha asks for the screen's transparency.
+/// bites out of. Nothing is rendered in this build, so the capture is blank: opaque black.
 /// </summary>
 public class ScreenCapture : MonoBehaviour
 {
     public Texture2D CaptureTexture2D(bool hasAlpha)
     {
         Texture2D texture = new Texture2D(Screen.width, Screen.height);
-        texture.name = name + " capture";
         Color[] pixels = new Color[Screen.width * Screen.height];
-        Color blank = hasAlpha ? Color.clear : Color.black;
         for (int i = 0; i < pixels.Length; i++)
         {
-            pixels[i] = blank;
+            pixels[i] = Color.black;
         }
         texture.SetPixels(pixels);
         texture.Apply();

@@ -64,10 +64,6 @@ public class SpriteDrag : MonoBehaviour
 
     private bool IsFirstUnderPointer()
     {
-        if (Camera.main == null)
-        {
-            return false;
-        }
         foreach (Collider2D hit in Physics2D.OverlapPointAll(PointerWorld()))
         {
             SpriteDrag drag = hit.GetComponentInParent<SpriteDrag>();

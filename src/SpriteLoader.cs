@@ -21,11 +21,7 @@ public static class SpriteLoader
     public static IEnumerator LoadTexture(ResourceType type, string path, Action<Texture2D> onLoaded)
     {
         yield return null;
-        Texture2D texture = ReadTexture(type, path);
-        if (onLoaded != null)
-        {
-            onLoaded(texture);
-        }
+        onLoaded(ReadTexture(path));
     }
 
     /// <summary>
@@ -35,7 +31,7 @@ public static class SpriteLoader
     public static IEnumerator LoadTexture(ResourceType type, string path, GameObject target, Action onLoaded = null)
     {
         yield return null;
-        Sprite sprite = MakeSprite(ReadTexture(type, path));
+        Sprite sprite = MakeSprite(ReadTexture(path));
         SpriteRenderer spriteRenderer = target.GetComponent<SpriteRenderer>();
         if (spriteRenderer != null)
         {
@@ -53,7 +49,7 @@ public static class SpriteLoader
 
     public static Sprite LoadSprite(string path)
     {
-        return MakeSprite(ReadTexture(ResourceType.StreamingAssets, path));
+        return MakeSprite(ReadTexture(path));
     }
 
     /// <summary>
@@ -66,7 +62,7 @@ public static class SpriteLoader
         return sprite;
     }
 
-    internal static Texture2D ReadTexture(ResourceType type, string path)
+    internal static Texture2D ReadTexture(string path)
     {
         Texture2D texture = new Texture2D(BlankSize, BlankSize);
         texture.name = path;

@@ -10,7 +10,6 @@ using UnityEngine;
 /// GameUIManager to show or hide its buttons; Movein and Moveout slide the step's objects in and
 /// out, calling _moveinEndAction and _moveoutEndAction when they get there. The drag handlers
 /// bring a dragged object to the front sorting layer and put it back on the item layer.
-/// Subclasses have their own Start and Update; this class uses only OnEnable and OnDisable.
 /// </summary>
 public class StepBase : MonoBehaviour
 {
@@ -65,21 +64,13 @@ public class StepBase : MonoBehaviour
     {
         string stepName = "Step" + index;
         GameObject next = null;
-        if (transform.parent != null)
+        foreach (Transform sibling in transform.parent)
         {
-            foreach (Transform sibling in transform.parent)
+            if (sibling != transform && sibling.name == stepName)
             {
-                if (sibling != transform && sibling.name == stepName)
-                {
-                    next = sibling.gameObject;
-                    break;
-                }
+                next = sibling.gameObject;
+                break;
             }
-        }
-        if (next == null)
-        {
-            Debug.LogError("No step named " + stepName + " beside " + name);
-            return;
         }
         hideNextButton();
         gameObject.SetActive(false);
@@ -132,7 +123,6 @@ public class StepBase : MonoBehaviour
     /// </summary>
     protected void showTransform(Transform t)
     {
-        t.gameObject.SetActive(true);
         Movein(t.gameObject);
     }
 

@@ -30,10 +30,6 @@ public class TouchManager : MonoBehaviour
 
     void Update()
     {
-        if (Camera.main == null)
-        {
-            return;
-        }
         Vector3 position = Input.mousePosition;
         if (Input.GetMouseButtonDown(0))
         {

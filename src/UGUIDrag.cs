@@ -30,7 +30,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        if (!canDrag || Camera.main == null)
+        if (!canDrag)
         {
             return;
         }
@@ -122,10 +122,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         m_hovered = targets;
         foreach (GameObject target in targets)
         {
-            if (m_isDragging && target != null)
-            {
-                target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
-            }
+            target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The prefabs "Prefab/Blender0" and "Prefab/Blender1": the blender (Blender) with its body,
-/// the fruit picture that fades as it blends, its switch and its cup (BlenderCup) with the
+/// The prefabs "Prefab/Blender0" and "Prefab/Blender1": the blender (Blender) with the fruit
+/// picture that fades as it blends, its switch and its cup (BlenderCup) with the
 /// knife. Blender0 works by itself: a tap on its switch starts it. Blender1 is worked by hand,
 /// turning its switch by dragging it, so a tap does nothing. The art is left blank.
 /// </summary>
@@ -20,7 +20,6 @@ public static class BlenderPrefab
         GameObject root = new GameObject(name);
         Blender blender = root.AddComponent<Blender>();
         blender.m_autoWork = autoWork;
-        blender.m_body = AddChild("body", root.transform, Vector3.zero);
         blender.m_Coconut = AddChild("fruit", root.transform, new Vector3(0, 1, 0));
         blender.m_switch = AddChild("switch", root.transform, new Vector3(0, -2.5f, 0));
         blender.m_switch.AddComponent<BoxCollider2D>();

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The prefab "Prefab/EatCrumb": the crumbs flying from a bite, a particle system with its
-/// renderer.
+/// The prefab "Prefab/EatCrumb": the crumbs flying from a bite, a particle system (which comes
+/// with its renderer).
 /// </summary>
 public static class EatCrumbPrefab
 {
@@ -14,6 +14,6 @@ public static class EatCrumbPrefab
 
     static void Build()
     {
-        new GameObject("EatCrumb", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+        new GameObject("EatCrumb", typeof(ParticleSystem));
     }
 }

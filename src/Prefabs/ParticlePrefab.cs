@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The prefab "Prefab/Particle": the sparkle played on a juice machine as it is unlocked, a
-/// particle system with its renderer.
+/// particle system.
 /// </summary>
 public static class ParticlePrefab
 {
@@ -14,6 +14,6 @@ public static class ParticlePrefab
 
     static void Build()
     {
-        new GameObject("Particle", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+        new GameObject("Particle", typeof(ParticleSystem));
     }
 }

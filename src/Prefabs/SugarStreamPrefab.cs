@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The prefabs "Prefab/RedSugar", "Prefab/PinkSugar", "Prefab/YellowSugar", "Prefab/BlueSugar"
 /// and "Prefab/PurpleSugar": the stream of coloured sugar running from a cup into the cotton
-/// candy machine, looping until it is stopped. The roots keep those names, as the level finds
-/// the streams again by their clones' names.
+/// candy machine. The roots keep those names, as the level finds the streams again by their
+/// clones' names.
 /// </summary>
 public static class SugarStreamPrefab
 {
@@ -22,7 +22,6 @@ public static class SugarStreamPrefab
 
     static void Build(string name)
     {
-        GameObject root = new GameObject(name);
-        root.AddComponent<Particle2DSystem>().loop = true;
+        new GameObject(name, typeof(Particle2DSystem));
     }
 }
