@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
@@ -13,7 +13,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         float m_startTime = -1f;
 
         public bool isPlaying
@@ -43,10 +42,6 @@ namespace UnityEngine
             m_startTime = -1f;
         }
 
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
         }
@@ -55,6 +50,5 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 }

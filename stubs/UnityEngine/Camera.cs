@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.Camera and Screen (headless .NET build): the screen is a fixed size
-// that the host may set, and a camera maps screen pixels to the world and back. The main camera
+// Stand-in for UnityEngine.Camera and Screen (headless .NET build): the screen is a fixed size,
+// and a camera maps screen pixels to the world and back. The main camera
 // also sends OnMouseDown to the collider under the pointer when the left button goes down, as
 // Unity's mouse events do. Nothing is drawn.
-using System;
-
 namespace UnityEngine
 {
     public static class Screen
@@ -11,7 +9,7 @@ namespace UnityEngine
         static int s_width = 1080;
         static int s_height = 1920;
 
-        // In pixels; a portrait phone screen unless the host sets another size.
+        // In pixels; a portrait phone screen.
         public static int width
         {
             get { return s_width; }
@@ -21,28 +19,15 @@ namespace UnityEngine
         {
             get { return s_height; }
         }
-
-        // Host: sets the screen size in pixels (it stays across Engine.Reset).
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            if (width <= 0 || height <= 0)
-            {
-                throw new ArgumentException("Screen size must be positive: " + width + "x" + height);
-            }
-            s_width = width;
-            s_height = height;
-        }
     }
 
     // Looks along its transform's forward axis over the whole screen. Orthographic: the view is
-    // centred on the camera, 2 * orthographicSize high and aspect times that wide. Perspective:
-    // fieldOfView is the vertical angle. Screen points carry in z the distance in front of the
-    // camera.
+    // centred on the camera, 2 * orthographicSize high and aspect times that wide. Screen points
+    // carry in z the distance in front of the camera.
     public sealed class Camera : Behaviour
     {
         [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] float m_FieldOfView = 60f;
 
         static Camera()
         {
@@ -78,39 +63,26 @@ namespace UnityEngine
             set { m_OrthographicSize = value; }
         }
 
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
         }
 
-        // Half the view's height at distance depth in front of the camera.
-        float HalfHeight(float depth)
-        {
-            return m_Orthographic ? m_OrthographicSize : depth * Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float depth = position.z;
-            float halfHeight = HalfHeight(depth);
+            float halfHeight = m_OrthographicSize;
             float halfWidth = halfHeight * aspect;
             Vector3 local = new Vector3(
                 (position.x / Screen.width * 2f - 1f) * halfWidth,
                 (position.y / Screen.height * 2f - 1f) * halfHeight,
-                depth);
+                position.z);
             return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = HalfHeight(local.z);
+            float halfHeight = m_OrthographicSize;
             float halfWidth = halfHeight * aspect;
             return new Vector3(
                 (local.x / halfWidth + 1f) * 0.5f * Screen.width,

@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine's math types (headless .NET build): Color and Color32.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Color : IEquatable<Color>, IFormattable
+    public struct Color : IEquatable<Color>
     {
         public float r;
         public float g;
@@ -19,50 +18,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            a = 1f;
-        }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return r;
-                    case 1: return g;
-                    case 2: return b;
-                    case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
-                }
-            }
-        }
-
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-        public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
@@ -85,88 +43,13 @@ namespace UnityEngine
             return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
         }
 
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
-        public static Color operator *(Color a, float f)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator *(float f, Color a)
-        {
-            return new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        }
-
-        public static Color operator /(Color a, float f)
-        {
-            return new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-        }
-
-        // Approximate, like Vector4's ==.
-        public static bool operator ==(Color lhs, Color rhs)
-        {
-            return (Vector4)lhs == (Vector4)rhs;
-        }
-
-        public static bool operator !=(Color lhs, Color rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public static implicit operator Vector4(Color c)
-        {
-            return new Vector4(c.r, c.g, c.b, c.a);
-        }
-
-        public static implicit operator Color(Vector4 v)
-        {
-            return new Color(v.x, v.y, v.z, v.w);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Color && Equals((Color)other);
-        }
-
         public bool Equals(Color other)
         {
             return r == other.r && g == other.g && b == other.b && a == other.a;
         }
-
-        public override int GetHashCode()
-        {
-            return ((Vector4)this).GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return ToString(null, null);
-        }
-
-        public string ToString(string format)
-        {
-            return ToString(format, null);
-        }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format))
-            {
-                format = "F3";
-            }
-            if (formatProvider == null)
-            {
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            }
-            return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", "
-                + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
-        }
     }
 
-    public struct Color32 : IFormattable
+    public struct Color32
     {
         public byte r;
         public byte g;
@@ -189,26 +72,6 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        public override string ToString()
-        {
-            return ToString(null, null);
-        }
-
-        public string ToString(string format)
-        {
-            return ToString(format, null);
-        }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (formatProvider == null)
-            {
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            }
-            return "RGBA(" + r.ToString(format, formatProvider) + ", " + g.ToString(format, formatProvider) + ", "
-                + b.ToString(format, formatProvider) + ", " + a.ToString(format, formatProvider) + ")";
         }
 
         private static byte ToByte(float f)

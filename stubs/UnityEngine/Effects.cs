@@ -47,30 +47,12 @@ namespace UnityEngine
             }
             return m_Positions[index];
         }
-
-        public override Bounds bounds
-        {
-            get
-            {
-                if (m_Positions.Length == 0)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds b = new Bounds(m_Positions[0], Vector3.zero);
-                foreach (Vector3 p in m_Positions)
-                {
-                    b.Encapsulate(p);
-                }
-                return b;
-            }
-        }
     }
 
     // Plays until stopped (a looping system); playing is not started on awake, only by Play.
     public sealed class ParticleSystem : Component
     {
         [NonSerialized] bool m_playing;
-        [NonSerialized] bool m_paused;
 
         // A particle system always comes with its renderer, as in Unity.
         internal override void UpdateState()
@@ -83,43 +65,28 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return m_playing && !m_paused; }
+            get { return m_playing; }
         }
 
-        public void Play(bool withChildren = true)
+        public void Play()
         {
-            foreach (ParticleSystem ps in Targets(withChildren))
+            foreach (ParticleSystem ps in Targets())
             {
                 ps.m_playing = true;
-                ps.m_paused = false;
             }
         }
 
-        public void Stop(bool withChildren = true)
+        public void Stop()
         {
-            foreach (ParticleSystem ps in Targets(withChildren))
+            foreach (ParticleSystem ps in Targets())
             {
                 ps.m_playing = false;
-                ps.m_paused = false;
             }
         }
 
-        public void Pause(bool withChildren = true)
+        ParticleSystem[] Targets()
         {
-            foreach (ParticleSystem ps in Targets(withChildren))
-            {
-                ps.m_paused = ps.m_playing;
-            }
-        }
-
-        // Removes the particles; there are none to remove here.
-        public void Clear(bool withChildren = true)
-        {
-        }
-
-        ParticleSystem[] Targets(bool withChildren)
-        {
-            return withChildren ? m_gameObject.GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+            return m_gameObject.GetComponentsInChildren<ParticleSystem>(true);
         }
     }
 

@@ -236,14 +236,9 @@ namespace UnityEngine
             s_timers.Add(new Timer { m_time = Time.time + delay, m_repeat = repeat, m_owner = owner, m_method = method });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            s_timers.RemoveAll(t => t.m_owner == (object)owner && (method == null || t.m_method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_timers.Exists(t => t.m_owner == (object)owner && t.m_method == method);
+            s_timers.RemoveAll(t => t.m_owner == (object)owner);
         }
 
         static void RunTimers()
@@ -306,26 +301,7 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            m_until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < m_until; }
-        }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -348,41 +324,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_predicate(); }
-        }
-    }
-
     // A running coroutine: a stack of nested iterators and what the top one waits for.
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
         internal readonly string m_method;
         internal bool m_done;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
@@ -394,7 +339,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
         {
             m_owner = owner;
-            m_root = routine;
             m_method = method;
             m_stack.Push(routine);
         }

@@ -2,7 +2,6 @@
 // to children with Awake/OnEnable/OnDisable, Find by name and path, messages.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -17,10 +16,6 @@ namespace UnityEngine
         [NonSerialized] string m_tag = "Untagged";
 
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -78,11 +73,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public Scene scene
-        {
-            get { return IsLive ? SceneManager.GetActiveScene() : default(Scene); }
         }
 
         internal bool IsLive
@@ -201,18 +191,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (c.GetType().Name == type || c.GetType().FullName == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -286,11 +264,6 @@ namespace UnityEngine
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -304,18 +277,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform.m_children.ToArray())
-            {
-                if (child.m_gameObject.activeInHierarchy)
-                {
-                    child.m_gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-                }
             }
         }
 
@@ -357,33 +318,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject root in Engine.s_roots.ToArray())
-            {
-                foreach (Transform t in root.GetComponentsInChildren<Transform>())
-                {
-                    if (t.gameObject.CompareTag(tag))
-                    {
-                        list.Add(t.gameObject);
-                    }
-                }
-            }
-            return list.ToArray();
         }
 
         // Copies this hierarchy's objects and components, without their fields, into new objects

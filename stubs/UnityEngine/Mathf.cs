@@ -6,8 +6,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
         public const float Rad2Deg = 1f / Deg2Rad;
         public static readonly float Epsilon = float.Epsilon;
@@ -20,31 +18,6 @@ namespace UnityEngine
         public static float Cos(float f)
         {
             return (float)Math.Cos(f);
-        }
-
-        public static float Tan(float f)
-        {
-            return (float)Math.Tan(f);
-        }
-
-        public static float Asin(float f)
-        {
-            return (float)Math.Asin(f);
-        }
-
-        public static float Acos(float f)
-        {
-            return (float)Math.Acos(f);
-        }
-
-        public static float Atan(float f)
-        {
-            return (float)Math.Atan(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return (float)Math.Atan2(y, x);
         }
 
         public static float Sqrt(float f)
@@ -62,31 +35,9 @@ namespace UnityEngine
             return Math.Abs(f);
         }
 
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
-        }
-
         public static float Min(float a, float b)
         {
             return a < b ? a : b;
-        }
-
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
         }
 
         public static int Min(int a, int b)
@@ -94,43 +45,9 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
         }
 
         public static int Max(int a, int b)
@@ -138,36 +55,9 @@ namespace UnityEngine
             return a > b ? a : b;
         }
 
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
         public static float Sign(float f)
         {
             return f >= 0f ? 1f : -1f;
-        }
-
-        public static float Floor(float f)
-        {
-            return (float)Math.Floor(f);
-        }
-
-        public static float Ceil(float f)
-        {
-            return (float)Math.Ceiling(f);
         }
 
         // Halves round to the even neighbour, as in Unity (System.Math.Round).
@@ -184,11 +74,6 @@ namespace UnityEngine
         public static int CeilToInt(float f)
         {
             return (int)Math.Ceiling(f);
-        }
-
-        public static int RoundToInt(float f)
-        {
-            return (int)Math.Round(f);
         }
 
         public static float Clamp(float value, float min, float max)
@@ -235,22 +120,6 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static float LerpUnclamped(float a, float b, float t)
-        {
-            return a + (b - a) * t;
-        }
-
-        // Like Lerp, but goes the short way around when the values are angles in degrees.
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return a + delta * Clamp01(t);
-        }
-
         public static float InverseLerp(float a, float b, float value)
         {
             if (a != b)
@@ -258,22 +127,6 @@ namespace UnityEngine
                 return Clamp01((value - a) / (b - a));
             }
             return 0f;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
         }
 
         // Shortest difference between two angles in degrees, in [-180, 180].
@@ -297,24 +150,12 @@ namespace UnityEngine
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         }
-
-        // t bounced between 0 and length.
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
     }
 
-    // Backed by one System.Random, which InitState replaces with a seeded one.
+    // Backed by one System.Random.
     public static class Random
     {
         private static System.Random s_random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_random = new System.Random(seed);
-        }
 
         // A float in [0, 1], both ends included.
         public static float value
@@ -340,17 +181,6 @@ namespace UnityEngine
                 return (int)(minInclusive - s_random.NextInt64((long)minInclusive - maxExclusive));
             }
             return minInclusive;
-        }
-
-        // A point uniformly distributed in the disc of radius 1.
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = s_random.NextDouble() * 2.0 * Math.PI;
-                double radius = Math.Sqrt(s_random.NextDouble());
-                return new Vector2((float)(radius * Math.Cos(angle)), (float)(radius * Math.Sin(angle)));
-            }
         }
     }
 }

@@ -23,18 +23,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID()
-        {
-            return m_instanceId;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         public override bool Equals(object other)
         {
             Object o = other as Object;
@@ -91,14 +79,6 @@ namespace UnityEngine
             Engine.s_pendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj)
-            {
-                obj.DestroyNow();
-            }
-        }
-
         internal virtual void DestroyNow()
         {
             m_destroyed = true;
@@ -134,59 +114,26 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, null);
+            return (T)Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone(original, null, false, t => { t.position = position; t.rotation = rotation; });
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, t => { t.position = position; t.rotation = rotation; });
+            return (T)Clone(original, t => { t.position = position; t.rotation = rotation; });
         }
 
         public static Object Instantiate(Object original)
         {
-            return Clone(original, null, false, null);
+            return Clone(original, null);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, null, false, t => { t.position = position; t.rotation = rotation; });
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldPositionStays, Action<Transform> place)
+        static Object Clone(Object original, Action<Transform> place)
         {
             if (!original)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.m_instanceId = ++s_nextId;
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject clone;
             Engine.s_suspend++;
@@ -210,10 +157,6 @@ namespace UnityEngine
             Engine.s_suspend++;
             try
             {
-                if (parent != null)
-                {
-                    t.SetParent(parent, worldPositionStays);
-                }
                 if (place != null)
                 {
                     place(t);
@@ -223,7 +166,7 @@ namespace UnityEngine
             {
                 Engine.s_suspend--;
             }
-            if (parent == null && Engine.s_suspend == 0)
+            if (Engine.s_suspend == 0)
             {
                 clone.MakeLiveRoot();
             }
@@ -233,12 +176,6 @@ namespace UnityEngine
             }
             return original is GameObject ? (Object)clone : map[original];
         }
-    }
-
-    public enum HideFlags
-    {
-        None = 0,
-        HideAndDontSave = 61
     }
 
     public class Component : Object
@@ -277,16 +214,6 @@ namespace UnityEngine
             return m_gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return m_gameObject.GetComponents<T>();
@@ -295,11 +222,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             return m_gameObject.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return m_gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -317,24 +239,9 @@ namespace UnityEngine
             return m_gameObject.GetComponentInParent<T>();
         }
 
-        public void SendMessage(string methodName)
-        {
-            m_gameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, object value)
         {
             m_gameObject.SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.BroadcastMessage(methodName, value, options);
         }
 
         // Brings the component's messages in line with its object's state (Awake, OnEnable,
@@ -441,7 +348,7 @@ namespace UnityEngine
                 Messages.Call(this, "OnDisable");
             }
             Engine.StopCoroutines(this, null);
-            Engine.CancelInvokes(this, null);
+            Engine.CancelInvokes(this);
             if (m_awoken)
             {
                 Messages.Call(this, "OnDestroy");
@@ -460,23 +367,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null, false);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            return StartCoroutine(methodName, value, true);
-        }
-
-        Coroutine StartCoroutine(string methodName, object value, bool hasValue)
-        {
-            MethodInfo m = Messages.Find(GetType(), methodName, hasValue ? 1 : 0);
+            MethodInfo m = Messages.Find(GetType(), methodName, 0);
             if (m == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            IEnumerator routine = (IEnumerator)m.Invoke(this, hasValue ? new[] { value } : null);
+            IEnumerator routine = (IEnumerator)m.Invoke(this, null);
             return StartCoroutine(routine, methodName);
         }
 
@@ -495,25 +392,6 @@ namespace UnityEngine
             Engine.s_coroutines.Add(c);
             c.Advance();
             return c;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.s_coroutines.ToArray())
-            {
-                if (c.m_owner == this && c.m_root == routine)
-                {
-                    c.Stop();
-                }
-            }
         }
 
         public void StopCoroutine(string methodName)
@@ -538,17 +416,7 @@ namespace UnityEngine
 
         public void CancelInvoke()
         {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
+            Engine.CancelInvokes(this);
         }
     }
 

@@ -13,12 +13,6 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.m_Mask;
@@ -35,29 +29,17 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         Collider2D m_Collider;
-        Vector2 m_Point;
         float m_Distance;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
+        internal RaycastHit2D(Collider2D collider, float distance)
         {
             m_Collider = collider;
-            m_Point = point;
             m_Distance = distance;
         }
 
         public Collider2D collider
         {
             get { return m_Collider; }
-        }
-
-        public Transform transform
-        {
-            get { return m_Collider != null ? m_Collider.transform : null; }
-        }
-
-        public Vector2 point
-        {
-            get { return m_Point; }
         }
 
         public float distance
@@ -378,12 +360,6 @@ namespace UnityEngine
             new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f)
         };
 
-        public Vector2[] points
-        {
-            get { return (Vector2[])m_Points.Clone(); }
-            set { m_Points = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-        }
-
         internal override void FitTo(Bounds spriteBounds)
         {
             Vector2 lo = spriteBounds.min;
@@ -502,7 +478,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         internal static readonly Vector2 s_gravity = new Vector2(0f, -9.81f);
 
@@ -549,15 +524,9 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] hits = OverlapPointAll(point, layerMask);
-            return hits.Length > 0 ? hits[0] : null;
-        }
-
         // Hits in order of distance; a ray of no length or direction gives the colliders at its
         // origin.
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             Vector2 dir = direction.normalized;
@@ -567,7 +536,7 @@ namespace UnityEngine
                 float t = dir == Vector2.zero ? (shape.Contains(origin) ? 0f : -1f) : shape.Raycast(origin, dir, Mathf.Max(distance, 0f));
                 if (t >= 0f)
                 {
-                    hits.Add(new RaycastHit2D(c, origin + dir * t, t));
+                    hits.Add(new RaycastHit2D(c, t));
                 }
             }
             return hits.OrderBy(h => h.distance).ToArray();

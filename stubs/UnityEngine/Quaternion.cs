@@ -1,13 +1,10 @@
 // Stand-in for UnityEngine's math types (headless .NET build): Quaternion, with Unity's ZXY Euler order.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Quaternion : IEquatable<Quaternion>, IFormattable
+    public struct Quaternion
     {
-        public const float kEpsilon = 0.000001f;
-
         public float x;
         public float y;
         public float z;
@@ -21,54 +18,12 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
 
         // Euler angles in degrees, each in [0, 360) like Unity (values within ~0.0057 below zero stay negative).
         public Vector3 eulerAngles
         {
             get { return MakePositive(ToEulerRad(this) * Mathf.Rad2Deg); }
-            set { this = FromEulerRad(value * Mathf.Deg2Rad); }
-        }
-
-        public Quaternion normalized { get { return Normalize(this); } }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
         }
 
         public static Quaternion Normalize(Quaternion q)
@@ -119,18 +74,6 @@ namespace UnityEngine
             return new Quaternion(-rotation.x / sqr, -rotation.y / sqr, -rotation.z / sqr, rotation.w / sqr);
         }
 
-        // Angle in degrees between two rotations.
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return IsEqualUsingDot(dot) ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             // q and -q are the same rotation: go along the shorter arc.
@@ -141,11 +84,6 @@ namespace UnityEngine
                 a.z + t * (sign * b.z - a.z),
                 a.w + t * (sign * b.w - a.w));
             return Normalize(r);
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
         }
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -171,30 +109,6 @@ namespace UnityEngine
                 (float)(wa * a.y + wb * b.y),
                 (float)(wa * a.z + wb * b.z),
                 (float)(wa * a.w + wb * b.w)));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
-        // Rotation whose +z points along forward and whose +y is as close as possible to upwards.
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            if (forward.sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon)
-            {
-                return identity;
-            }
-            Vector3 f = forward.normalized;
-            Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon)
-            {
-                // forward is parallel to upwards: turn the shortest way from +z, as Unity does.
-                return FromToRotation(Vector3.forward, f);
-            }
-            r = r.normalized;
-            Vector3 u = Vector3.Cross(f, r);
-            return FromMatrix(r.x, u.x, f.x, r.y, u.y, f.y, r.z, u.z, f.z);
         }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -225,60 +139,6 @@ namespace UnityEngine
                 (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
                 (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-        }
-
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return IsEqualUsingDot(Dot(lhs, rhs));
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Quaternion && Equals((Quaternion)other);
-        }
-
-        public bool Equals(Quaternion other)
-        {
-            return x == other.x && y == other.y && z == other.z && w == other.w;
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
-
-        public override string ToString()
-        {
-            return ToString(null, null);
-        }
-
-        public string ToString(string format)
-        {
-            return ToString(format, null);
-        }
-
-        public string ToString(string format, IFormatProvider formatProvider)
-        {
-            if (string.IsNullOrEmpty(format))
-            {
-                format = "F1";
-            }
-            if (formatProvider == null)
-            {
-                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            }
-            return "(" + x.ToString(format, formatProvider) + ", " + y.ToString(format, formatProvider) + ", "
-                + z.ToString(format, formatProvider) + ", " + w.ToString(format, formatProvider) + ")";
-        }
-
-        private static bool IsEqualUsingDot(float dot)
-        {
-            return dot > 1f - kEpsilon;
         }
 
         // q = qY * qX * qZ: z applied first, then x, then y.
@@ -350,55 +210,6 @@ namespace UnityEngine
                 }
             }
             return euler;
-        }
-
-        private static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Vector3.Angle(from, to);
-            if (axis.sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon)
-            {
-                if (angle < 90f)
-                {
-                    return identity;
-                }
-                // Opposite directions: half a turn around any axis perpendicular to from.
-                axis = Vector3.Cross(from, Vector3.right);
-                if (axis.sqrMagnitude < Vector3.kEpsilon * Vector3.kEpsilon)
-                {
-                    axis = Vector3.Cross(from, Vector3.up);
-                }
-            }
-            return AngleAxis(angle, axis);
-        }
-
-        // Rotation from an orthonormal 3x3 matrix given row by row.
-        private static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12,
-            float m20, float m21, float m22)
-        {
-            float trace = m00 + m11 + m22;
-            Quaternion q;
-            if (trace > 0f)
-            {
-                float s = (float)Math.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-                q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-            }
-            else if (m11 > m22)
-            {
-                float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-                q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-            }
-            else
-            {
-                float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-                q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-            }
-            return Normalize(q);
         }
     }
 }

@@ -76,9 +76,5 @@ namespace UnityEngine
             placeholder.name = name;
             return placeholder;
         }
-
-        public static void UnloadUnusedAssets()
-        {
-        }
     }
 }

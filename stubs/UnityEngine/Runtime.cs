@@ -12,14 +12,13 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -29,7 +28,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = step;
             deltaTime = step * timeScale;
-            unscaledTime += step;
             realtimeSinceStartup += step;
             time += deltaTime;
         }
@@ -37,13 +35,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Delete = 127,
-        Mouse0 = 323
+        Delete = 127
     }
 
     // What the player does, as the host sets it between frames: the pointer, its buttons and keys.
@@ -78,19 +71,9 @@ namespace UnityEngine
             return !s_buttons[button] && s_buttonsBefore[button];
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return s_keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return s_keys.Contains(key) && !s_keysBefore.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return !s_keys.Contains(key) && s_keysBefore.Contains(key);
         }
 
         // Host: moves the pointer (screen pixels).
@@ -138,8 +121,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
@@ -149,7 +130,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -173,11 +153,6 @@ namespace UnityEngine
         public static string dataPath
         {
             get { return Path.Combine(AppContext.BaseDirectory, "Data"); }
-        }
-
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(dataPath, "StreamingAssets"); }
         }
 
         public static string persistentDataPath
@@ -216,11 +191,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Application.Log(message == null ? "Null" : message.ToString(), "", LogType.Log);
-        }
-
-        public static void Log(object message, Object context)
-        {
-            Log(message);
         }
 
         public static void LogWarning(object message)
@@ -293,12 +263,6 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -317,27 +281,15 @@ namespace UnityEngine
             return Values.TryGetValue(key, out s) && int.TryParse(s, out v) ? v : defaultValue;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string s;
-            float v;
-            return Values.TryGetValue(key, out s) && float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value);
         }
 
-        public static string GetString(string key, string defaultValue = "")
+        public static string GetString(string key)
         {
             string s;
-            return Values.TryGetValue(key, out s) ? s : defaultValue;
+            return Values.TryGetValue(key, out s) ? s : "";
         }
     }
 
@@ -363,10 +315,6 @@ namespace UnityEngine
     public sealed class SpaceAttribute : Attribute
     {
         public SpaceAttribute()
-        {
-        }
-
-        public SpaceAttribute(float height)
         {
         }
     }

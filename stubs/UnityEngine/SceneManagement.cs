@@ -3,7 +3,6 @@
 // scene's objects (not DontDestroyOnLoad ones) and builds the next one at the end of the frame.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine.SceneManagement
 {
@@ -11,17 +10,11 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
     }
 
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public static class SceneManager
@@ -48,16 +41,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex)
         {
             Queue(sceneBuildIndex);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            Queue(IndexOf(sceneName));
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            return Queue(sceneBuildIndex);
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -99,7 +82,6 @@ namespace UnityEngine.SceneManagement
                 s_pending.RemoveAt(0);
                 Load(next.Key);
                 next.Value.isDone = true;
-                next.Value.progress = 1f;
             }
         }
 
@@ -136,7 +118,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -5,14 +5,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
-    }
-
     public enum SpriteMeshType
     {
         FullRect = 0,
@@ -21,20 +13,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width
-        {
-            get { return 0; }
-        }
-
-        public virtual int height
-        {
-            get { return 0; }
-        }
     }
 
-    // Pixels are stored as 8-bit RGBA, row by row from the bottom-left, as Unity's RGBA32 is;
-    // RGB24 keeps alpha at 1 and Alpha8 keeps colour at 1. Coordinates outside the texture repeat
-    // (Unity's default wrap mode).
+    // Pixels are stored as 8-bit RGBA, row by row from the bottom-left, as Unity's RGBA32 is.
+    // Coordinates outside the texture repeat (Unity's default wrap mode).
     public sealed class Texture2D : Texture
     {
         // The size of the blank texture a placeholder asset gets.
@@ -42,14 +24,9 @@ namespace UnityEngine
 
         int m_width;
         int m_height;
-        TextureFormat m_format;
         Color32[] m_pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
             if (width <= 0 || height <= 0)
             {
@@ -57,23 +34,22 @@ namespace UnityEngine
             }
             m_width = width;
             m_height = height;
-            m_format = textureFormat;
             m_pixels = new Color32[width * height];
         }
 
         // The blank placeholder that Resources.Load gives for art that is not in the project: an
         // opaque white 100x100 texture, so that all of it counts as drawn area.
-        Texture2D() : this(k_PlaceholderSize, k_PlaceholderSize, TextureFormat.RGBA32, false)
+        Texture2D() : this(k_PlaceholderSize, k_PlaceholderSize)
         {
             Fill(Color.white);
         }
 
-        public override int width
+        public int width
         {
             get { return m_width; }
         }
 
-        public override int height
+        public int height
         {
             get { return m_height; }
         }
@@ -85,26 +61,11 @@ namespace UnityEngine
 
         internal void Fill(Color color)
         {
-            Color32 c = Store(color);
+            Color32 c = color;
             for (int i = 0; i < m_pixels.Length; i++)
             {
                 m_pixels[i] = c;
             }
-        }
-
-        Color32 Store(Color32 c)
-        {
-            if (m_format == TextureFormat.RGB24)
-            {
-                c.a = 255;
-            }
-            else if (m_format == TextureFormat.Alpha8)
-            {
-                c.r = 255;
-                c.g = 255;
-                c.b = 255;
-            }
-            return c;
         }
 
         int Index(int x, int y)
@@ -122,18 +83,6 @@ namespace UnityEngine
             return y * m_width + x;
         }
 
-        void CheckBlock(int x, int y, int blockWidth, int blockHeight, int length)
-        {
-            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_width || y + blockHeight > m_height)
-            {
-                throw new ArgumentException("Texture rectangle is out of bounds (" + x + " + " + blockWidth + " > " + m_width + ") or (" + y + " + " + blockHeight + " > " + m_height + ")");
-            }
-            if (length >= 0 && length < blockWidth * blockHeight)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-        }
-
         public Color GetPixel(int x, int y)
         {
             return m_pixels[Index(x, y)];
@@ -141,65 +90,33 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color)
         {
-            m_pixels[Index(x, y)] = Store(color);
+            m_pixels[Index(x, y)] = color;
         }
 
         public Color[] GetPixels()
         {
-            return GetPixels(0, 0, m_width, m_height);
-        }
-
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight, -1);
-            Color[] result = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
+            Color[] result = new Color[m_pixels.Length];
+            for (int i = 0; i < result.Length; i++)
             {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    result[j * blockWidth + i] = m_pixels[(y + j) * m_width + x + i];
-                }
+                result[i] = m_pixels[i];
             }
             return result;
         }
 
         public void SetPixels(Color[] colors)
         {
-            SetPixels(0, 0, m_width, m_height, colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight, colors.Length);
-            for (int j = 0; j < blockHeight; j++)
+            if (colors.Length < m_pixels.Length)
             {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    m_pixels[(y + j) * m_width + x + i] = Store(colors[j * blockWidth + i]);
-                }
+                throw new ArgumentException("Array size must be at least width*height");
             }
-        }
-
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])m_pixels.Clone();
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            CheckBlock(0, 0, m_width, m_height, colors.Length);
             for (int i = 0; i < m_pixels.Length; i++)
             {
-                m_pixels[i] = Store(colors[i]);
+                m_pixels[i] = colors[i];
             }
         }
 
         // Uploads the pixels to the GPU in Unity; here the pixels are already where they are read.
         public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false)
         {
         }
     }
@@ -247,22 +164,6 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { return m_texture; }
-        }
-
-        public Rect rect
-        {
-            get { return m_rect; }
-        }
-
-        // In pixels from the rect's bottom-left corner, as Unity gives it.
-        public Vector2 pivot
-        {
-            get { return m_pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return m_pixelsPerUnit; }
         }
 
         // In the sprite's local space (world units), around its pivot.

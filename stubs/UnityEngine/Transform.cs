@@ -6,12 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform m_parent;
@@ -67,16 +61,6 @@ namespace UnityEngine
             get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -95,52 +79,9 @@ namespace UnityEngine
             return new Vector3(Divide(p.x, m_localScale.x), Divide(p.y, m_localScale.y), Divide(p.z, m_localScale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         static float Divide(float a, float b)
         {
             return b == 0f ? 0f : a / b;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                m_localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
         }
 
         public Transform parent
@@ -251,11 +192,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_parent)
@@ -266,11 +202,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_parent == null ? Engine.s_roots.IndexOf(m_gameObject) : m_parent.m_children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
@@ -284,24 +215,6 @@ namespace UnityEngine
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_children.ToArray().GetEnumerator();
@@ -312,8 +225,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
         // With the anchors together, the anchored position is the local position's x and y.
         public Vector2 anchoredPosition
