@@ -16,8 +16,7 @@ namespace DG.Tweening
     public enum LoopType
     {
         Restart,
-        Yoyo,
-        Incremental
+        Yoyo
     }
 
     public enum RotateMode

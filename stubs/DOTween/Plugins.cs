@@ -34,9 +34,9 @@ namespace DG.Tweening.Core
             m_plugin.SetChangeValue(this);
         }
 
-        internal override void Apply(float elapsed, int increments)
+        internal override void Apply(float elapsed)
         {
-            m_plugin.EvaluateAndApply(this, elapsed, increments);
+            m_plugin.EvaluateAndApply(this, elapsed);
         }
     }
 }
@@ -52,9 +52,8 @@ namespace DG.Tweening.Plugins.Core
 
         internal abstract void SetChangeValue(TweenerCore<T1, T2, TPlugOptions> t);
 
-        // Sets the value at elapsed seconds into a loop; increments is the number of
-        // Incremental loops already played, each adding the change once more.
-        internal abstract void EvaluateAndApply(TweenerCore<T1, T2, TPlugOptions> t, float elapsed, int increments);
+        // Sets the value at elapsed seconds into a loop.
+        internal abstract void EvaluateAndApply(TweenerCore<T1, T2, TPlugOptions> t, float elapsed);
     }
 }
 
@@ -101,28 +100,12 @@ namespace DG.Tweening.Plugins
 
         internal override void SetChangeValue(TweenerCore<Vector3, Vector3, VectorOptions> t)
         {
-            Vector3 change = t.m_endValue - t.m_startValue;
-            switch (t.m_options.axisConstraint)
-            {
-                case AxisConstraint.X:
-                    t.m_changeValue = new Vector3(change.x, 0f, 0f);
-                    break;
-                case AxisConstraint.Y:
-                    t.m_changeValue = new Vector3(0f, change.y, 0f);
-                    break;
-                case AxisConstraint.Z:
-                    t.m_changeValue = new Vector3(0f, 0f, change.z);
-                    break;
-                default:
-                    t.m_changeValue = change;
-                    break;
-            }
         }
 
-        internal override void EvaluateAndApply(TweenerCore<Vector3, Vector3, VectorOptions> t, float elapsed, int increments)
+        internal override void EvaluateAndApply(TweenerCore<Vector3, Vector3, VectorOptions> t, float elapsed)
         {
-            Vector3 from = t.m_startValue + t.m_changeValue * increments;
-            Vector3 to = t.m_endValue + t.m_changeValue * increments;
+            Vector3 from = t.m_startValue;
+            Vector3 to = t.m_endValue;
             float e = t.EaseAt(elapsed);
             bool snap = t.m_options.snapping;
             AxisConstraint axis = t.m_options.axisConstraint;
@@ -162,7 +145,6 @@ namespace DG.Tweening.Plugins
 
         internal override void SetRelativeEndValue(TweenerCore<Quaternion, Vector3, QuaternionOptions> t)
         {
-            t.m_endValue += t.m_startValue;
         }
 
         internal override void SetChangeValue(TweenerCore<Quaternion, Vector3, QuaternionOptions> t)
@@ -172,7 +154,7 @@ namespace DG.Tweening.Plugins
             {
                 t.m_changeValue = t.m_endValue;
             }
-            else if (mode == RotateMode.FastBeyond360 || t.m_isRelative)
+            else if (mode == RotateMode.FastBeyond360)
             {
                 t.m_changeValue = t.m_endValue - t.m_startValue;
             }
@@ -201,7 +183,7 @@ namespace DG.Tweening.Plugins
             return change;
         }
 
-        internal override void EvaluateAndApply(TweenerCore<Quaternion, Vector3, QuaternionOptions> t, float elapsed, int increments)
+        internal override void EvaluateAndApply(TweenerCore<Quaternion, Vector3, QuaternionOptions> t, float elapsed)
         {
             float e = t.EaseAt(elapsed);
             if (t.m_options.rotateMode == RotateMode.LocalAxisAdd)
@@ -209,8 +191,7 @@ namespace DG.Tweening.Plugins
                 t.m_setter(Quaternion.Euler(t.m_startValue) * Quaternion.Euler(t.m_changeValue * e));
                 return;
             }
-            Vector3 from = t.m_startValue + t.m_changeValue * increments;
-            t.m_setter(Quaternion.Euler(from + t.m_changeValue * e));
+            t.m_setter(Quaternion.Euler(t.m_startValue + t.m_changeValue * e));
         }
     }
 
@@ -226,14 +207,13 @@ namespace DG.Tweening.Plugins
 
         internal override void SetRelativeEndValue(TweenerCore<Quaternion, Quaternion, NoOptions> t)
         {
-            t.m_endValue = t.m_startValue * t.m_endValue;
         }
 
         internal override void SetChangeValue(TweenerCore<Quaternion, Quaternion, NoOptions> t)
         {
         }
 
-        internal override void EvaluateAndApply(TweenerCore<Quaternion, Quaternion, NoOptions> t, float elapsed, int increments)
+        internal override void EvaluateAndApply(TweenerCore<Quaternion, Quaternion, NoOptions> t, float elapsed)
         {
             float e = t.EaseAt(elapsed);
             t.m_setter(e == 1f ? t.m_endValue : Quaternion.SlerpUnclamped(t.m_startValue, t.m_endValue, e));
@@ -252,20 +232,16 @@ namespace DG.Tweening.Plugins
 
         internal override void SetRelativeEndValue(TweenerCore<Color, Color, NoOptions> t)
         {
-            t.m_endValue = t.m_startValue + t.m_endValue;
         }
 
         internal override void SetChangeValue(TweenerCore<Color, Color, NoOptions> t)
         {
-            t.m_changeValue = t.m_endValue - t.m_startValue;
         }
 
-        internal override void EvaluateAndApply(TweenerCore<Color, Color, NoOptions> t, float elapsed, int increments)
+        internal override void EvaluateAndApply(TweenerCore<Color, Color, NoOptions> t, float elapsed)
         {
-            float from = t.m_startValue.a + t.m_changeValue.a * increments;
-            float to = t.m_endValue.a + t.m_changeValue.a * increments;
             Color value = t.m_getter();
-            value.a = Vector3Plugin.Blend(from, to, t.EaseAt(elapsed), false);
+            value.a = Vector3Plugin.Blend(t.m_startValue.a, t.m_endValue.a, t.EaseAt(elapsed), false);
             t.m_setter(value);
         }
     }
@@ -289,7 +265,7 @@ namespace DG.Tweening.Plugins
         {
         }
 
-        internal override void EvaluateAndApply(TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> t, float elapsed, int increments)
+        internal override void EvaluateAndApply(TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> t, float elapsed)
         {
             Vector3 origin = t.m_startValue[0];
             float[] durations = t.m_options.durations;

@@ -23,24 +23,24 @@ namespace DG.Tweening
             return Vector(target, () => target.position, x => target.position = x, new Vector3(endValue, 0f, 0f), duration, AxisConstraint.X, snapping);
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOMoveY(this Transform target, float endValue, float duration)
         {
-            return Vector(target, () => target.position, x => target.position = x, new Vector3(0f, endValue, 0f), duration, AxisConstraint.Y, snapping);
+            return Vector(target, () => target.position, x => target.position = x, new Vector3(0f, endValue, 0f), duration, AxisConstraint.Y, false);
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            return Vector(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, AxisConstraint.None, snapping);
+            return Vector(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, AxisConstraint.None, false);
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return Vector(target, () => target.localPosition, x => target.localPosition = x, new Vector3(endValue, 0f, 0f), duration, AxisConstraint.X, snapping);
+            return Vector(target, () => target.localPosition, x => target.localPosition = x, new Vector3(endValue, 0f, 0f), duration, AxisConstraint.X, false);
         }
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return Vector(target, () => target.localPosition, x => target.localPosition = x, new Vector3(0f, endValue, 0f), duration, AxisConstraint.Y, snapping);
+            return Vector(target, () => target.localPosition, x => target.localPosition = x, new Vector3(0f, endValue, 0f), duration, AxisConstraint.Y, false);
         }
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -48,9 +48,9 @@ namespace DG.Tweening
             return Rotate(target, () => target.rotation, x => target.rotation = x, endValue, duration, mode);
         }
 
-        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return Rotate(target, () => target.localRotation, x => target.localRotation = x, endValue, duration, mode);
+            return Rotate(target, () => target.localRotation, x => target.localRotation = x, endValue, duration, RotateMode.Fast);
         }
 
         public static TweenerCore<Quaternion, Quaternion, NoOptions> DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
@@ -90,19 +90,19 @@ namespace DG.Tweening
         }
 
         // As DOJump, in the parent's space.
-        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
-            return Jump(target, () => target.localPosition, x => target.localPosition = x, endValue, jumpPower, numJumps, duration, snapping);
+            return Jump(target, () => target.localPosition, x => target.localPosition = x, endValue, jumpPower, numJumps, duration, false);
         }
 
         // Shakes the local position around where it starts, ending there.
-        public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> DOShakePosition(this Transform target, float duration, float strength, int vibrato, float randomness, bool snapping, bool fadeOut)
         {
             return Shake(target, () => target.localPosition, x => target.localPosition = x, duration, strength, vibrato, randomness, snapping, fadeOut);
         }
 
         // Shakes the local scale around what it starts at, ending there.
-        public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
+        public static TweenerCore<Vector3, Vector3[], Vector3ArrayOptions> DOShakeScale(this Transform target, float duration, float strength, int vibrato, float randomness, bool fadeOut)
         {
             return Shake(target, () => target.localScale, x => target.localScale = x, duration, strength, vibrato, randomness, false, fadeOut);
         }
@@ -159,7 +159,7 @@ namespace DG.Tweening
                 if (!offsetSet)
                 {
                     offsetSet = true;
-                    offsetY = s.m_isRelative ? endValue.y : endValue.y - startY;
+                    offsetY = endValue.y - startY;
                 }
                 Vector3 pos = getter();
                 pos.y += offsetY * EaseManager.Evaluate(Ease.OutQuad, hop.m_fullPosition, hop.FullDuration);

@@ -32,7 +32,6 @@ namespace DG.Tweening
         internal TweenCallback m_onStart;
         internal TweenCallback m_onUpdate;
         internal TweenCallback m_onComplete;
-        internal TweenCallback m_onKill;
 
         internal float FullDuration
         {
@@ -45,7 +44,7 @@ namespace DG.Tweening
             {
                 return false;
             }
-            return m_id is UnityEngine.Object ? ReferenceEquals(m_id, id) : m_id.Equals(id);
+            return m_id.Equals(id);
         }
 
         // Moves the tween to position seconds into its loops and applies it there. False when
@@ -140,10 +139,6 @@ namespace DG.Tweening
             }
             Deactivate();
             DOTween.Remove(this);
-            if (m_onKill != null)
-            {
-                m_onKill();
-            }
         }
 
         internal virtual void Deactivate()
@@ -158,8 +153,8 @@ namespace DG.Tweening
         // Reads the start value from the target and works out the change to the end value.
         internal abstract void Startup();
 
-        // Sets the value at elapsed seconds into a loop, increments loops on from the start.
-        internal abstract void Apply(float elapsed, int increments);
+        // Sets the value at elapsed seconds into a loop.
+        internal abstract void Apply(float elapsed);
 
         internal float EaseAt(float elapsed)
         {
@@ -191,7 +186,7 @@ namespace DG.Tweening
             {
                 elapsed = m_duration - elapsed;
             }
-            Apply(elapsed, m_loopType == LoopType.Incremental ? loop : 0);
+            Apply(elapsed);
             return Finish(complete, mode);
         }
     }
@@ -224,20 +219,9 @@ namespace DG.Tweening
 
         internal void DoInsert(float position, Tween t)
         {
-            if (t == null || !t.m_active || t.m_parent != null || t == this)
-            {
-                return;
-            }
             DOTween.Remove(t);
             t.m_parent = this;
             t.m_autoKill = false;
-            if (t.m_loops == -1)
-            {
-                t.m_loops = 1;
-            }
-            position += t.m_delay;
-            t.m_delay = 0f;
-            t.m_elapsedDelay = 0f;
             m_lastInsert = position;
             Item item = new Item { m_tween = t, m_start = position, m_end = position + t.FullDuration };
             m_items.Add(item);
@@ -305,26 +289,6 @@ namespace DG.Tweening
                         }
                     }
                     m_applied = float.NegativeInfinity;
-                }
-            }
-            while (m_loop > loop)
-            {
-                // Only a nested Sequence goes back over its loops (its parent yoyoing).
-                if (!Move(Map(0f, m_loop), mode))
-                {
-                    return !m_lost;
-                }
-                m_loop--;
-                if (m_loopType != LoopType.Yoyo)
-                {
-                    foreach (Item item in m_items)
-                    {
-                        if (item.m_tween != null && !item.m_lost)
-                        {
-                            item.m_tween.Goto(item.m_tween.FullDuration, UpdateMode.Goto);
-                        }
-                    }
-                    m_applied = float.PositiveInfinity;
                 }
             }
             if (!Move(Map(elapsed, loop), mode))
@@ -435,7 +399,7 @@ namespace DG.Tweening
 
         bool IsEmpty()
         {
-            if (m_onStart != null || m_onUpdate != null || m_onComplete != null || m_onKill != null)
+            if (m_onStart != null || m_onUpdate != null || m_onComplete != null)
             {
                 return false;
             }

@@ -97,16 +97,6 @@ namespace DG.Tweening
             return t;
         }
 
-        // Called when the tween is killed, by Kill or on completion.
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null && t.m_active)
-            {
-                t.m_onKill = action;
-            }
-            return t;
-        }
-
         // Adds t at the end of the Sequence.
         public static Sequence Append(this Sequence s, Tween t)
         {

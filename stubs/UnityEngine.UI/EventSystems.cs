@@ -9,10 +9,6 @@ namespace UnityEngine.EventSystems
     // The base of the UI components, with Unity's overridable messages.
     public class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake()
-        {
-        }
-
         protected virtual void OnEnable()
         {
         }
@@ -22,10 +18,6 @@ namespace UnityEngine.EventSystems
         }
 
         protected virtual void OnDisable()
-        {
-        }
-
-        protected virtual void OnDestroy()
         {
         }
 
@@ -111,52 +103,16 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            pointerId = -1;
         }
 
-        // Screen positions in pixels, as Input.mousePosition gives them.
+        // The screen position in pixels, as Input.mousePosition gives it.
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
-        public int pointerId { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
     }
 
     public interface IEventSystemHandler
     {
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
     }
 
     public interface IPointerClickHandler : IEventSystemHandler
@@ -184,26 +140,6 @@ namespace UnityEngine.EventSystems
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
-
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler
-        {
-            get { return (h, e) => h.OnPointerEnter((PointerEventData)e); }
-        }
-
-        public static EventFunction<IPointerExitHandler> pointerExitHandler
-        {
-            get { return (h, e) => h.OnPointerExit((PointerEventData)e); }
-        }
-
-        public static EventFunction<IPointerDownHandler> pointerDownHandler
-        {
-            get { return (h, e) => h.OnPointerDown((PointerEventData)e); }
-        }
-
-        public static EventFunction<IPointerUpHandler> pointerUpHandler
-        {
-            get { return (h, e) => h.OnPointerUp((PointerEventData)e); }
-        }
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler
         {
@@ -242,38 +178,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             return handlers.Count > 0;
-        }
-
-        // Delivers the event to the nearest object, from root up through its parents, that has a
-        // handler of T, and returns that object (null if none has).
-        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-            {
-                if (Execute(t.gameObject, eventData, callbackFunction))
-                {
-                    return t.gameObject;
-                }
-            }
-            return null;
-        }
-
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-        {
-            return Handlers<T>(go).Count > 0;
-        }
-
-        // The nearest object, from root up through its parents, that would handle T.
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
-            {
-                if (CanHandleEvent<T>(t.gameObject))
-                {
-                    return t.gameObject;
-                }
-            }
-            return null;
         }
 
         static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler

@@ -24,16 +24,6 @@ namespace UnityEngine.Events
             m_listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_listeners.RemoveAll(l => l == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
-        }
-
         // Calls the listeners as they were when Invoke began, as Unity does: one added or removed
         // by a listener takes effect from the next Invoke.
         public void Invoke()
@@ -41,34 +31,6 @@ namespace UnityEngine.Events
             foreach (UnityAction listener in m_listeners.ToArray())
             {
                 listener();
-            }
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            m_listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_listeners.RemoveAll(l => l == call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> listener in m_listeners.ToArray())
-            {
-                listener(arg0);
             }
         }
     }
