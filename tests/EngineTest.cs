@@ -19,6 +19,8 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
         PlayerPrefs.DeleteAll();
         Messenger.Cleanup();
+        // A loading page that a previous test left open leaves the pointer taken by the UI.
+        InputUtil.isOnUI = false;
         Application.logMessageReceived += OnLog;
     }
 
