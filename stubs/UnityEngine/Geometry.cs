@@ -144,15 +144,5 @@ namespace UnityEngine
         {
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs)
-        {
-            return lhs.center == rhs.center && lhs.extents == rhs.extents;
-        }
-
-        public static bool operator !=(Bounds lhs, Bounds rhs)
-        {
-            return !(lhs == rhs);
-        }
     }
 }
