@@ -1,5 +1,5 @@
 // Stand-in for the third-party 2D particle plug-in's emitter component (headless .NET build):
-// nothing is drawn, but a play lasts its duration (or until Stop when it loops), and with
+// nothing is drawn, but a play lasts its duration, and with
 // autoRemove set the object is destroyed once a play ends.
 using UnityEngine;
 
@@ -8,7 +8,6 @@ public class Particle2DSystem : MonoBehaviour
     public string sortingLayerName = "Default";
     public int sortingOrder;
     public bool autoRemove;
-    public bool loop;
     public float duration = 1f;
 
     float m_playTime = -1f;
@@ -37,7 +36,7 @@ public class Particle2DSystem : MonoBehaviour
 
     void Update()
     {
-        if (m_playTime < 0f || loop)
+        if (m_playTime < 0f)
         {
             return;
         }
