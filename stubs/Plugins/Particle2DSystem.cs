@@ -1,6 +1,6 @@
 // Stand-in for the third-party 2D particle plug-in's emitter component (headless .NET build):
-// nothing is drawn, but a play lasts its duration, and with
-// autoRemove set the object is destroyed once a play ends.
+// nothing is drawn, but a play lasts its duration, and with autoRemove set the object is
+// destroyed once a play ends.
 using UnityEngine;
 
 public class Particle2DSystem : MonoBehaviour
