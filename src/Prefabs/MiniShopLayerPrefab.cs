@@ -18,30 +18,15 @@ public static class MiniShopLayerPrefab
     static void Build()
     {
         GameObject layer = new GameObject("MiniShopLayer", typeof(RectTransform));
-        AddChild("bg", layer.transform).AddComponent<Image>();
-        Transform root = AddChild("root", layer.transform).transform;
+        ShopLayerPrefab.AddChild("bg", layer.transform).AddComponent<Image>();
+        Transform root = ShopLayerPrefab.AddChild("root", layer.transform).transform;
         MiniShopLayer shop = layer.AddComponent<MiniShopLayer>();
-        shop.m_fullPack = AddButton("fullPack", root, 0);
-        shop.m_foodPack = AddButton("foodPack", root, 1);
-        shop.m_decPack = AddButton("decPack", root, 2);
-        shop.m_shopPack = AddButton("shopPack", root, 3);
-        shop.m_getFreePack = AddButton("getFreePack", root, 4);
-        shop.m_close = AddButton("close", root, 5);
+        shop.m_fullPack = ShopLayerPrefab.AddButton("fullPack", root, 0);
+        shop.m_foodPack = ShopLayerPrefab.AddButton("foodPack", root, 1);
+        shop.m_decPack = ShopLayerPrefab.AddButton("decPack", root, 2);
+        shop.m_shopPack = ShopLayerPrefab.AddButton("shopPack", root, 3);
+        shop.m_getFreePack = ShopLayerPrefab.AddButton("getFreePack", root, 4);
+        shop.m_close = ShopLayerPrefab.AddButton("close", root, 5);
         layer.AddComponent<UIEffect>().destroyOnDisappear = true;
-    }
-
-    static GameObject AddButton(string name, Transform parent, int tag)
-    {
-        GameObject button = AddChild(name, parent);
-        button.AddComponent<Image>();
-        button.AddComponent<BaseObject>().tag = tag;
-        return button;
-    }
-
-    static GameObject AddChild(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
     }
 }

@@ -8,20 +8,19 @@ using UnityEngine;
 /// </summary>
 public static class PourStreamPrefab
 {
-    static readonly string[] s_names = { "juicedrop", "coconutdrop", "blenderdrop", "waterdrop" };
-
     [RuntimeInitializeOnLoadMethod]
     static void Register()
     {
-        foreach (string name in s_names)
-        {
-            string rootName = name;
-            Resources.Register("Prefab/" + name, () => Build(rootName));
-        }
+        RegisterEach(new[] { "juicedrop", "coconutdrop", "blenderdrop", "waterdrop" }, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
     }
 
-    static void Build(string name)
+    // Registers "Prefab/" + name for each name: a root of that name with the components (also
+    // for SugarStreamPrefab).
+    internal static void RegisterEach(string[] names, params System.Type[] components)
     {
-        new GameObject(name, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
+        foreach (string name in names)
+        {
+            Resources.Register("Prefab/" + name, () => new GameObject(name, components));
+        }
     }
 }

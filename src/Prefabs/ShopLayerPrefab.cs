@@ -29,7 +29,8 @@ public static class ShopLayerPrefab
         layer.AddComponent<UIEffect>().destroyOnDisappear = true;
     }
 
-    static GameObject AddButton(string name, Transform parent, int tag)
+    // A button of the panel, tagged as the layer reads it (also for MiniShopLayerPrefab).
+    internal static GameObject AddButton(string name, Transform parent, int tag)
     {
         GameObject button = AddChild(name, parent);
         button.AddComponent<Image>();
@@ -37,7 +38,7 @@ public static class ShopLayerPrefab
         return button;
     }
 
-    static GameObject AddChild(string name, Transform parent)
+    internal static GameObject AddChild(string name, Transform parent)
     {
         GameObject go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent, false);

@@ -8,20 +8,9 @@ using UnityEngine;
 /// </summary>
 public static class SugarStreamPrefab
 {
-    static readonly string[] s_names = { "RedSugar", "PinkSugar", "YellowSugar", "BlueSugar", "PurpleSugar" };
-
     [RuntimeInitializeOnLoadMethod]
     static void Register()
     {
-        foreach (string name in s_names)
-        {
-            string rootName = name;
-            Resources.Register("Prefab/" + name, () => Build(rootName));
-        }
-    }
-
-    static void Build(string name)
-    {
-        new GameObject(name, typeof(Particle2DSystem));
+        PourStreamPrefab.RegisterEach(new[] { "RedSugar", "PinkSugar", "YellowSugar", "BlueSugar", "PurpleSugar" }, typeof(Particle2DSystem));
     }
 }
