@@ -78,7 +78,7 @@ public class MySpriteDrag : MonoBehaviour
         if (m_isDragging)
         {
             m_isDragging = false;
-            LeaveTargets(false);
+            LeaveTargets(gameObject, ref m_hovered, false, true);
         }
         TweenBack();
     }
@@ -137,13 +137,13 @@ public class MySpriteDrag : MonoBehaviour
     {
         Vector3 pointer = PointerWorld();
         transform.position = new Vector3(pointer.x + m_grabOffset.x, pointer.y + m_grabOffset.y, transform.position.z);
-        UpdateTargets();
+        UpdateTargets(gameObject, ref m_hovered, true, () => m_isDragging);
     }
 
     private void Release()
     {
         m_isDragging = false;
-        LeaveTargets(true);
+        LeaveTargets(gameObject, ref m_hovered, true, true);
         if (OnEndDragAction != null)
         {
             OnEndDragAction(this);
@@ -174,64 +174,72 @@ public class MySpriteDrag : MonoBehaviour
         });
     }
 
-    // The targets under the pour point now: the objects of the colliders there, not counting the
-    // dragged object's own.
-    private void UpdateTargets()
+    // The targets under the pour point of a dragged object (its "trigger" child, or the object
+    // itself) now: the objects of the colliders there, not counting the object's own (also for
+    // UGUIDrag). Those of hovered no longer there hear OnHoverOut, then the targets, the new
+    // hovered, hear OnHover(the dragged object) while dragging() holds.
+    internal static void UpdateTargets(GameObject dragged, ref List<GameObject> hovered, bool draggedHearsOut, Func<bool> dragging)
     {
-        Transform trigger = transform.Find("trigger");
-        Vector3 point = trigger != null ? trigger.position : transform.position;
+        Transform trigger = dragged.transform.Find("trigger");
+        Vector3 point = trigger != null ? trigger.position : dragged.transform.position;
         List<GameObject> targets = new List<GameObject>();
         foreach (Collider2D hit in Physics2D.OverlapPointAll(point))
         {
-            if (!hit.transform.IsChildOf(transform) && !targets.Contains(hit.gameObject))
+            if (!hit.transform.IsChildOf(dragged.transform) && !targets.Contains(hit.gameObject))
             {
                 targets.Add(hit.gameObject);
             }
         }
-        foreach (GameObject old in m_hovered)
+        foreach (GameObject old in hovered)
         {
             if (!targets.Contains(old))
             {
-                HoverOut(old);
+                HoverOut(dragged, old, draggedHearsOut);
             }
         }
-        m_hovered = targets;
+        hovered = targets;
         foreach (GameObject target in targets)
         {
-            if (m_isDragging)
+            if (dragging())
             {
-                target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
+                target.SendMessage("OnHover", dragged, SendMessageOptions.DontRequireReceiver);
             }
         }
     }
 
-    private void LeaveTargets(bool drop)
+    // The hovered targets are left: with drop they hear OnDrop(the dragged object) first, then
+    // each hears OnHoverOut.
+    internal static void LeaveTargets(GameObject dragged, ref List<GameObject> hovered, bool drop, bool draggedHearsOut)
     {
-        List<GameObject> targets = m_hovered;
-        m_hovered = new List<GameObject>();
+        List<GameObject> targets = hovered;
+        hovered = new List<GameObject>();
         if (drop)
         {
             foreach (GameObject target in targets)
             {
                 if (target != null)
                 {
-                    target.SendMessage("OnDrop", gameObject, SendMessageOptions.DontRequireReceiver);
+                    target.SendMessage("OnDrop", dragged, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
         foreach (GameObject target in targets)
         {
-            HoverOut(target);
+            HoverOut(dragged, target, draggedHearsOut);
         }
     }
 
-    private void HoverOut(GameObject target)
+    // With draggedHearsOut the dragged object hears OnHoverOut with each target.
+    private static void HoverOut(GameObject dragged, GameObject target, bool draggedHearsOut)
     {
         if (target != null)
         {
             target.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
         }
-        gameObject.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
+        if (draggedHearsOut)
+        {
+            dragged.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
+        }
     }
 
     private Vector3 PointerWorld()

@@ -67,19 +67,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         m_isDragging = false;
-        List<GameObject> targets = m_hovered;
-        m_hovered = new List<GameObject>();
-        foreach (GameObject target in targets)
-        {
-            if (target != null)
-            {
-                target.SendMessage("OnDrop", gameObject, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-        foreach (GameObject target in targets)
-        {
-            HoverOut(target);
-        }
+        MySpriteDrag.LeaveTargets(gameObject, ref m_hovered, true, false);
         if (OnEndDragAction != null)
         {
             OnEndDragAction(this, eventData);
@@ -94,43 +82,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     {
         if (m_isDragging)
         {
-            UpdateTargets();
-        }
-    }
-
-    // The targets under the pour point now: the objects of the colliders there, not counting the
-    // tool's own.
-    private void UpdateTargets()
-    {
-        Transform trigger = transform.Find("trigger");
-        Vector3 point = trigger != null ? trigger.position : transform.position;
-        List<GameObject> targets = new List<GameObject>();
-        foreach (Collider2D hit in Physics2D.OverlapPointAll(point))
-        {
-            if (!hit.transform.IsChildOf(transform) && !targets.Contains(hit.gameObject))
-            {
-                targets.Add(hit.gameObject);
-            }
-        }
-        foreach (GameObject old in m_hovered)
-        {
-            if (!targets.Contains(old))
-            {
-                HoverOut(old);
-            }
-        }
-        m_hovered = targets;
-        foreach (GameObject target in targets)
-        {
-            target.SendMessage("OnHover", gameObject, SendMessageOptions.DontRequireReceiver);
-        }
-    }
-
-    private void HoverOut(GameObject target)
-    {
-        if (target != null)
-        {
-            target.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
+            MySpriteDrag.UpdateTargets(gameObject, ref m_hovered, false, () => true);
         }
     }
 
