@@ -42,13 +42,6 @@ public class CottonCandyTests : LevelTest
         return m_ui.transform.Find(name).gameObject;
     }
 
-    static GameObject Child(Transform parent, string name, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     static T Step<T>(Transform level, string name) where T : StepBase
     {
         GameObject go = Child(level, name);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,5 +46,23 @@ public abstract class EngineTest : IDisposable
     protected static void Seconds(float seconds)
     {
         Engine.Run(seconds, Dt);
+    }
+
+    protected static void Tap(GameObject go)
+    {
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    protected static bool Played(string path)
+    {
+        string clip = path.Substring(path.LastIndexOf('/') + 1);
+        foreach (AudioSource source in AudioManager.Instance.GetComponents<AudioSource>())
+        {
+            if (source.clip != null && source.clip.name == clip)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

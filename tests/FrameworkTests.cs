@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
@@ -62,9 +61,16 @@ public abstract class LevelTest : EngineTest
         Assert.True(Vector3.Distance(expected, actual) < 1e-4f, "expected " + expected + " but was " + actual);
     }
 
+    protected static void Drag(Vector3 from, Vector3 to)
+    {
+        Press(from);
+        MoveTo(to);
+        Release();
+    }
+
     protected static void TapUI(GameObject go)
     {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Tap(go);
         Frames(1);
     }
 
@@ -74,6 +80,23 @@ public abstract class LevelTest : EngineTest
         go.transform.position = position;
         go.AddComponent<BoxCollider2D>().size = size;
         return go;
+    }
+
+    protected static GameObject Child(Transform parent, string name, params System.Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    protected static GameObject Child(GameObject parent, string name, params System.Type[] components)
+    {
+        return Child(parent.transform, name, components);
+    }
+
+    protected static string Url(GameObject go)
+    {
+        return go.GetComponent<DynamicAsset>().url;
     }
 }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -15,11 +14,6 @@ public class HomeTests : EngineTest
         GameUIManager.HomeStartStr, GameUIManager.HomeShopStr, GameUIManager.HomeRateStr,
         GameUIManager.HomePolicyStr, GameUIManager.MoreGameStr, GameUIManager.HomeStr
     };
-
-    internal static void Tap(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
 
     internal static GameObject Canvas()
     {
@@ -62,19 +56,6 @@ public class HomeTests : EngineTest
         home.m_logo = logo;
         home.m_gameUI = bar.gameObject;
         return home;
-    }
-
-    static bool Played(string path)
-    {
-        string clip = path.Substring(path.LastIndexOf('/') + 1);
-        foreach (AudioSource source in AudioManager.Instance.GetComponents<AudioSource>())
-        {
-            if (source.clip != null && source.clip.name == clip)
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     static void PressEscape()

@@ -25,16 +25,6 @@ public class IceCreamTests : LevelTest
     const float Row84 = 0.005f;
     const float RowAll = 0.3f;
 
-    static GameObject Make(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent, false);
-        }
-        return go;
-    }
-
     static GameObject At(GameObject go, Vector3 position)
     {
         go.transform.position = position;
@@ -52,7 +42,7 @@ public class IceCreamTests : LevelTest
     static Transform Level(string nextStep)
     {
         Transform level = new GameObject("Level").transform;
-        Make(nextStep, level).SetActive(false);
+        Child(level, nextStep).SetActive(false);
         return level;
     }
 
@@ -132,14 +122,9 @@ public class IceCreamTests : LevelTest
         Seconds(0.5f);
     }
 
-    static string GetUrl(GameObject go)
-    {
-        return go.GetComponent<DynamicAsset>().url;
-    }
-
     static GameObject Painter(string name, Vector3 position)
     {
-        GameObject painter = At(Make(name, null, typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker)), position);
+        GameObject painter = At(new GameObject(name, typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker)), position);
         painter.AddComponent<BoxCollider2D>().size = Vector2.one;
         return painter;
     }
@@ -152,20 +137,20 @@ public class IceCreamTests : LevelTest
         Step2 step = null;
         Engine.Build(() =>
         {
-            step = Make("Step2", Level("Step3")).AddComponent<Step2>();
+            step = Child(Level("Step3"), "Step2").AddComponent<Step2>();
             GameObject scroll = new GameObject("scrollView", typeof(RectTransform));
-            GameObject content = Make("content", scroll.transform, typeof(RectTransform));
+            GameObject content = Child(scroll.transform, "content", typeof(RectTransform));
             scroll.AddComponent<ScrollRectExtends>().content = (RectTransform)content.transform;
             step.scrollView = scroll;
             step.m_scoops = new GameObject[8];
             for (int i = 0; i < 8; i++)
             {
-                GameObject item = At(Make("item" + i, content.transform, typeof(RectTransform)), new Vector3(i * 0.6f - 2.1f, -3.5f, 0));
-                GameObject scoop = Make("snoop", Make("IceCreamLiquid", item.transform).transform, typeof(UGUIDrag), typeof(DragTool), typeof(BaseObject), typeof(BaseObjectTwo));
+                GameObject item = At(Child(content.transform, "item" + i, typeof(RectTransform)), new Vector3(i * 0.6f - 2.1f, -3.5f, 0));
+                GameObject scoop = Child(Child(item.transform, "IceCreamLiquid").transform, "snoop", typeof(UGUIDrag), typeof(DragTool), typeof(BaseObject), typeof(BaseObjectTwo));
                 scoop.GetComponent<BaseObject>().tag = -1;
                 scoop.GetComponent<BaseObjectTwo>().tag = i + 1;
-                Make("ice", scoop.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
-                Make("trigger", scoop.transform);
+                Child(scoop.transform, "ice", typeof(SpriteRenderer), typeof(DynamicAsset));
+                Child(scoop.transform, "trigger");
                 step.m_scoops[i] = scoop;
             }
             step.m_spLogics = new ScoopPaintLogic[5];
@@ -176,16 +161,16 @@ public class IceCreamTests : LevelTest
                 GameObject area = Box("area" + k, Areas[k], new Vector2(1.1f, 1.1f));
                 area.AddComponent<BaseObject>().tag = k + 1;
                 step.m_spLogics[k] = area.AddComponent<ScoopPaintLogic>();
-                step.m_iceOnPlates[k] = At(Make("plate" + k, null, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(IsIcePaintFlag)), Areas[k]);
+                step.m_iceOnPlates[k] = At(new GameObject("plate" + k, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(IsIcePaintFlag)), Areas[k]);
                 step.m_painters[k] = Painter("painter" + k, Areas[k]);
                 step.m_painters[k].SetActive(false);
             }
             step.m_machineBtn = Box("machineBtn", new Vector3(0, -1f, 0), Vector2.one);
             step.m_machineBtn.AddComponent<DynamicAsset>();
             step.m_machineBtn.AddComponent<SpriteTouch>().onTouch.AddListener(step.startMachine);
-            step.m_machineLight = Make("machineLight", null, typeof(DynamicAsset));
-            step.m_iceShow = Make("iceShow", null, typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.m_particleSnow = Make("snow", null, typeof(Particle2DSystem));
+            step.m_machineLight = new GameObject("machineLight", typeof(DynamicAsset));
+            step.m_iceShow = new GameObject("iceShow", typeof(SpriteRenderer), typeof(DynamicAsset));
+            step.m_particleSnow = new GameObject("snow", typeof(Particle2DSystem));
             step.m_iceGamedata = data;
         });
         Seconds(1f);
@@ -200,28 +185,28 @@ public class IceCreamTests : LevelTest
         Step3 step = null;
         Engine.Build(() =>
         {
-            step = Make("Step3", Level("Step4")).AddComponent<Step3>();
+            step = Child(Level("Step4"), "Step3").AddComponent<Step3>();
             GameObject scroll = new GameObject("penScroll", typeof(RectTransform));
-            GameObject content = Make("content", scroll.transform, typeof(RectTransform));
+            GameObject content = Child(scroll.transform, "content", typeof(RectTransform));
             for (int i = 0; i < 8; i++)
             {
-                At(Make("ice" + (i + 1), content.transform, typeof(RectTransform)), new Vector3(i * 0.6f - 2.1f, -3.5f, 0));
+                At(Child(content.transform, "ice" + (i + 1), typeof(RectTransform)), new Vector3(i * 0.6f - 2.1f, -3.5f, 0));
             }
             scroll.AddComponent<ScrollRectExtends>().content = (RectTransform)content.transform;
             scroll.AddComponent<CupIceScrollView>().m_iceScrollView = scroll;
             step.m_icePenScroll = scroll;
             GameObject ui = new GameObject("ui");
             ui.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
-            step.m_chPen = Make("chPen", ui.transform, typeof(UGUIDrag), typeof(DragTool), typeof(BaseObject), typeof(DynamicAsset));
+            step.m_chPen = Child(ui.transform, "chPen", typeof(UGUIDrag), typeof(DragTool), typeof(BaseObject), typeof(DynamicAsset));
             step.m_chPen.GetComponent<UGUIDrag>().canDrag = false;
-            Make("trigger", step.m_chPen.transform);
+            Child(step.m_chPen.transform, "trigger");
             step.m_machine = Box("machine", new Vector3(0, 1.5f, 0), new Vector2(1.2f, 1.2f));
             step.m_machine.AddComponent<ChPenLogic>();
             step.m_chocholate = step.m_machine;
             step.m_painter = Painter("painter", new Vector3(0, 1.5f, 0));
             step.m_chPen.GetComponent<DragTool>().collidersContainer = step.m_painter.transform;
             step.m_choSpawn = new GameObject("choSpawn");
-            step.m_particle = Make("particle", null, typeof(Particle2DSystem));
+            step.m_particle = new GameObject("particle", typeof(Particle2DSystem));
             step.m_dys = new GameObject[0];
             step.m_iceData = data;
         });
@@ -232,7 +217,7 @@ public class IceCreamTests : LevelTest
     // Taps pen index in the list and waits for it to fly in.
     static void PickPen(Step3 step, int index)
     {
-        HomeTests.Tap(step.m_icePenScroll.GetComponent<ScrollRectExtends>().content.Find("ice" + (index + 1) + "/icePen").gameObject);
+        Tap(step.m_icePenScroll.GetComponent<ScrollRectExtends>().content.Find("ice" + (index + 1) + "/icePen").gameObject);
         Seconds(0.8f);
     }
 
@@ -246,14 +231,14 @@ public class IceCreamTests : LevelTest
         Engine.Build(() =>
         {
             Transform level = new GameObject("Level").transform;
-            next = Make("Step7", level).AddComponent<Step7_modify>();
+            next = Child(level, "Step7").AddComponent<Step7_modify>();
             next.enabled = false;
             next.gameObject.SetActive(false);
-            step = Make("Step6", level).AddComponent<Step6_modify>();
+            step = Child(level, "Step6").AddComponent<Step6_modify>();
             step.m_iceData = Data(8, 7, 6, 5, 4);
             for (int i = 0; i < 5; i++)
             {
-                step.m_rollList.Add(Make("roll" + i, null, typeof(DynamicAsset)));
+                step.m_rollList.Add(new GameObject("roll" + i, typeof(DynamicAsset)));
             }
             step.food = Box("food", Vector3.zero, new Vector2(2f, 2f));
             step.deco = new GameObject("deco");
@@ -268,8 +253,8 @@ public class IceCreamTests : LevelTest
             Item(step.candyScroll, "3", step.SelectCandy);
             Item(step.stickScroll, "2", step.SelectStick);
             Item(step.stickScroll, "1", step.SelectStick);
-            step.cup_up = Make("cup_up", null, typeof(DynamicAsset));
-            step.cupParticle = Make("cupParticle", null, typeof(Particle2DSystem));
+            step.cup_up = new GameObject("cup_up", typeof(DynamicAsset));
+            step.cupParticle = new GameObject("cupParticle", typeof(Particle2DSystem));
         });
         Seconds(0.5f);
         eat = next;
@@ -279,7 +264,7 @@ public class IceCreamTests : LevelTest
     static GameObject Scroll(string name)
     {
         GameObject scroll = new GameObject(name, typeof(RectTransform));
-        Make("content", scroll.transform, typeof(RectTransform));
+        Child(scroll.transform, "content", typeof(RectTransform));
         scroll.AddComponent<ScrollRectExtends>().content = (RectTransform)scroll.transform.Find("content");
         return scroll;
     }
@@ -287,8 +272,8 @@ public class IceCreamTests : LevelTest
     // An item of a list, named by its number, with its tick; the scene wires its click.
     static void Item(GameObject scroll, string name, Action<GameObject> select)
     {
-        GameObject item = Make(name, scroll.transform.Find("content"), typeof(RectTransform));
-        Make("right", item.transform).SetActive(false);
+        GameObject item = Child(scroll.transform.Find("content"), name, typeof(RectTransform));
+        Child(item.transform, "right").SetActive(false);
         item.AddComponent<Button>().onClick.AddListener(() => select(item));
     }
 
@@ -308,11 +293,11 @@ public class IceCreamTests : LevelTest
         {
             GameObject level = new GameObject("Level3");
             level.AddComponent<IceCreamRollsController>();
-            step = Make("Step0", level.transform).AddComponent<Step0>();
-            freezer = Make("Step1", level.transform);
+            step = Child(level.transform, "Step0").AddComponent<Step0>();
+            freezer = Child(level.transform, "Step1");
             for (int i = 2; i < 8; i++)
             {
-                Make("Step" + i, level.transform);
+                Child(level.transform, "Step" + i);
             }
             step.canvas = new GameObject("Canvas").AddComponent<CanvasScaler>();
             step.canvas.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
@@ -320,7 +305,7 @@ public class IceCreamTests : LevelTest
             step.angleVelocity = Mathf.PI;
             step.ingredientsList = new List<GameObject>
             {
-                Make("milk", null, typeof(EnterRotation)), Make("cream", null, typeof(EnterRotation))
+                new GameObject("milk", typeof(EnterRotation)), new GameObject("cream", typeof(EnterRotation))
             };
         });
         Frames(1);
@@ -351,30 +336,30 @@ public class IceCreamTests : LevelTest
         Step1 step = null;
         Engine.Build(() =>
         {
-            step = Make("Step1", Level("Step2")).AddComponent<Step1>();
+            step = Child(Level("Step2"), "Step1").AddComponent<Step1>();
             step.m_switchbtn = Box("switch", new Vector3(1f, 0, 0), Vector2.one);
             step.m_switchbtn.AddComponent<DynamicAsset>();
             step.m_switchbtn.AddComponent<SpriteTouch>().onTouch.AddListener(step.startMachine);
-            step.m_swithlight = Make("light", null, typeof(DynamicAsset));
-            step.m_ice = Make("ice", null, typeof(SpriteRenderer));
+            step.m_swithlight = new GameObject("light", typeof(DynamicAsset));
+            step.m_ice = new GameObject("ice", typeof(SpriteRenderer));
             step.m_ice.SetActive(false);
-            Make("snow_particle", step.transform, typeof(Particle2DSystem));
+            Child(step.transform, "snow_particle", typeof(Particle2DSystem));
         });
         Seconds(1f);
         Assert.Single(hints);
-        Assert.Equal("", GetUrl(step.m_swithlight));
+        Assert.Equal("", Url(step.m_swithlight));
         Assert.Empty(heard);
 
         Tap(new Vector3(1f, 0, 0));
         Assert.True(step.m_ice.activeSelf);
-        Assert.Equal("machine/off.png", GetUrl(step.m_switchbtn));
+        Assert.Equal("machine/off.png", Url(step.m_switchbtn));
         Assert.Equal(new[] { MessageEvent.EVENT_HIDE_TAP, GameUIManager.EVENT_SHOW_NEXT_BTN }, heard);
         Seconds(0.6f);
         Particle2DSystem snow = step.transform.Find("snow_particle").GetComponent<Particle2DSystem>();
         Assert.True(snow.isPlaying);
-        string light = GetUrl(step.m_swithlight);
+        string light = Url(step.m_swithlight);
         Seconds(0.3f);
-        Assert.NotEqual(light, GetUrl(step.m_swithlight));
+        Assert.NotEqual(light, Url(step.m_swithlight));
         Assert.StartsWith("machine/machine_ligth", light);
 
         Next();
@@ -397,7 +382,7 @@ public class IceCreamTests : LevelTest
         {
             Stroke(step.m_scoops[7 - k], Areas[k], Row1, Row84, RowAll);
             Assert.True(step.m_iceOnPlates[k].GetComponent<IsIcePaintFlag>().m_isIcePaint);
-            Assert.Equal("iceOnMachine/machine_cream" + (8 - k) + ".png", GetUrl(step.m_iceOnPlates[k]));
+            Assert.Equal("iceOnMachine/machine_cream" + (8 - k) + ".png", Url(step.m_iceOnPlates[k]));
         }
         Assert.Equal(new List<int> { 8, 7, 6, 5, 4 }, data.m_iceList);
         AssertNear(step.m_machineBtn.transform.position, hints[hints.Count - 1]);
@@ -409,7 +394,7 @@ public class IceCreamTests : LevelTest
         Assert.Empty(heard);
         Seconds(1f);
         Assert.Equal(new[] { GameUIManager.EVENT_SHOW_NEXT_BTN }, heard);
-        Assert.Equal("iceOnMachine/icecream6.png", GetUrl(step.m_iceOnPlates[2]));
+        Assert.Equal("iceOnMachine/icecream6.png", Url(step.m_iceOnPlates[2]));
         Assert.False(step.m_machineBtn.GetComponent<SpriteTouch>().enabled);
         Next();
         Assert.True(step.transform.parent.Find("Step3").gameObject.activeSelf);
@@ -424,12 +409,12 @@ public class IceCreamTests : LevelTest
         PickPen(step, 3);
         Transform pen = step.m_icePenScroll.GetComponent<ScrollRectExtends>().content.Find("ice4/icePen");
         Assert.True(pen.Find("right").gameObject.activeSelf);
-        Assert.Equal("chocolatePen/pen/pen4.png", GetUrl(step.m_chPen));
+        Assert.Equal("chocolatePen/pen/pen4.png", Url(step.m_chPen));
         AssertNear(new Vector3(2.6f, 0.65f, 0), step.m_chPen.transform.position);
 
         Stroke(step.m_chPen, step.m_painter.transform.position, Row1, Row84, RowAll);
         Transform chocolate = step.m_choSpawn.transform.GetChild(0);
-        Assert.Equal("chocolatePen/chocolate4.png", GetUrl(chocolate.gameObject));
+        Assert.Equal("chocolatePen/chocolate4.png", Url(chocolate.gameObject));
         Assert.Equal(4, data.m_cho);
         Assert.False(step.m_chPen.activeSelf);
         Assert.Equal(new[] { GameUIManager.EVENT_SHOW_NEXT_BTN }, heard);
@@ -445,7 +430,7 @@ public class IceCreamTests : LevelTest
         Step4 step = null;
         Engine.Build(() =>
         {
-            step = Make("Step4", Level("Step5")).AddComponent<Step4>();
+            step = Child(Level("Step5"), "Step4").AddComponent<Step4>();
             step.m_iceData = Data(8, 7, 6, 5, 4);
             step.m_iceData.m_cho = 2;
             step.m_scoop = Box("scoop", new Vector3(2.64f, 3.88f, 0), new Vector2(0.5f, 0.5f));
@@ -458,20 +443,20 @@ public class IceCreamTests : LevelTest
             for (int k = 0; k < 5; k++)
             {
                 Vector3 strip = new Vector3(-2.4f + 1.25f * k, 1f, 0);
-                step.m_ices[k] = At(Make("iceC" + (k + 1), null, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(IsIcePaintFlag)), strip);
+                step.m_ices[k] = At(new GameObject("iceC" + (k + 1), typeof(SpriteRenderer), typeof(DynamicAsset), typeof(IsIcePaintFlag)), strip);
                 GameObject area = Box("area" + k, strip, Vector2.one);
                 area.AddComponent<BaseObject>().tag = k + 1;
                 step.m_areaLogic[k] = area.AddComponent<IceScrollLogic>();
-                chocolates[k].Add(Make("chocolate" + k, null, typeof(SpriteRenderer), typeof(DynamicAsset)));
+                chocolates[k].Add(new GameObject("chocolate" + k, typeof(SpriteRenderer), typeof(DynamicAsset)));
                 chocolates[k][0].SetActive(false);
-                step.m_iceRollItems.Add(Make("roll" + k, null, typeof(DynamicAsset)));
+                step.m_iceRollItems.Add(new GameObject("roll" + k, typeof(DynamicAsset)));
             }
-            step.m_iceRoll = Make("iceRoll", null, typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.m_particle = Make("particle", null, typeof(Particle2DSystem));
+            step.m_iceRoll = new GameObject("iceRoll", typeof(SpriteRenderer), typeof(DynamicAsset));
+            step.m_particle = new GameObject("particle", typeof(Particle2DSystem));
             step.m_machine = new GameObject("machine");
         });
         Seconds(1f);
-        Assert.Equal("chocolatePen/chocolate2.png", GetUrl(step.m_icec3List[0]));
+        Assert.Equal("chocolatePen/chocolate2.png", Url(step.m_icec3List[0]));
 
         for (int k = 0; k < 5; k++)
         {
@@ -481,7 +466,7 @@ public class IceCreamTests : LevelTest
             Assert.False(step.m_iceRollItems[k].activeSelf);
             Seconds(4.2f);
             Assert.True(step.m_iceRollItems[k].activeSelf);
-            Assert.Equal("cream/rolls" + (8 - k) + ".png", GetUrl(step.m_iceRollItems[k]));
+            Assert.Equal("cream/rolls" + (8 - k) + ".png", Url(step.m_iceRollItems[k]));
             Assert.True(step.m_ices[k].GetComponent<IsIcePaintFlag>().m_isIcePaint);
             Seconds(0.9f);
         }
@@ -499,7 +484,7 @@ public class IceCreamTests : LevelTest
         Step5 step = null;
         Engine.Build(() =>
         {
-            step = Make("Step5", Level("Step6")).AddComponent<Step5>();
+            step = Child(Level("Step6"), "Step5").AddComponent<Step5>();
             step.m_rollData = Data(8, 7, 6, 5, 4);
             for (int k = 0; k < 5; k++)
             {
@@ -508,11 +493,11 @@ public class IceCreamTests : LevelTest
                 roll.AddComponent<BaseObject>();
                 roll.AddComponent<DynamicAsset>();
                 step.m_dragIceRolls.Add(roll);
-                step.m_iceRolls.Add(Make("slot" + k, null, typeof(DynamicAsset)));
+                step.m_iceRolls.Add(new GameObject("slot" + k, typeof(DynamicAsset)));
                 step.m_iceRolls[k].SetActive(false);
             }
             step.m_iceRollLogic = Box("cup", new Vector3(0, 1f, 0), new Vector2(1.5f, 1.5f)).AddComponent<IceRollLogic>();
-            step.m_starParticle = Make("stars", null, typeof(Particle2DSystem));
+            step.m_starParticle = new GameObject("stars", typeof(Particle2DSystem));
         });
         Frames(1);
 
@@ -523,8 +508,8 @@ public class IceCreamTests : LevelTest
             Release();
             Assert.False(step.m_dragIceRolls[k].activeSelf);
         }
-        Assert.Equal("cream/4.png", GetUrl(step.m_iceRolls[0]));
-        Assert.Equal("cream/8.png", GetUrl(step.m_iceRolls[4]));
+        Assert.Equal("cream/4.png", Url(step.m_iceRolls[0]));
+        Assert.Equal("cream/8.png", Url(step.m_iceRolls[4]));
         Assert.True(step.m_starParticle.GetComponent<Particle2DSystem>().isPlaying);
         Assert.Equal(new[] { GameUIManager.EVENT_SHOW_NEXT_BTN }, heard);
         Next();
@@ -540,15 +525,15 @@ public class IceCreamTests : LevelTest
         Tap(Vector3.zero);
         Assert.Equal(0, step.deco.transform.childCount);
 
-        HomeTests.Tap(ListItem(step.candyScroll, "3"));
+        Tap(ListItem(step.candyScroll, "3"));
         Assert.Equal(new[] { GameUIManager.EVENT_SHOW_NEXT_BTN }, heard);
         Assert.True(ListItem(step.candyScroll, "3").transform.Find("right").gameObject.activeSelf);
         Tap(new Vector3(0.5f, 0.5f, 0));
         Assert.Equal(1, step.deco.transform.childCount);
-        Assert.Equal("decorations/candy/3.png", GetUrl(step.deco.transform.GetChild(0).gameObject));
+        Assert.Equal("decorations/candy/3.png", Url(step.deco.transform.GetChild(0).gameObject));
 
-        HomeTests.Tap(ListItem(step.stickScroll, "2"));
-        Assert.Equal("decorations/cup/cup2.png", GetUrl(step.cup_up));
+        Tap(ListItem(step.stickScroll, "2"));
+        Assert.Equal("decorations/cup/cup2.png", Url(step.cup_up));
         Assert.Equal(2, eat.cupIndex);
         Assert.True(step.cupParticle.GetComponent<Particle2DSystem>().isPlaying);
 
@@ -567,18 +552,18 @@ public class IceCreamTests : LevelTest
         Step7_modify step = null;
         Engine.Build(() =>
         {
-            step = Make("Step7", new GameObject("Level").transform).AddComponent<Step7_modify>();
+            step = Child(new GameObject("Level").transform, "Step7").AddComponent<Step7_modify>();
             step.m_iceData = Data(8, 7, 6, 5, 4);
             step.cupIndex = 2;
             step.m_rolls = new GameObject[5];
             for (int i = 0; i < 5; i++)
             {
-                step.m_rolls[i] = Make("roll" + i, null, typeof(DynamicAsset));
+                step.m_rolls[i] = new GameObject("roll" + i, typeof(DynamicAsset));
             }
-            step.m_cupUp = Make("cup", null, typeof(DynamicAsset));
+            step.m_cupUp = new GameObject("cup", typeof(DynamicAsset));
             step.deco = new GameObject("deco");
             step.m_container = new GameObject("container");
-            step.finalFood = Make("finalFood", null, typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            step.finalFood = new GameObject("finalFood", typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             step.finalFood.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("food");
             step.finalFood.transform.localScale = new Vector3(2f, 2f, 1f);
             step.finalFood.GetComponent<RenderTexturePainter>().isEraser = true;
@@ -590,11 +575,11 @@ public class IceCreamTests : LevelTest
             step.Dial = new GameObject("dial");
             step.ShiningStar = new GameObject("star");
             step.m_GoFaster1 = new GameObject("goFaster1");
-            step.m_GoFaster2 = Make("goFaster2", null, typeof(RectTransform), typeof(Image));
+            step.m_GoFaster2 = new GameObject("goFaster2", typeof(RectTransform), typeof(Image));
             step.Rainbow = new GameObject("rainbow");
             for (int i = 1; i <= 7; i++)
             {
-                Make(i.ToString(), step.Rainbow.transform, typeof(SpriteRenderer));
+                Child(step.Rainbow.transform, i.ToString(), typeof(SpriteRenderer));
             }
             step.pointer = (RectTransform)new GameObject("pointer", typeof(RectTransform)).transform;
         });
@@ -694,12 +679,12 @@ public class IceCreamTests : LevelTest
         HomeTests.Canvas();
         Step7_modify eat;
         Step6_modify step = Decorate(out eat, "2");
-        HomeTests.Tap(ListItem(step.stickScroll, "2"));
+        Tap(ListItem(step.stickScroll, "2"));
         Assert.Equal(0, eat.cupIndex);
         Assert.False(ListItem(step.stickScroll, "2").transform.Find("right").gameObject.activeSelf);
-        HomeTests.Tap(ListItem(step.stickScroll, "1"));
+        Tap(ListItem(step.stickScroll, "1"));
         Assert.Equal(1, eat.cupIndex);
-        Assert.Equal("decorations/cup/cup1.png", GetUrl(step.cup_up));
+        Assert.Equal("decorations/cup/cup1.png", Url(step.cup_up));
     }
 
     [Fact]
@@ -729,7 +714,7 @@ public class IceCreamTests : LevelTest
 
         Transform oldest = container.GetChild(0);
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        GameObject button = Make("button", canvas.transform, typeof(Image));
+        GameObject button = Child(canvas.transform, "button", typeof(Image));
         button.transform.position = ScreenAt(new Vector3(-1f, 0, 0));
         Tap(new Vector3(-1f, 0, 0));
         Assert.True(oldest);

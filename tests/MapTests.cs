@@ -65,7 +65,7 @@ public class MapTests : EngineTest
         Map();
         Seconds(1.5f);
         GameObject icecream = Entry("icecream");
-        HomeTests.Tap(icecream);
+        Tap(icecream);
         Frames(6);
         Assert.True(icecream.transform.localScale.x < 1f);
         Assert.True(icecream.transform.localScale.y > 2f);
@@ -82,7 +82,7 @@ public class MapTests : EngineTest
         Map();
         Frames(1);
         AssertButtonsEnabled(false);
-        HomeTests.Tap(Entry("cheese"));
+        Tap(Entry("cheese"));
         Assert.True(m_scroll.dragEnable);
         Seconds(1.5f);
         AssertButtonsEnabled(true);
@@ -147,14 +147,14 @@ public class MapTests : EngineTest
     {
         Map("icecream");
         Seconds(1.5f);
-        HomeTests.Tap(Entry("icecream"));
+        Tap(Entry("icecream"));
         Assert.NotNull(m_canvas.transform.Find("MiniShopLayer(Clone)"));
         Assert.True(m_scroll.dragEnable);
         Seconds(4f);
         Assert.NotEqual("Level3", SceneManager.GetActiveScene().name);
 
         UnlockManager.instance.isFoodUnlocked = true;
-        HomeTests.Tap(Entry("icecream"));
+        Tap(Entry("icecream"));
         Seconds(4f);
         Assert.Equal("Level3", SceneManager.GetActiveScene().name);
     }

@@ -20,13 +20,6 @@ public class MarshmallowTests : LevelTest
         Messenger.AddListener(GameUIManager.EVENT_SHOW_NEXT_BTN, () => m_nextShown++);
     }
 
-    static GameObject Obj(string name, Transform parent, params Type[] types)
-    {
-        GameObject go = new GameObject(name, types);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     static GameObject Box(string name, Transform parent, Vector3 position, Vector2 size, params Type[] types)
     {
         GameObject go = Box(name, position, size);
@@ -54,14 +47,14 @@ public class MarshmallowTests : LevelTest
 
     static GameObject Button(GameObject scroll, string name)
     {
-        GameObject button = Obj(name, scroll.transform, typeof(RectTransform));
-        Obj("right", button.transform).SetActive(false);
+        GameObject button = Child(scroll.transform, name, typeof(RectTransform));
+        Child(button.transform, "right").SetActive(false);
         return button;
     }
 
     static GameObject Scroll(Transform parent, params string[] locked)
     {
-        GameObject scroll = Obj("scroll", parent, typeof(RectTransform), typeof(ScrollRectExtends));
+        GameObject scroll = Child(parent, "scroll", typeof(RectTransform), typeof(ScrollRectExtends));
         if (locked.Length > 0)
         {
             scroll.AddComponent<RewardManager>().m_lockedItems.AddRange(locked);
@@ -71,10 +64,10 @@ public class MarshmallowTests : LevelTest
 
     static GameObject Slider(Transform parent)
     {
-        GameObject slider = Obj("slider", parent, typeof(RectTransform), typeof(Slider));
+        GameObject slider = Child(parent, "slider", typeof(RectTransform), typeof(Slider));
         foreach (string star in new[] { "Star1", "Star2", "Star3" })
         {
-            Obj(star, slider.transform);
+            Child(slider.transform, star);
         }
         return slider;
     }
@@ -92,11 +85,6 @@ public class MarshmallowTests : LevelTest
         return texture;
     }
 
-    static string Url(GameObject go)
-    {
-        return go.GetComponent<DynamicAsset>().url;
-    }
-
     static void Next()
     {
         Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_NEXT_BTN);
@@ -105,7 +93,7 @@ public class MarshmallowTests : LevelTest
     static Step1 MouldStep(Transform level)
     {
         Step1 step = Step<Step1>(level, true);
-        step.mold = Obj("mold", step.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+        step.mold = Child(step.transform, "mold", typeof(SpriteRenderer), typeof(DynamicAsset));
         step.moldScroll = Scroll(step.transform, "3");
         foreach (string name in new[] { "2", "3", "5" })
         {
@@ -120,15 +108,15 @@ public class MarshmallowTests : LevelTest
         Step3 step = Step<Step3>(level, active);
         step.moldScroll = Scroll(step.transform);
         GameObject swatch = Box("5", step.moldScroll.transform, new Vector3(-2, 3, 0), Vector2.one);
-        Obj("5", swatch.transform, typeof(RectTransform), typeof(Image));
+        Child(swatch.transform, "5", typeof(RectTransform), typeof(Image));
         step.bowl = Box("Bowl", step.transform, new Vector3(1, -1, 0), new Vector2(2, 2), typeof(SpriteRenderer), typeof(PourLogic), typeof(Container));
-        step.referenceCanvas = Obj("Canvas", step.transform, typeof(RectTransform), typeof(CanvasScaler)).GetComponent<CanvasScaler>();
+        step.referenceCanvas = Child(step.transform, "Canvas", typeof(RectTransform), typeof(CanvasScaler)).GetComponent<CanvasScaler>();
         step.referenceCanvas.transform.localScale = Vector3.one * 0.01f;
         step.bottle = Box("bottle", step.transform, Vector3.zero, Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag), typeof(Container), typeof(MyPourTool));
         step.bottle.GetComponent<MyPourTool>().target = step.bowl;
-        Obj("trigger", step.bottle.transform).transform.localPosition = new Vector3(0.3f, -0.3f, 0);
+        Child(step.bottle.transform, "trigger").transform.localPosition = new Vector3(0.3f, -0.3f, 0);
         step.bottle.SetActive(false);
-        step.top1 = Obj("top1", step.transform);
+        step.top1 = Child(step.transform, "top1");
         return step;
     }
 
@@ -136,16 +124,16 @@ public class MarshmallowTests : LevelTest
     {
         Step4 step = Step<Step4>(level, active);
         step.bowl = Box("bowl", step.transform, Vector3.zero, new Vector2(2, 2), typeof(SpriteRenderer), typeof(PourLogic), typeof(Container));
-        Obj("color", step.bowl.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+        Child(step.bowl.transform, "color", typeof(SpriteRenderer), typeof(DynamicAsset));
         step.normalBlender = Box("NormalBlender", step.transform, new Vector3(-2, 2, 0), Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag), typeof(MixLogic));
-        Obj("CreamBit", step.normalBlender.transform);
+        Child(step.normalBlender.transform, "CreamBit");
         step.elecBlender = Box("ElecBlender", step.transform, new Vector3(2, 2, 0), Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag), typeof(MixLogic));
-        Obj("mixer", step.elecBlender.transform, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
-        Obj("CreamBit", step.elecBlender.transform);
+        Child(step.elecBlender.transform, "mixer", typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
+        Child(step.elecBlender.transform, "CreamBit");
         step.progressSlider = Slider(step.transform);
-        step.pang = Obj("pang", step.transform);
+        step.pang = Child(step.transform, "pang");
         step.pang.SetActive(false);
-        step.mixture = Obj("mixture", step.transform);
+        step.mixture = Child(step.transform, "mixture");
         return step;
     }
 
@@ -154,20 +142,20 @@ public class MarshmallowTests : LevelTest
     {
         Step5 step = Step<Step5>(level, active);
         step.spoon = Box("spoon", step.transform, new Vector3(-2, -3, 0), Vector2.one, typeof(SpriteRenderer), typeof(MySpriteDrag));
-        step.spoon_mixture = Obj("mixture", step.spoon.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+        step.spoon_mixture = Child(step.spoon.transform, "mixture", typeof(SpriteRenderer), typeof(DynamicAsset));
         step.bowl = Box("bowl", step.transform, new Vector3(2, -3, 0), new Vector2(1.5f, 1.5f), typeof(SpriteRenderer), typeof(PourLogic), typeof(Container));
-        step.origin = Obj("origin", step.transform);
+        step.origin = Child(step.transform, "origin");
         step.origin.transform.position = new Vector3(-2, -3, 0);
-        step.m_particle = Obj("particle", step.transform, typeof(Particle2DSystem));
+        step.m_particle = Child(step.transform, "particle", typeof(Particle2DSystem));
         step.mouldLists = new List<GameObject>();
         for (int m = 1; m <= mouldCount; m++)
         {
-            GameObject mould = Obj("mould" + m, step.transform);
+            GameObject mould = Child(step.transform, "mould" + m);
             for (int i = 1; i <= 4; i++)
             {
                 GameObject target = Box("target" + i, mould.transform, new Vector3(-2.25f + 1.5f * (i - 1), 1, 0), Vector2.one, typeof(MixLogic));
-                Obj("front" + i, target.transform, typeof(SpriteRenderer), typeof(DynamicAsset)).SetActive(false);
-                Obj("marsh" + i, target.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+                Child(target.transform, "front" + i, typeof(SpriteRenderer), typeof(DynamicAsset)).SetActive(false);
+                Child(target.transform, "marsh" + i, typeof(SpriteRenderer), typeof(DynamicAsset));
             }
             mould.SetActive(false);
             step.mouldLists.Add(mould);
@@ -186,21 +174,21 @@ public class MarshmallowTests : LevelTest
         Engine.Build(() =>
         {
             LaunchPic launchPic = new GameObject("LaunchPic").AddComponent<LaunchPic>();
-            pic = Obj("pic", launchPic.transform);
+            pic = Child(launchPic.transform, "pic");
             launchPic.pic = pic;
             level = Level();
             MarshmallowController controller = level.gameObject.AddComponent<MarshmallowController>();
-            screenLock = Obj("lock", level, typeof(RectTransform), typeof(Image));
+            screenLock = Child(level, "lock", typeof(RectTransform), typeof(Image));
             controller.ScreenLock = screenLock;
             intro = Step<Step0>(level, false);
-            intro.canvas = Obj("Canvas", level, typeof(RectTransform), typeof(CanvasScaler)).GetComponent<CanvasScaler>();
+            intro.canvas = Child(level, "Canvas", typeof(RectTransform), typeof(CanvasScaler)).GetComponent<CanvasScaler>();
             intro.canvas.transform.localScale = Vector3.one * 0.01f;
-            intro.centerItem = Obj("center", level);
+            intro.centerItem = Child(level, "center");
             intro.centerItem.transform.position = new Vector3(0, 1, 0);
             // Two ingredients half a turn apart, a second each to come round.
             intro.angleVelocity = Mathf.PI;
-            items.Add(Obj("sugar", level, typeof(EnterRotation)));
-            items.Add(Obj("gelatin", level, typeof(EnterRotation)));
+            items.Add(Child(level, "sugar", typeof(EnterRotation)));
+            items.Add(Child(level, "gelatin", typeof(EnterRotation)));
             intro.ingredientsList = items;
             Step<Step1>(level, false);
         });
@@ -275,10 +263,10 @@ public class MarshmallowTests : LevelTest
             step = Step<Step2>(level, true);
             step.bowl = Box("bowl", level, new Vector3(2, 0, 0), new Vector2(2, 2), typeof(PourLogic));
             step.ms = Box("ms", level, new Vector3(-2, 0, 0), Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag));
-            step.mould = Obj("mould", level, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(PourLogic));
-            step.flow = Obj("flow", level, typeof(SpriteRenderer));
-            step.targetPos = Obj("target", level);
-            GameObject sugar = Obj("sugar", step.transform, typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
+            step.mould = Child(level, "mould", typeof(SpriteRenderer), typeof(DynamicAsset), typeof(PourLogic));
+            step.flow = Child(level, "flow", typeof(SpriteRenderer));
+            step.targetPos = Child(level, "target");
+            GameObject sugar = Child(step.transform, "sugar", typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker));
             sugar.transform.position = new Vector3(0, -2, 0);
             sugar.GetComponent<RenderTexturePainter>().sourceTexture = Opaque(100, 100);
             Step<Step3>(level, false);
@@ -509,18 +497,18 @@ public class MarshmallowTests : LevelTest
             step = Step<Step6>(level, true);
             step.mouldIndex = 1;
             step.seletMix = 3;
-            GameObject sand = Obj("Sand", step.transform);
-            Obj("CreamBit", sand.transform, typeof(Particle2DSystem));
-            Obj("CreamBit", step.transform, typeof(Particle2DSystem));
-            step.sand1 = Obj("sand1", sand.transform, typeof(SpriteRenderer));
-            step.sand3 = Obj("sand3", sand.transform, typeof(SpriteRenderer));
-            GameObject mould = Obj("mould", step.transform);
+            GameObject sand = Child(step.transform, "Sand");
+            Child(sand.transform, "CreamBit", typeof(Particle2DSystem));
+            Child(step.transform, "CreamBit", typeof(Particle2DSystem));
+            step.sand1 = Child(sand.transform, "sand1", typeof(SpriteRenderer));
+            step.sand3 = Child(sand.transform, "sand3", typeof(SpriteRenderer));
+            GameObject mould = Child(step.transform, "mould");
             for (int i = 1; i <= 4; i++)
             {
-                GameObject target = Obj("target" + i, mould.transform);
+                GameObject target = Child(mould.transform, "target" + i);
                 foreach (string part in new[] { "front", "marsh", "marshmallow" })
                 {
-                    Obj(part + i, target.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+                    Child(target.transform, part + i, typeof(SpriteRenderer), typeof(DynamicAsset));
                 }
             }
             mould.SetActive(false);
@@ -561,12 +549,12 @@ public class MarshmallowTests : LevelTest
             step.seletMix = 5;
             for (int i = 1; i <= 4; i++)
             {
-                Obj("marshmallow" + i, step.transform, typeof(SpriteRenderer)).transform.position = new Vector3(i - 2, 2, 0);
+                Child(step.transform, "marshmallow" + i, typeof(SpriteRenderer)).transform.position = new Vector3(i - 2, 2, 0);
             }
-            step.marshmallow = Obj("marshmallow", step.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.stick = Obj("stick", step.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+            step.marshmallow = Child(step.transform, "marshmallow", typeof(SpriteRenderer), typeof(DynamicAsset));
+            step.stick = Child(step.transform, "stick", typeof(SpriteRenderer), typeof(DynamicAsset));
             step.stick.transform.position = new Vector3(0, -1, 0);
-            Obj("CreamBit", step.stick.transform, typeof(Particle2DSystem));
+            Child(step.stick.transform, "CreamBit", typeof(Particle2DSystem));
             step.stickScrollView = Scroll(step.transform);
             Button(step.stickScrollView, "4").transform.position = new Vector3(2, 3, 0);
             Step<Step8>(level, false);
@@ -612,12 +600,12 @@ public class MarshmallowTests : LevelTest
             Button(step.chocolateScrollView, "2");
             step.pot = Box("Pot", step.transform, new Vector3(0, -2, 0), new Vector2(2, 2), typeof(SpriteRenderer), typeof(PourLogic), typeof(Container));
             step.chocolate = Box("chocolate", step.transform, new Vector3(-2, 2, 0), Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag));
-            step.dish = Obj("dish", step.transform, typeof(SpriteRenderer));
+            step.dish = Child(step.transform, "dish", typeof(SpriteRenderer));
             step.spoon = Box("spoon", step.transform, new Vector3(2, 2, 0), Vector2.one, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(MySpriteDrag));
             step.progressSlider = Slider(step.transform);
-            step.light2 = Obj("light", step.transform, typeof(SpriteRenderer)).transform;
+            step.light2 = Child(step.transform, "light", typeof(SpriteRenderer)).transform;
             step.light2.GetComponent<SpriteRenderer>().color = Color.clear;
-            step.swither = Obj("switch", step.transform).transform;
+            step.swither = Child(step.transform, "switch").transform;
             Step<Step9>(level, false);
             Step<Step10>(level, false);
         });
@@ -688,10 +676,10 @@ public class MarshmallowTests : LevelTest
             step.marshmallowTool = Box("MashmallowToll", step.transform, new Vector3(2, 2, 0), Vector2.one, typeof(MySpriteDrag));
             foreach (string part in new[] { "marshmallow_1", "marshmallow_2", "stick" })
             {
-                Obj(part, step.marshmallowTool.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
+                Child(step.marshmallowTool.transform, part, typeof(SpriteRenderer), typeof(DynamicAsset));
             }
             step.marshmallowTool.transform.Find("marshmallow_2").gameObject.SetActive(false);
-            Obj("triggerAnimation", step.marshmallowTool.transform, typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
+            Child(step.marshmallowTool.transform, "triggerAnimation", typeof(SpriteRenderer), typeof(DynamicAsset), typeof(AnimationHelp));
             Step<Step10>(level, false);
         });
         Frames(1);
@@ -731,7 +719,7 @@ public class MarshmallowTests : LevelTest
             step.chocolateIndex = 3;
             step.stickCountIndex = 4;
             step.food = Box("food", step.transform, Vector3.zero, new Vector2(2, 2), typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.deco = Obj("deco", step.transform);
+            step.deco = Child(step.transform, "deco");
             step.candyScroll = Scroll(step.transform);
             Button(step.candyScroll, "3");
             step.toggleList = new List<Toggle>();
@@ -781,22 +769,22 @@ public class MarshmallowTests : LevelTest
             MakeCamera();
             Transform level = Level();
             step = Step<Step11>(level, true);
-            step.food = Obj("food", step.transform, typeof(SpriteRenderer), typeof(DynamicAsset));
-            step.deco = Obj("deco", step.transform);
+            step.food = Child(step.transform, "food", typeof(SpriteRenderer), typeof(DynamicAsset));
+            step.deco = Child(step.transform, "deco");
             step.area = Box("area", step.transform, Vector3.zero, new Vector2(6, 10));
             // The capture is the screen's size; at half scale it fills the view.
-            step.finalFood = Obj("final", step.transform, typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            step.finalFood = Child(step.transform, "final", typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
             step.finalFood.transform.localScale = Vector3.one * 0.5f;
             step.finalFood.GetComponent<RenderTexturePainter>().isEraser = true;
             step.finalFood.GetComponent<RenderTexturePainter>().brushScale = 10f;
             step.finalFood.SetActive(false);
-            step.pointer = Obj("pointer", step.transform, typeof(RectTransform)).GetComponent<RectTransform>();
-            step.ShiningStar = Obj("stars", step.transform);
-            step.Rainbow = Obj("rainbow", step.transform);
-            step.Dial = Obj("dial", step.transform);
-            step.m_GoFaster1 = Obj("faster1", step.transform);
-            step.m_GoFaster2 = Obj("faster2", step.transform, typeof(RectTransform), typeof(Image));
-            step.wallet = Obj("wallet", step.transform);
+            step.pointer = Child(step.transform, "pointer", typeof(RectTransform)).GetComponent<RectTransform>();
+            step.ShiningStar = Child(step.transform, "stars");
+            step.Rainbow = Child(step.transform, "rainbow");
+            step.Dial = Child(step.transform, "dial");
+            step.m_GoFaster1 = Child(step.transform, "faster1");
+            step.m_GoFaster2 = Child(step.transform, "faster2", typeof(RectTransform), typeof(Image));
+            step.wallet = Child(step.transform, "wallet");
         });
         int eatAgainShown = 0;
         Messenger.AddListener(GameUIManager.EVENT_SHOW_EATAGAIN_BTN, () => eatAgainShown++);

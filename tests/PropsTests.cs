@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -10,35 +9,10 @@ using Xunit;
 /// </summary>
 public class PropsTests : LevelTest
 {
-    static GameObject Child(GameObject parent, string name, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
     static string SpriteName(GameObject go)
     {
         Sprite sprite = go.GetComponent<SpriteRenderer>().sprite;
         return sprite == null ? null : sprite.name;
-    }
-
-    static bool Played(string path)
-    {
-        string clip = path.Substring(path.LastIndexOf('/') + 1);
-        foreach (AudioSource source in AudioManager.Instance.GetComponents<AudioSource>())
-        {
-            if (source.clip != null && source.clip.name == clip)
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
-    static void Click(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
     }
 
     static UICup MakeCup(GameObject go)
@@ -366,13 +340,13 @@ public class PropsTests : LevelTest
         close.onClick.AddListener(menu.CloseMenuList);
         Frames(1);
 
-        Click(go);
+        Tap(go);
         Assert.True(menu.MenuList.activeSelf);
-        Click(go);
+        Tap(go);
         Assert.True(menu.MenuList.activeSelf);
-        Click(close.gameObject);
+        Tap(close.gameObject);
         Assert.False(menu.MenuList.activeSelf);
-        Click(close.gameObject);
+        Tap(close.gameObject);
         Assert.False(menu.MenuList.activeSelf);
     }
 

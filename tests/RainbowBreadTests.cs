@@ -54,13 +54,6 @@ public class RainbowBreadTests : LevelTest
         return Step<StepBase>(name, false).gameObject;
     }
 
-    static GameObject Child(GameObject parent, string name, params Type[] types)
-    {
-        GameObject go = new GameObject(name, types);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
     // A picture set by path, with a collider when size is given.
     static GameObject Picture(string name, Vector3 position, GameObject parent = null, float size = 0f)
     {
@@ -94,13 +87,6 @@ public class RainbowBreadTests : LevelTest
     static GameObject Effect(string name)
     {
         return new GameObject(name, typeof(ParticleSystem));
-    }
-
-    static void Drag(Vector3 from, Vector3 to)
-    {
-        Press(from);
-        MoveTo(to);
-        Release();
     }
 
     static void Next()

@@ -49,13 +49,6 @@ public class RainbowLatteTests : LevelTest
         return m_ui.transform.Find(name).gameObject;
     }
 
-    static GameObject Child(Transform parent, string name, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     // A sprite with a box collider of that size, placed in the world.
     static GameObject Sprite(Transform parent, string name, Vector3 position, Vector2 size, params System.Type[] components)
     {
@@ -115,13 +108,6 @@ public class RainbowLatteTests : LevelTest
     static float BarX(Progress progress)
     {
         return progress.m_bar.transform.localPosition.x;
-    }
-
-    static void Drag(Vector3 from, Vector3 to)
-    {
-        Press(from);
-        MoveTo(to);
-        Release();
     }
 
     void Next()
