@@ -74,6 +74,11 @@ public class MapTests : EngineTest
         Assert.Equal(2f, icecream.transform.localScale.y, 3);
         Seconds(3f);
         Assert.Equal("Level3", SceneManager.GetActiveScene().name);
+        // The map was left before its 6 s hint: the hint's callback fails on the destroyed scroll,
+        // which is logged, and the level goes on.
+        Seconds(1f);
+        Assert.Contains(m_log, line => line.StartsWith("Exception"));
+        Assert.Equal("Level3", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

@@ -655,9 +655,19 @@ public class RainbowBreadTests : LevelTest
             step.syrup = Picture("syrup", Vector3.zero);
             step.syrup1 = Picture("syrup1", Vector3.zero);
             step.deco = new GameObject("deco");
-            step.toggleGroup = new GameObject("tabs");
+            step.toggleGroup = new GameObject("tabs", typeof(ToggleGroup));
             step.toggleGroup.SetActive(false);
-            step.toggleList = new List<Toggle> { Child(step.toggleGroup, "candy", typeof(RectTransform), typeof(Toggle)).GetComponent<Toggle>() };
+            // The tabs in their group, wired to the step as the scene wires them; syrup's is on.
+            step.toggleList = new List<Toggle>();
+            foreach (string tab in new[] { "syrup", "candy" })
+            {
+                Toggle toggle = Child(step.toggleGroup, tab, typeof(RectTransform), typeof(Toggle)).GetComponent<Toggle>();
+                toggle.group = step.toggleGroup.GetComponent<ToggleGroup>();
+                step.toggleList.Add(toggle);
+            }
+            step.toggleList[0].isOn = true;
+            step.toggleList[0].onValueChanged.AddListener(on => step.SwitchSyrup(step.toggleList[0]));
+            step.toggleList[1].onValueChanged.AddListener(on => step.SwitchCandy(step.toggleList[1]));
             GameObject[] scrolls = new GameObject[4];
             for (int i = 0; i < 4; i++)
             {
@@ -679,8 +689,18 @@ public class RainbowBreadTests : LevelTest
         Assert.True(step.Bread.GetComponent<PolygonCollider2D>().enabled);
         Assert.True(step.syrupScroll.activeSelf);
 
-        step.toggleList[0].isOn = true;
-        step.SwitchCandy(step.toggleList[0]);
+        // The tabs stay locked for 1.2 s after the bar comes in, and the tab that is on stays on.
+        Toggle syrupTab = step.toggleList[0];
+        Toggle candyTab = step.toggleList[1];
+        Tap(candyTab.gameObject);
+        Assert.False(candyTab.isOn);
+        Seconds(1.2f);
+        Tap(syrupTab.gameObject);
+        Assert.True(syrupTab.isOn);
+        Tap(candyTab.gameObject);
+        Assert.False(syrupTab.isOn);
+        Assert.False(step.syrupScroll.activeSelf);
+        Assert.True(step.candyScroll.activeSelf);
         step.SelectCandy(step.candyScroll.transform.Find("content/3").gameObject);
         Assert.Equal(1, Heard(GameUIManager.EVENT_SHOW_NEXT_BTN));
         Tap(new Vector3(0.5f, -1, 0));

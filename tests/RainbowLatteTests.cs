@@ -1049,6 +1049,15 @@ public class RainbowLatteTests : LevelTest
                 StepBase step = m_level.Find(name).GetComponent<StepBase>();
                 Assert.True(step.gameObject.activeSelf);
                 Assert.Equal(machine, step switch { Step3 s => s.selectMold, Step4 s => s.selectFruit, Step5 s => s.selectFruit, _ => ((Step55)step).selectFruit });
+                // The second time round the step is the copy: its cup, bowl and carton, once moved
+                // in, stand apart.
+                if (step is Step4 step4)
+                {
+                    Seconds(1f);
+                    AssertNear(new Vector3(0, -2, 0), step4.m_cup.transform.position);
+                    AssertNear(new Vector3(-1.5f, 2, 0), step4.m_bowl.transform.position);
+                    AssertNear(new Vector3(1.5f, 2, 0), step4.Coconut.transform.position);
+                }
                 Frames(2);
                 Assert.Equal(2, StepCount(name));
                 Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_NEXT_BTN);

@@ -1,6 +1,7 @@
 // Stand-in for DOTween's tweens (headless .NET build): Tween (a timeline played loops times after
 // a delay), Tweener (one value moved from its start to its end) and Sequence (tweens and
 // callbacks placed on one timeline, which it plays as a whole).
+using System;
 using System.Collections.Generic;
 using DG.Tweening.Core.Easing;
 using DG.Tweening.Core.Enums;
@@ -102,18 +103,31 @@ namespace DG.Tweening
             elapsed = position - loop * m_duration;
         }
 
+        // Calls a callback as the engine calls a script: an exception is logged and play goes on.
+        internal static void Run(TweenCallback callback)
+        {
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         // OnUpdate, then OnComplete when the end has just been reached.
         internal bool Finish(bool complete, UpdateMode mode)
         {
             if (mode == UpdateMode.Update && m_onUpdate != null)
             {
-                m_onUpdate();
+                Run(m_onUpdate);
             }
             bool wasComplete = m_complete;
             m_complete = complete;
             if (complete && !wasComplete && mode == UpdateMode.Update && m_active && m_onComplete != null)
             {
-                m_onComplete();
+                Run(m_onComplete);
             }
             return true;
         }
@@ -127,7 +141,7 @@ namespace DG.Tweening
             }
             if (Goto(FullDuration, UpdateMode.Goto) && m_complete && m_onComplete != null)
             {
-                m_onComplete();
+                Run(m_onComplete);
             }
         }
 
@@ -173,7 +187,7 @@ namespace DG.Tweening
                 Startup();
                 if (mode == UpdateMode.Update && m_onStart != null)
                 {
-                    m_onStart();
+                    Run(m_onStart);
                     if (!m_active)
                     {
                         return true;
@@ -261,7 +275,7 @@ namespace DG.Tweening
                 m_started = true;
                 if (mode == UpdateMode.Update && m_onStart != null)
                 {
-                    m_onStart();
+                    Run(m_onStart);
                     if (!m_active)
                     {
                         return true;
@@ -375,14 +389,15 @@ namespace DG.Tweening
         {
             if (mode == UpdateMode.Update && item.m_callback != null)
             {
-                item.m_callback();
+                Run(item.m_callback);
             }
             return m_active;
         }
 
         bool Play(Item item, float place, UpdateMode mode)
         {
-            float position = Mathf.Clamp(place - item.m_start, 0f, item.m_end - item.m_start);
+            // Past its slot's end the tween is at its own end, whatever the rounding of the slot.
+            float position = place >= item.m_end ? item.m_tween.FullDuration : Mathf.Max(place - item.m_start, 0f);
             if (!item.m_tween.Goto(position, mode))
             {
                 // Safe mode: a nested tween whose target is gone drops out; the Sequence goes on

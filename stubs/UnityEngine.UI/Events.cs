@@ -35,6 +35,24 @@ namespace UnityEngine.Events
         }
     }
 
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in m_listeners.ToArray())
+            {
+                listener(arg0);
+            }
+        }
+    }
+
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         readonly List<UnityAction<T0, T1>> m_listeners = new List<UnityAction<T0, T1>>();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI (headless .NET build): the uGUI components, nothing drawn. Graphics
-// keep their colour and sprite or text; Button answers clicks delivered through ExecuteEvents; a
-// Toggle and a Slider keep their value.
+// keep their colour and sprite or text; Button and Toggle answer clicks delivered through
+// ExecuteEvents; a Toggle in a ToggleGroup switches the others off; a Slider keeps its value.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -75,14 +75,73 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : UIBehaviour
+    public class Toggle : UIBehaviour, IPointerClickHandler
     {
-        bool m_isOn;
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
 
+        bool m_isOn;
+        ToggleGroup m_group;
+        [NonSerialized] ToggleEvent m_onValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get { return m_onValueChanged; }
+        }
+
+        public ToggleGroup group
+        {
+            get { return m_group; }
+            set { m_group = value; }
+        }
+
+        // A change switches the group's other toggles off first, then raises onValueChanged.
         public bool isOn
         {
             get { return m_isOn; }
-            set { m_isOn = value; }
+            set
+            {
+                if (m_isOn == value)
+                {
+                    return;
+                }
+                if (value && m_group != null)
+                {
+                    m_group.SwitchOffAllBut(this);
+                }
+                m_isOn = value;
+                m_onValueChanged.Invoke(value);
+            }
+        }
+
+        // A click on an active and enabled toggle switches it, but the one that is on in a group
+        // that allows no switch-off stays on.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || (m_isOn && m_group != null && !m_group.allowSwitchOff))
+            {
+                return;
+            }
+            isOn = !m_isOn;
+        }
+    }
+
+    // The toggles whose group is this one: at most one active toggle of them is on.
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+
+        internal void SwitchOffAllBut(Toggle on)
+        {
+            foreach (Object o in Engine.AllLiveObjects(typeof(Toggle)))
+            {
+                Toggle toggle = (Toggle)o;
+                if (toggle != on && toggle.group == this && toggle.IsActive())
+                {
+                    toggle.isOn = false;
+                }
+            }
         }
     }
 

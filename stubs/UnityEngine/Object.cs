@@ -157,6 +157,10 @@ namespace UnityEngine
             Engine.s_suspend++;
             try
             {
+                // The clone keeps the local places copied with its hierarchy and, as a root, stands
+                // where the original stands unless it is placed.
+                t.position = source.transform.position;
+                t.rotation = source.transform.rotation;
                 if (place != null)
                 {
                     place(t);

@@ -10,9 +10,9 @@ namespace UnityEngine
     {
         [NonSerialized] internal Transform m_parent;
         [NonSerialized] internal List<Transform> m_children = new List<Transform>();
-        [NonSerialized] internal Vector3 m_localPosition;
-        [NonSerialized] internal Quaternion m_localRotation = Quaternion.identity;
-        [NonSerialized] internal Vector3 m_localScale = Vector3.one;
+        internal Vector3 m_localPosition;
+        internal Quaternion m_localRotation = Quaternion.identity;
+        internal Vector3 m_localScale = Vector3.one;
 
         public Vector3 localPosition
         {
