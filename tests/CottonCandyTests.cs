@@ -412,6 +412,16 @@ public class CottonCandyTests : LevelTest
         Tap(Vector3.zero);
         Assert.Equal(0f, canvas.GetPixel(canvas.width / 2, canvas.height / 2).a);
         Assert.InRange(checker.Progress, 0.09f, 0.12f);
+        // About one bite in ten drops a coin or a jewel, which flies into the wallet and goes.
+        for (int i = 0; i < 300 && Object.FindObjectOfType<JewelAndCoin>() == null; i++)
+        {
+            Tap(Vector3.zero);
+        }
+        JewelAndCoin bonus = Object.FindObjectOfType<JewelAndCoin>();
+        Assert.NotNull(bonus);
+        Seconds(3f);
+        Assert.False(bonus);
+        Assert.True(Played(SoundConfig.Sound_coin_toss_into_piggy_bank));
 
         EatUp();
         Assert.True(checker.Progress >= 0.65f);

@@ -227,11 +227,7 @@ public class PropsTests : LevelTest
     {
         wallet = new GameObject("wallet");
         wallet.transform.position = new Vector3(4, 4, 0);
-        GameObject coin = new GameObject("bonus_coin", typeof(SpriteRenderer));
-        coin.transform.position = new Vector3(0, 0, -5);
-        coin.AddComponent<BoxCollider2D>().enabled = false;
-        coin.AddComponent<JewelAndCoin>();
-        return coin;
+        return Object.Instantiate(Resources.Load<GameObject>("Prefab/bonus_coin"), new Vector3(0, 0, -5), Quaternion.identity);
     }
 
     [Fact]

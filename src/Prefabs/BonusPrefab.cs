@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The prefabs "Prefab/bonus_coin" and "Prefab/bonus_jewel": a coin or a jewel dropped by a bite
-/// of the food, a sprite drawn above the food. The art is left blank.
+/// of the food, a sprite drawn above the food that flies into the wallet (JewelAndCoin), with the
+/// collider that JewelAndCoin turns on once it has hopped. The art is left blank.
 /// </summary>
 public static class BonusPrefab
 {
@@ -15,6 +16,8 @@ public static class BonusPrefab
 
     static void Build(string name)
     {
-        new GameObject(name, typeof(SpriteRenderer));
+        GameObject bonus = new GameObject(name, typeof(SpriteRenderer));
+        bonus.AddComponent<BoxCollider2D>().enabled = false;
+        bonus.AddComponent<JewelAndCoin>();
     }
 }
