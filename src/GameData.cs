@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Lazily created singleton holding save paths and PlayerPrefs-backed settings. The constructor is
@@ -260,9 +261,9 @@ public class GameData
 	public void setSupriseEffectInfo (SupriseEffectInfo info, int index)
 	{
 		Debug.Log ("setSupriseEffectInfo.pos: " + info.pos.ToString ());
-		PlayerPrefs.SetString (supriseHeadPosKey, info.pos.ToString ());
-		PlayerPrefs.SetString (supriseHeadScaleKey, info.scale.ToString ());
-		PlayerPrefs.SetString (supriseHeadRotateKey, info.rotate.ToString ());
+		PlayerPrefs.SetString (supriseHeadPosKey, Vector3ToString (info.pos));
+		PlayerPrefs.SetString (supriseHeadScaleKey, Vector3ToString (info.scale));
+		PlayerPrefs.SetString (supriseHeadRotateKey, Vector3ToString (info.rotate));
 		PlayerPrefs.SetString (supriseHeadPathKey, info.customHeadPath);
 		PlayerPrefs.SetString(supriseEffectPathKey, info.effectPath);
 		PlayerPrefs.SetString(supriseOriEffectPathKey, info.oriEffectPath);
@@ -272,9 +273,19 @@ public class GameData
 	}
 	
 	/// <summary>
+	/// Writes the text form of Vector3.ToString, but with every digit each component needs and a
+	/// decimal point, never a comma, whatever the device's language.
+	/// </summary>
+	private string Vector3ToString (Vector3 vector3)
+	{
+		return "(" + vector3.x.ToString ("R", CultureInfo.InvariantCulture) + ", " + vector3.y.ToString ("R", CultureInfo.InvariantCulture)
+			+ ", " + vector3.z.ToString ("R", CultureInfo.InvariantCulture) + ")";
+	}
+
+	/// <summary>
 	/// Parses the text form of Vector3.ToString, for example "(0.6, 809, 585.2)". An empty string,
 	/// which is what PlayerPrefs returns for a missing key, gives zero. Otherwise it expects three
-	/// comma-separated floats.
+	/// comma-separated floats with decimal points, whatever the device's language.
 	/// </summary>
 	private Vector3 Vector3FromString (string vector3string)//"(0.6, 809, 585.2)"
 	{
@@ -288,9 +299,9 @@ public class GameData
 		char[] splitChar = {','};
 		string[] vector3stringArray = vector3string.Split (splitChar);
 		
-		float x = float.Parse (vector3stringArray [0]);
-		float y = float.Parse (vector3stringArray [1]);
-		float z = float.Parse (vector3stringArray [2]);
+		float x = float.Parse (vector3stringArray [0], CultureInfo.InvariantCulture);
+		float y = float.Parse (vector3stringArray [1], CultureInfo.InvariantCulture);
+		float z = float.Parse (vector3stringArray [2], CultureInfo.InvariantCulture);
 		Vector3 vector3 = new Vector3 (x, y, z);
 		return vector3;
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -347,6 +348,29 @@ public class FrameworkTests : LevelTest
         Frames(1);
         Assert.Empty(container.GetFood());
         Assert.Equal(0, container.foodRoot.transform.childCount);
+    }
+
+    [Fact]
+    public void ASavedSurpriseEffectComesBackAsItWasWhateverTheDeviceLanguage()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            SupriseEffectInfo info = new SupriseEffectInfo();
+            info.customHeadPath = "SupriseHead0.png";
+            info.effectPath = info.oriEffectPath = "Effect/crown";
+            info.pos = new Vector3(0.6f, 809.25f, -3f);
+            info.scale = new Vector3(0.004f, 0.004f, 1f);
+            info.rotate = new Vector3(0f, 0f, 12.5f);
+            GameData.instance.setSupriseEffectInfo(info, 0);
+            SupriseEffectInfo saved = GameData.instance.getSupriseEffectInfo(0);
+            Assert.Equal(new[] { info.pos, info.scale, info.rotate }, new[] { saved.pos, saved.scale, saved.rotate });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
