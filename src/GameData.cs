@@ -412,7 +412,7 @@ public class GameData
 			newFacePath.face = getPhotoSaveDir () + newFaceSaveName;
 			newFacePath.nose = getPhotoSaveDir () + newNoseSaveName;
 			newFacePath.typeIndex = PlayerPrefs.GetInt (kNewFaceSaveNamePre + k);
-			if (File.Exists (newFacePath.face)) {
+			if (File.Exists (newFacePath.faceIcon)) {
 				newFaces.Add (newFacePath);
 			}
 		}
