@@ -410,6 +410,9 @@ public class GameUIManager : MonoBehaviour
             }
             else if (name == NextStr)
             {
+                // A slide still running is stopped, so an earlier hide cannot deactivate Next after
+                // it has been shown again.
+                btnObj.transform.DOKill();
                 if (show)
                 {
                     btnObj.SetActive(show);

@@ -252,6 +252,13 @@ public class HomeTests : EngineTest
         Seconds(1.1f);
         Assert.True(next.activeSelf);
         Assert.Equal(0f, next.transform.position.x, 3);
+
+        Messenger.DispatchEvent(GameUIManager.EVENT_HIDE_NEXT_BTN);
+        Seconds(0.5f);
+        Messenger.DispatchEvent(GameUIManager.EVENT_SHOW_NEXT_BTN);
+        Seconds(1.1f);
+        Assert.True(next.activeSelf);
+        Assert.Equal(0f, next.transform.position.x, 3);
     }
 
     [Fact]
