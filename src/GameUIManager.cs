@@ -398,12 +398,14 @@ public class GameUIManager : MonoBehaviour
                 }
                 else
                 {
-                    // Adds a new handler on every hide and never removes it, so earlier hides
-                    // deactivate the button again at each later disappear end.
-                    uiEffect.OnDisappearEnd += () =>
+                    // The handler removes itself when it runs, so hides do not pile up handlers.
+                    Action onDisappearEnd = null;
+                    onDisappearEnd = () =>
                     {
+                        uiEffect.OnDisappearEnd -= onDisappearEnd;
                         btnObj.SetActive(show);
                     };
+                    uiEffect.OnDisappearEnd += onDisappearEnd;
 
                     uiEffect.Disappear();
                 }
