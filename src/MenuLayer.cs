@@ -83,6 +83,7 @@ public class MenuLayer : MonoBehaviour
     public void Init(List<string> nameList)
     {
         var childs = ingredientsGroup.transform;
+        ingredientDict.Clear();
         // 先全部设置为不激活
         foreach (Transform child in childs)
         {
@@ -96,8 +97,8 @@ public class MenuLayer : MonoBehaviour
         {
             foreach (Transform child in childs)
             {
-                // ingredientDict is never cleared, so calling Init a second time cannot
-                // re-register a name that is already present.
+                // ingredientDict is cleared at the start of each Init, so only a name repeated
+                // within nameList is skipped here.
                 if (nameList[i] == child.gameObject.name && !ingredientDict.ContainsKey(nameList[i]))
                 {
                     ingredientDict.Add(nameList[i], child.gameObject);

@@ -295,6 +295,7 @@ public class HomeTests : EngineTest
         int jumps = 0;
         Messenger.AddListener(GameUIManager.EVENT_JUMP_MENU_BTN, () => jumps++);
         Frames(1);
+        menu.Init(new List<string> { MenuLayer.water500ml, MenuLayer.cheese50g });
         menu.Init(new List<string> { MenuLayer.toasts2, MenuLayer.buer50g, MenuLayer.cheese50g });
         List<string> shown = new List<string>();
         foreach (Transform item in menu.ingredientsGroup.transform)
