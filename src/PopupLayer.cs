@@ -69,8 +69,9 @@ public class PopupLayer : MonoBehaviour
 
     public void OnClickYES(GameObject go, PointerEventData eventData)
     {
-        // A disabled component ignores clicks, so no callback fires.
-        if (this.enabled)
+        // A disabled component ignores clicks, and so does a popup already closing, so the
+        // callback fires once.
+        if (this.enabled && btnClickEnable)
         {
             // The callback runs before Close, so handlers see the choice while the popup still
             // exists.
@@ -84,7 +85,7 @@ public class PopupLayer : MonoBehaviour
 
     public void OnClickNO(GameObject go, PointerEventData eventData)
     {
-        if (this.enabled)
+        if (this.enabled && btnClickEnable)
         {
             if (OnCallBack != null)
             {

@@ -341,6 +341,7 @@ public class HomeTests : EngineTest
         confirm.OnCallBack += answer => answers.Add(answer);
         Frames(1);
         Tap(confirm.btnNo.gameObject);
+        Tap(confirm.btnNo.gameObject);
         Assert.Equal(new[] { false }, answers);
         Assert.Equal(0, UnlockManager.instance.GetLvCompleteCount());
         Assert.Single(PluginManager.Instance.internalSDk.shown);
