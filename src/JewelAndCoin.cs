@@ -56,10 +56,12 @@ public class JewelAndCoin : MonoBehaviour
     }
 
 	/// <summary>
-	/// Each call starts new tweens, so a click during an earlier flight stacks another move and
-	/// another destroy.
+	/// Runs once: the flight turns off the collider and the timer, so neither a click nor the
+	/// auto-collect starts a second move and destroy.
 	/// </summary>
 	void TweenMove(){
+        transform.GetComponent<BoxCollider2D>().enabled = false;
+        m_canCaucualteTime = false;
         Sequence sequ = DOTween.Sequence();
         sequ.Append(this.transform.DOMove(wallet.transform.position, 0.8f)
             .SetEase(Ease.InOutSine)
