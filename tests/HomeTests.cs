@@ -252,6 +252,13 @@ public class HomeTests : EngineTest
         Seconds(1.1f);
         Assert.True(next.activeSelf);
         Assert.Equal(0f, next.transform.position.x, 3);
+
+        Messenger.DispatchEvent(GameUIManager.EVENT_HIDE_NEXT_BTN);
+        Seconds(0.5f);
+        Messenger.DispatchEvent(GameUIManager.EVENT_SHOW_NEXT_BTN);
+        Seconds(1.1f);
+        Assert.True(next.activeSelf);
+        Assert.Equal(0f, next.transform.position.x, 3);
     }
 
     [Fact]
@@ -288,6 +295,7 @@ public class HomeTests : EngineTest
         int jumps = 0;
         Messenger.AddListener(GameUIManager.EVENT_JUMP_MENU_BTN, () => jumps++);
         Frames(1);
+        menu.Init(new List<string> { MenuLayer.water500ml, MenuLayer.cheese50g });
         menu.Init(new List<string> { MenuLayer.toasts2, MenuLayer.buer50g, MenuLayer.cheese50g });
         List<string> shown = new List<string>();
         foreach (Transform item in menu.ingredientsGroup.transform)
@@ -332,6 +340,7 @@ public class HomeTests : EngineTest
         List<bool> answers = new List<bool>();
         confirm.OnCallBack += answer => answers.Add(answer);
         Frames(1);
+        Tap(confirm.btnNo.gameObject);
         Tap(confirm.btnNo.gameObject);
         Assert.Equal(new[] { false }, answers);
         Assert.Equal(0, UnlockManager.instance.GetLvCompleteCount());
