@@ -62,7 +62,7 @@ public class Blender : MonoBehaviour
         {
             Debug.LogWarning("=========m_autoWork" + m_autoWork);
             // Manual mode only: touch handlers are attached here and removed once the last stage
-            // is reached.
+            // is reached or the blender is destroyed.
             TouchManager.Instance.onFirstTouchBegan += OnTouchStart;
             TouchManager.Instance.onFirstTouchMoved += OnTouchMoved;
             TouchManager.Instance.onFirstTouchEnded += OnTouchEnd;
@@ -77,6 +77,18 @@ public class Blender : MonoBehaviour
             GuideManager.Instance.ShowGuideTouch(m_switch.transform.position);
         }
 
+    }
+
+    void OnDestroy( )
+    {
+        // The touch manager outlives the blender, so the handlers Start attached go with it if it
+        // is removed before the last stage.
+        if(!m_autoWork)
+        {
+            TouchManager.Instance.onFirstTouchBegan -= OnTouchStart;
+            TouchManager.Instance.onFirstTouchMoved -= OnTouchMoved;
+            TouchManager.Instance.onFirstTouchEnded -= OnTouchEnd;
+        }
     }
 
     bool m_contain = false;

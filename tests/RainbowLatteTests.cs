@@ -1242,4 +1242,18 @@ public class RainbowLatteTests : LevelTest
         Assert.Equal(0f, Mathf.DeltaAngle(-20f, blender.m_switch.transform.localEulerAngles.z), 3);
         Assert.Equal(1f / 3f, blender.m_Coconut.GetComponent<SpriteRenderer>().color.a, 3);
     }
+
+    [Fact]
+    public void AHandBlenderRemovedBeforeItsLastStageNoLongerHearsTouches()
+    {
+        Engine.Build(() => MakeCamera());
+        Blender blender = ((GameObject)Object.Instantiate(Resources.Load("Prefab/Blender1"))).GetComponent<Blender>();
+        blender.m_cup.AddComponent<Container>();
+        Frames(2);
+        Vector3 handle = blender.m_switch.transform.position;
+        Drag(handle, handle + new Vector3(0.1f, 0, 0));
+        Object.Destroy(blender.gameObject);
+        Frames(1);
+        Tap(handle);
+    }
 }
