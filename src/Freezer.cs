@@ -134,6 +134,7 @@ public class Freezer : MonoBehaviour {
 		
 		// Glass fades in over m_freezeDuration, 7 s by default, before FreezeOk.
 		Sequence seqFreeze = DOTween.Sequence ();
+		seqFreeze.SetId("Freeze");
 		seqFreeze.Append (m_glass.GetComponent<SpriteRenderer>().DOFade(1,m_freezeDuration));
 		seqFreeze.AppendCallback (delegate {
 			AudioManager.Instance.PlaySoundEffect( SoundConfig.Sound_ding);
@@ -162,7 +163,7 @@ public class Freezer : MonoBehaviour {
 		
 		//clock
 		Sequence seqFreezeBad = DOTween.Sequence();
-		// Ids let StopFreeze pause these tweens by name; they are paused, not killed.
+		// Ids let StopFreeze and Reset kill these tweens by name.
 		seqFreezeBad.SetId("FreezeBad");
 		seqFreezeBad.PrependInterval(m_freezeOKDuration);
 		seqFreezeBad.AppendCallback (delegate {
@@ -183,17 +184,19 @@ public class Freezer : MonoBehaviour {
 	public void StopFreeze(){
 		AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_freezer_running);
 		AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_Digital_alarm_clock_warning);
-		DOTween.Pause("glass2");
-		DOTween.Pause("m_badIce");
-		DOTween.Pause("FreezeBad");
+		DOTween.Kill("glass2");
+		DOTween.Kill("m_badIce");
+		DOTween.Kill("FreezeBad");
 	}
 	
 
 	
 	/// <summary>
-	/// The door position is not moved back here, only the flags.
+	/// The door position is not moved back here, only the flags; a running freeze is stopped.
 	/// </summary>
 	public void Reset(){
+		StopFreeze();
+		DOTween.Kill("Freeze");
 
 		Color color = Color.white;
 		color.a = 0;

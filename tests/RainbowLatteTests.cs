@@ -1184,6 +1184,28 @@ public class RainbowLatteTests : LevelTest
     }
 
     [Fact]
+    public void AFreezerResetWhileFreezingStaysClearAndQuiet()
+    {
+        Freezer freezer = null;
+        Engine.Build(() => freezer = MakeFreezer(null));
+        freezer.m_freezeDuration = 1f;
+        List<string> heard = new List<string>();
+        freezer.onFreezeState = state => heard.Add(state.ToString());
+        Frames(1);
+        freezer.OnSwitchClick();
+        Seconds(0.5f);
+        freezer.Reset();
+        freezer.DoFreezeBad();
+        Seconds(1f);
+        freezer.Reset();
+        Seconds(10f);
+        Assert.Equal(new[] { "FreezeStart" }, heard);
+        Assert.Equal(0f, freezer.m_glass.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(0f, freezer.m_glass2.GetComponent<SpriteRenderer>().color.a);
+        Assert.DoesNotContain(AudioManager.Instance.GetComponents<AudioSource>(), source => source.isPlaying && source.loop);
+    }
+
+    [Fact]
     public void TheSwitchBlenderCrushesInEqualStagesOverItsTimeAndFinishesOnce()
     {
         Engine.Build(() => MakeCamera());
