@@ -43,9 +43,11 @@ public class LogicBase : MonoBehaviour
 		if (OnHoverOutEvent != null)
 		{
 			OnHoverOutEvent(gameObject);
-		    // Resets the tag to -1 after listeners run; it throws if no hover with a listener has
-		    // come first.
-		    m_go.GetComponent<BaseObject>().tag = -1;
+		    // Resets the tag to -1 after listeners run, once a hover with a listener has copied it.
+		    if (m_go != null)
+		    {
+		        m_go.GetComponent<BaseObject>().tag = -1;
+		    }
 		}
 	}
 

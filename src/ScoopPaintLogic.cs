@@ -23,7 +23,10 @@ public class ScoopPaintLogic : BaseLogic
     public override void OnHoverOut()
     {
         base.OnHoverOut();
-        // Throws if OnHoverOut arrives with no OnHover before it.
-        m_go.GetComponent<BaseObject>().tag = -1;
+        // Only a hovered object has a tag to reset.
+        if (m_go != null)
+        {
+            m_go.GetComponent<BaseObject>().tag = -1;
+        }
     }
 }

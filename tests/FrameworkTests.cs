@@ -247,6 +247,20 @@ public class FrameworkTests : LevelTest
     }
 
     [Fact]
+    public void AnAreaListeningOnlyForHoverOutHearsADraggedObjectLeave()
+    {
+        MakeCamera();
+        List<string> seen = new List<string>();
+        GameObject area = Box("area", new Vector3(1.5f, 0, 0), new Vector2(2, 2));
+        area.AddComponent<IceScrollLogic>().OnHoverOutEvent += go => seen.Add("out");
+        Box("scoop", new Vector3(-1.5f, 0, 0), Vector2.one).AddComponent<MySpriteDrag>();
+        Frames(1);
+
+        Drag(new Vector3(-1.5f, 0, 0), new Vector3(1.5f, 0, 0));
+        Assert.Equal(new[] { "out" }, seen);
+    }
+
+    [Fact]
     public void OnlyTheFirstDraggableUnderThePointerIsPickedUpAndOnlyWhenItMayBe()
     {
         MakeCamera();
