@@ -97,7 +97,7 @@ public class MyPourTool : MonoBehaviour {
 
 			Vector3 targetPos = target.transform.position + new Vector3(targetOffset.x,targetOffset.y/2,targetOffset.z);
 
-			pourSeque.Append (this.gameObject.transform.DOLocalJump (targetPos, 1.0f, 3, pourTime));
+			pourSeque.Append (this.gameObject.transform.DOJump (targetPos, 1.0f, 3, pourTime));
 		}
 		else if(animationType == PourAnimationType.Circle)
 		{

@@ -390,4 +390,25 @@ public class FrameworkTests : LevelTest
         Assert.False(MyPourTool.isPouring);
         Assert.False(bottle);
     }
+
+    [Fact]
+    public void AJumpingPourToolOnAShelfHopsOntoItsTarget()
+    {
+        GameObject bowl = new GameObject("bowl");
+        bowl.transform.position = new Vector3(2, 0, 0);
+        GameObject shelf = new GameObject("shelf");
+        shelf.transform.position = new Vector3(0, 3, 0);
+        GameObject bottle = new GameObject("bottle");
+        bottle.transform.SetParent(shelf.transform, false);
+        MyPourTool tool = bottle.AddComponent<MyPourTool>();
+        tool.target = bowl;
+        tool.targetOffset = new Vector3(0, 2, 0);
+        tool.pourTime = 1f;
+        tool.animationType = MyPourTool.PourAnimationType.Jump;
+        Frames(1);
+
+        tool.DoPourIngredient();
+        Seconds(3f);
+        AssertNear(new Vector3(2, 1, 0), bottle.transform.position);
+    }
 }
