@@ -36,6 +36,7 @@ public class Drink:MonoBehaviour {
 		private GameObject m_curentJuice;
 
 		private bool m_drinkEnable = false;
+		private bool m_addJuice = false;
 		public bool drinkEnable{
 		set{m_drinkEnable = value;}
 		get{return m_drinkEnable;}
@@ -119,9 +120,10 @@ public class Drink:MonoBehaviour {
 		/// flavour only resumes filling.
 		/// </summary>
 		public void AddJuice(int flavorIndex,float delt = .01f){
+		m_addJuice = true;
 		if(flavorIndex != m_flavorIndex){
 				// The first layer starts at m_minY; filling begins only after its sprite has
-				// loaded.
+				// loaded, unless StopAddJuice came first.
 				if(m_juiceCount == 0){
 					GameObject objJuiceBack = new GameObject("back");
 					var sp1 = objJuiceBack.AddComponent<SpriteRenderer>();
@@ -132,7 +134,8 @@ public class Drink:MonoBehaviour {
 					SpriteRenderer spBack = objJuiceBack.GetComponent<SpriteRenderer>();
 
 					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (flavorIndex+1) + ".png",objJuiceBack,()=> { 
-						StartCoroutine("UpdateJuice");
+						if(m_addJuice)
+							StartCoroutine("UpdateJuice");
 					}));
 					
 
@@ -152,7 +155,8 @@ public class Drink:MonoBehaviour {
 					spJuice.sortingOrder = 99-m_juiceCount;
 					//back->juice
 					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (m_flavorIndex+1)+ "_h" + ".png",objJuice,()=> {
-						StartCoroutine("UpdateJuice");
+						if(m_addJuice)
+							StartCoroutine("UpdateJuice");
 					}));
 
 
@@ -202,6 +206,7 @@ public class Drink:MonoBehaviour {
 	}
 
 		public void StopAddJuice(){
+		m_addJuice = false;
 		StopCoroutine("UpdateJuice");
 	}
 
