@@ -248,6 +248,20 @@ public class FrameworkTests : LevelTest
     }
 
     [Fact]
+    public void AnAreaListeningOnlyForHoverOutHearsADraggedObjectLeave()
+    {
+        MakeCamera();
+        List<string> seen = new List<string>();
+        GameObject area = Box("area", new Vector3(1.5f, 0, 0), new Vector2(2, 2));
+        area.AddComponent<IceScrollLogic>().OnHoverOutEvent += go => seen.Add("out");
+        Box("scoop", new Vector3(-1.5f, 0, 0), Vector2.one).AddComponent<MySpriteDrag>();
+        Frames(1);
+
+        Drag(new Vector3(-1.5f, 0, 0), new Vector3(1.5f, 0, 0));
+        Assert.Equal(new[] { "out" }, seen);
+    }
+
+    [Fact]
     public void OnlyTheFirstDraggableUnderThePointerIsPickedUpAndOnlyWhenItMayBe()
     {
         MakeCamera();
@@ -399,5 +413,26 @@ public class FrameworkTests : LevelTest
         Assert.Equal(new[] { "begin", "pouring at 2", "finish", "upright", "end" }, seen);
         Assert.False(MyPourTool.isPouring);
         Assert.False(bottle);
+    }
+
+    [Fact]
+    public void AJumpingPourToolOnAShelfHopsOntoItsTarget()
+    {
+        GameObject bowl = new GameObject("bowl");
+        bowl.transform.position = new Vector3(2, 0, 0);
+        GameObject shelf = new GameObject("shelf");
+        shelf.transform.position = new Vector3(0, 3, 0);
+        GameObject bottle = new GameObject("bottle");
+        bottle.transform.SetParent(shelf.transform, false);
+        MyPourTool tool = bottle.AddComponent<MyPourTool>();
+        tool.target = bowl;
+        tool.targetOffset = new Vector3(0, 2, 0);
+        tool.pourTime = 1f;
+        tool.animationType = MyPourTool.PourAnimationType.Jump;
+        Frames(1);
+
+        tool.DoPourIngredient();
+        Seconds(3f);
+        AssertNear(new Vector3(2, 1, 0), bottle.transform.position);
     }
 }

@@ -1184,6 +1184,28 @@ public class RainbowLatteTests : LevelTest
     }
 
     [Fact]
+    public void AFreezerResetWhileFreezingStaysClearAndQuiet()
+    {
+        Freezer freezer = null;
+        Engine.Build(() => freezer = MakeFreezer(null));
+        freezer.m_freezeDuration = 1f;
+        List<string> heard = new List<string>();
+        freezer.onFreezeState = state => heard.Add(state.ToString());
+        Frames(1);
+        freezer.OnSwitchClick();
+        Seconds(0.5f);
+        freezer.Reset();
+        freezer.DoFreezeBad();
+        Seconds(1f);
+        freezer.Reset();
+        Seconds(10f);
+        Assert.Equal(new[] { "FreezeStart" }, heard);
+        Assert.Equal(0f, freezer.m_glass.GetComponent<SpriteRenderer>().color.a);
+        Assert.Equal(0f, freezer.m_glass2.GetComponent<SpriteRenderer>().color.a);
+        Assert.DoesNotContain(AudioManager.Instance.GetComponents<AudioSource>(), source => source.isPlaying && source.loop);
+    }
+
+    [Fact]
     public void TheSwitchBlenderCrushesInEqualStagesOverItsTimeAndFinishesOnce()
     {
         Engine.Build(() => MakeCamera());
@@ -1241,5 +1263,19 @@ public class RainbowLatteTests : LevelTest
         Assert.Equal("4.png", Picture(Assert.Single(cup.GetFood())));
         Assert.Equal(0f, Mathf.DeltaAngle(-20f, blender.m_switch.transform.localEulerAngles.z), 3);
         Assert.Equal(1f / 3f, blender.m_Coconut.GetComponent<SpriteRenderer>().color.a, 3);
+    }
+
+    [Fact]
+    public void AHandBlenderRemovedBeforeItsLastStageNoLongerHearsTouches()
+    {
+        Engine.Build(() => MakeCamera());
+        Blender blender = ((GameObject)Object.Instantiate(Resources.Load("Prefab/Blender1"))).GetComponent<Blender>();
+        blender.m_cup.AddComponent<Container>();
+        Frames(2);
+        Vector3 handle = blender.m_switch.transform.position;
+        Drag(handle, handle + new Vector3(0.1f, 0, 0));
+        Object.Destroy(blender.gameObject);
+        Frames(1);
+        Tap(handle);
     }
 }
