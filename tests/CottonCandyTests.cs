@@ -458,6 +458,35 @@ public class CottonCandyTests : LevelTest
     }
 
     [Fact]
+    public void TheRainbowShownOnASecondRiseStaysUntilItIsFullyIn()
+    {
+        Step4 step4 = null;
+        MakeLevel(() =>
+        {
+            step4 = MakeStep4(m_level);
+            step4.selectMold = 1;
+        });
+        TapUI(Button("Btn_Eat"));
+        Rise();
+        Seconds(3.5f);
+        Assert.False(step4.Rainbow.activeSelf);
+
+        // Back up, then down into the middle before the rainbow is fully in.
+        Rise();
+        Seconds(1.8f);
+        Assert.True(step4.Rainbow.activeSelf);
+
+        // Quick bites until the pointer is in the top zone.
+        void Rise()
+        {
+            while (step4.pointer.localEulerAngles.z <= 60 || step4.pointer.localEulerAngles.z >= 300)
+            {
+                Tap(Vector3.zero);
+            }
+        }
+    }
+
+    [Fact]
     public void TheLevelLockShowsWhileTheFoodIsLockedAndTheMenuButtonOpensTheMenu()
     {
         Image screenLock = null;

@@ -760,8 +760,8 @@ public class MarshmallowTests : LevelTest
         }
     }
 
-    [Fact]
-    public void TheTreatIsEatenTapByTapEatenAgainAndThenTheMapComes()
+    // The eating step with its dial; eating starts 2 s in.
+    static Step11 EatStep()
     {
         Step11 step = null;
         Engine.Build(() =>
@@ -781,11 +781,22 @@ public class MarshmallowTests : LevelTest
             step.pointer = Child(step.transform, "pointer", typeof(RectTransform)).GetComponent<RectTransform>();
             step.ShiningStar = Child(step.transform, "stars");
             step.Rainbow = Child(step.transform, "rainbow");
+            for (int i = 1; i <= 7; i++)
+            {
+                Child(step.Rainbow.transform, i.ToString(), typeof(SpriteRenderer));
+            }
             step.Dial = Child(step.transform, "dial");
             step.m_GoFaster1 = Child(step.transform, "faster1");
             step.m_GoFaster2 = Child(step.transform, "faster2", typeof(RectTransform), typeof(Image));
             step.wallet = Child(step.transform, "wallet");
         });
+        return step;
+    }
+
+    [Fact]
+    public void TheTreatIsEatenTapByTapEatenAgainAndThenTheMapComes()
+    {
+        Step11 step = EatStep();
         int eatAgainShown = 0;
         Messenger.AddListener(GameUIManager.EVENT_SHOW_EATAGAIN_BTN, () => eatAgainShown++);
         Frames(1);
@@ -816,10 +827,38 @@ public class MarshmallowTests : LevelTest
         Assert.Equal(1f, bitten.GetPixel(270, 240).a);
         Tap(bites[0]);
         Assert.Equal(0f, bitten.GetPixel(270, 240).a);
+        // Five idle seconds with the pointer low bring the hurry-up warning again.
+        Seconds(5.1f);
+        Assert.True(step.m_GoFaster1.activeSelf);
 
         Next();
         Seconds(3.5f);
         Assert.Equal("0_3_ChooseScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheRainbowShownOnASecondRiseStaysUntilItIsFullyIn()
+    {
+        Step11 step = EatStep();
+        Frames(1);
+        Seconds(2.1f);
+        Rise();
+        Seconds(3.5f);
+        Assert.False(step.Rainbow.activeSelf);
+
+        // Back up, then down into the middle before the rainbow is fully in.
+        Rise();
+        Seconds(1.8f);
+        Assert.True(step.Rainbow.activeSelf);
+
+        // Quick bites on one spot until the pointer is in the top zone.
+        void Rise()
+        {
+            while (step.pointer.localEulerAngles.z <= 60 || step.pointer.localEulerAngles.z >= 300)
+            {
+                Tap(new Vector3(2.7f, 4.5f, 0));
+            }
+        }
     }
 
     [Fact]

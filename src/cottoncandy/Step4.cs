@@ -399,6 +399,8 @@ namespace cottoncandy
         }
         void HideRrainbow()
         {
+            // One hide per shown rainbow: the zone checks call this every frame.
+            hideRainbow = false;
             Sequence mySequence = DOTween.Sequence();
             mySequence.Append(Rainbow.transform.Find("7").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
             mySequence.Append(Rainbow.transform.Find("6").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));

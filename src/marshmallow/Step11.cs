@@ -95,6 +95,7 @@ namespace marshmallow
                 m_EatAgainButtonClick = false;
                 m_isFirstShining = false;
                 m_isShowGoFaster = false;
+                isEatOver = false;
             }
 
             isCauculateTime += Time.deltaTime;
@@ -350,6 +351,8 @@ namespace marshmallow
         /// </summary>
         void HideRrainbow()
         {
+            // One hide per shown rainbow: the zone checks call this every frame.
+            hideRainbow = false;
             var s = DOTween.Sequence();
             s.Append(Rainbow.transform.Find("7").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
             s.Append(Rainbow.transform.Find("6").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
