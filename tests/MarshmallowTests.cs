@@ -430,6 +430,24 @@ public class MarshmallowTests : LevelTest
         Assert.Equal(1, m_nextShown);
     }
 
+    [Fact]
+    public void TheStirringStepWithNoColourChosenHandsColourOneToTheSpooning()
+    {
+        Step4_un step = null;
+        Step5 spoon = null;
+        Engine.Build(() =>
+        {
+            Transform level = Level();
+            step = Step<Step4_un>(level, true);
+            step.blender1 = Child(step.transform, "blender1");
+            step.blender2 = Child(step.transform, "blender2");
+            step.agitator = Child(step.transform, "Agitator");
+            spoon = Step<Step5>(level, false);
+        });
+        Frames(1);
+        Assert.Equal(1, spoon.seletMix);
+    }
+
     static void Pour(Step5 step, GameObject target)
     {
         Press(step.spoon.transform.position);

@@ -47,10 +47,6 @@ namespace marshmallow
 
         void Start()
         {
-            // Step5 receives seletColor before the zero-to-one default below, so a zero here
-            // reaches Step5 as zero.
-            transform.parent.Find("Step5").GetComponent<Step5>().seletMix = seletColor;
-
             //初级搅拌机飞入
             Movein(blender1, 0.8f, 10);
             //高级搅拌机飞入
@@ -61,10 +57,11 @@ namespace marshmallow
             vecPos = agitator.transform.position;
 
             // Zero is treated as "no colour chosen" and mapped to colour 1, so asset paths never
-            // end in color0.
+            // end in color0; Step5 then gets the same colour.
             if(seletColor==0){
                 seletColor=1;
             }
+            transform.parent.Find("Step5").GetComponent<Step5>().seletMix = seletColor;
 
             // The agitator stays hidden until a blender is picked in SelectBlender. Handlers are
             // attached only when a MySpriteDrag is present.
