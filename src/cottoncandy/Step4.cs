@@ -374,9 +374,11 @@ namespace cottoncandy
 
         void ShowStar(GameObject go)
         {
-            // Every star sprite loops its fade forever until killed in nextButtonClick.
+            // Every star sprite loops its fade forever until killed in nextButtonClick; the loop
+            // of an earlier round is killed first so they do not stack.
             foreach (SpriteRenderer spriteRenderer in go.GetComponentsInChildren<SpriteRenderer>())
             {
+                spriteRenderer.DOKill();
                 spriteRenderer.DOFade(1, 1).SetLoops(-1, LoopType.Yoyo);
             }
         }

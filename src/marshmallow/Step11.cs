@@ -320,6 +320,8 @@ namespace marshmallow
             SpriteRenderer[] allSR = go.GetComponentsInChildren<SpriteRenderer>();
             foreach (SpriteRenderer sr in allSR)
             {
+                // The loop of an earlier round is killed first so they do not stack.
+                sr.DOKill();
                 sr.DOFade(1, 1F).SetLoops(-1, LoopType.Yoyo);
             }
         }
