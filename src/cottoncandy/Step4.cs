@@ -374,9 +374,11 @@ namespace cottoncandy
 
         void ShowStar(GameObject go)
         {
-            // Every star sprite loops its fade forever until killed in nextButtonClick.
+            // Every star sprite loops its fade forever until killed in nextButtonClick; the loop
+            // of an earlier round is killed first so they do not stack.
             foreach (SpriteRenderer spriteRenderer in go.GetComponentsInChildren<SpriteRenderer>())
             {
+                spriteRenderer.DOKill();
                 spriteRenderer.DOFade(1, 1).SetLoops(-1, LoopType.Yoyo);
             }
         }
@@ -399,6 +401,8 @@ namespace cottoncandy
         }
         void HideRrainbow()
         {
+            // One hide per shown rainbow: the zone checks call this every frame.
+            hideRainbow = false;
             Sequence mySequence = DOTween.Sequence();
             mySequence.Append(Rainbow.transform.Find("7").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
             mySequence.Append(Rainbow.transform.Find("6").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));

@@ -95,6 +95,7 @@ namespace marshmallow
                 m_EatAgainButtonClick = false;
                 m_isFirstShining = false;
                 m_isShowGoFaster = false;
+                isEatOver = false;
             }
 
             isCauculateTime += Time.deltaTime;
@@ -319,6 +320,8 @@ namespace marshmallow
             SpriteRenderer[] allSR = go.GetComponentsInChildren<SpriteRenderer>();
             foreach (SpriteRenderer sr in allSR)
             {
+                // The loop of an earlier round is killed first so they do not stack.
+                sr.DOKill();
                 sr.DOFade(1, 1F).SetLoops(-1, LoopType.Yoyo);
             }
         }
@@ -350,6 +353,8 @@ namespace marshmallow
         /// </summary>
         void HideRrainbow()
         {
+            // One hide per shown rainbow: the zone checks call this every frame.
+            hideRainbow = false;
             var s = DOTween.Sequence();
             s.Append(Rainbow.transform.Find("7").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
             s.Append(Rainbow.transform.Find("6").GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
