@@ -282,6 +282,55 @@ public class IceCreamTests : LevelTest
         return scroll.transform.Find("content/" + name).gameObject;
     }
 
+    // Step7_modify's scene: the rolls, the cup and the decoration layer (if deco), the food to eat
+    // over its 2 x 2 area, and the dial with its pointer, stars, go-faster warning and rainbow,
+    // hidden until shown.
+    static Step7_modify Eating(bool deco)
+    {
+        MakeCamera();
+        Step7_modify step = null;
+        Engine.Build(() =>
+        {
+            step = Child(new GameObject("Level").transform, "Step7").AddComponent<Step7_modify>();
+            step.m_iceData = Data(8, 7, 6, 5, 4);
+            step.cupIndex = 2;
+            step.m_rolls = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+            {
+                step.m_rolls[i] = new GameObject("roll" + i, typeof(DynamicAsset));
+            }
+            step.m_cupUp = new GameObject("cup", typeof(DynamicAsset));
+            if (deco)
+            {
+                step.deco = new GameObject("deco");
+            }
+            step.m_container = new GameObject("container");
+            step.finalFood = new GameObject("finalFood", typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
+            step.finalFood.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("food");
+            step.finalFood.transform.localScale = new Vector3(2f, 2f, 1f);
+            step.finalFood.GetComponent<RenderTexturePainter>().isEraser = true;
+            step.finalFood.GetComponent<RenderTexturePainter>().brushScale = 12f;
+            step.finalFood.SetActive(false);
+            step.area = Box("area", Vector3.zero, new Vector2(2f, 2f));
+            step.m_ban = new GameObject("ban");
+            step.wallet = new GameObject("wallet");
+            step.wallet.SetActive(false);
+            step.Dial = new GameObject("dial");
+            step.ShiningStar = new GameObject("star");
+            step.m_GoFaster1 = new GameObject("goFaster1");
+            step.m_GoFaster1.SetActive(false);
+            step.m_GoFaster2 = new GameObject("goFaster2", typeof(RectTransform), typeof(Image));
+            step.Rainbow = new GameObject("rainbow");
+            step.Rainbow.SetActive(false);
+            for (int i = 1; i <= 7; i++)
+            {
+                Child(step.Rainbow.transform, i.ToString(), typeof(SpriteRenderer));
+            }
+            step.pointer = (RectTransform)new GameObject("pointer", typeof(RectTransform)).transform;
+        });
+        return step;
+    }
+
     [Fact]
     public void TheLevelOpensOnItsIngredientsCirclingInThenStartGoesToTheFreezer()
     {
@@ -547,42 +596,8 @@ public class IceCreamTests : LevelTest
     [Fact]
     public void EatingStartsByItselfEndsOnceTwoThirdsAreEatenAndNextGoesToTheMap()
     {
-        MakeCamera();
         List<string> heard = Heard(GameUIManager.EVENT_HIDE_EAT_BTN, GameUIManager.EVENT_SHOW_NEXT_BTN, GameUIManager.EVENT_SHOW_EATAGAIN_BTN);
-        Step7_modify step = null;
-        Engine.Build(() =>
-        {
-            step = Child(new GameObject("Level").transform, "Step7").AddComponent<Step7_modify>();
-            step.m_iceData = Data(8, 7, 6, 5, 4);
-            step.cupIndex = 2;
-            step.m_rolls = new GameObject[5];
-            for (int i = 0; i < 5; i++)
-            {
-                step.m_rolls[i] = new GameObject("roll" + i, typeof(DynamicAsset));
-            }
-            step.m_cupUp = new GameObject("cup", typeof(DynamicAsset));
-            step.deco = new GameObject("deco");
-            step.m_container = new GameObject("container");
-            step.finalFood = new GameObject("finalFood", typeof(SpriteRenderer), typeof(RenderTexturePainter), typeof(PaintCompleteChecker), typeof(ScreenCapture));
-            step.finalFood.GetComponent<SpriteRenderer>().sprite = SpriteLoader.LoadSprite("food");
-            step.finalFood.transform.localScale = new Vector3(2f, 2f, 1f);
-            step.finalFood.GetComponent<RenderTexturePainter>().isEraser = true;
-            step.finalFood.GetComponent<RenderTexturePainter>().brushScale = 12f;
-            step.finalFood.SetActive(false);
-            step.area = Box("area", Vector3.zero, new Vector2(2f, 2f));
-            step.m_ban = new GameObject("ban");
-            step.wallet = new GameObject("wallet");
-            step.Dial = new GameObject("dial");
-            step.ShiningStar = new GameObject("star");
-            step.m_GoFaster1 = new GameObject("goFaster1");
-            step.m_GoFaster2 = new GameObject("goFaster2", typeof(RectTransform), typeof(Image));
-            step.Rainbow = new GameObject("rainbow");
-            for (int i = 1; i <= 7; i++)
-            {
-                Child(step.Rainbow.transform, i.ToString(), typeof(SpriteRenderer));
-            }
-            step.pointer = (RectTransform)new GameObject("pointer", typeof(RectTransform)).transform;
-        });
+        Step7_modify step = Eating(true);
         Seconds(1.9f);
         Assert.False(step.finalFood.activeSelf);
         Seconds(0.2f);
@@ -606,6 +621,48 @@ public class IceCreamTests : LevelTest
         Next();
         Seconds(3.5f);
         Assert.Equal("0_3_ChooseScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EatingStartsWithoutADecorationLayer()
+    {
+        Step7_modify step = Eating(false);
+        Seconds(2.1f);
+        Assert.True(step.wallet.activeSelf);
+    }
+
+    [Fact]
+    public void TheGoFasterWarningEndsWithTheEatingOfSlowTaps()
+    {
+        List<string> heard = Heard(GameUIManager.EVENT_SHOW_NEXT_BTN);
+        Step7_modify step = Eating(true);
+        Seconds(5.5f);
+        Assert.True(step.m_GoFaster1.activeSelf);
+        for (int i = 0; i < 30 && heard.Count == 0; i++)
+        {
+            Tap(new Vector3(-0.75f + 0.5f * (i % 4), -0.8f + 0.4f * (i / 4), 0));
+            Seconds(0.6f);
+        }
+        Assert.NotEmpty(heard);
+        Assert.False(step.m_GoFaster1.activeSelf);
+    }
+
+    [Fact]
+    public void ARainbowRaisedAgainFadesInWholeBeforeItHides()
+    {
+        Step7_modify step = Eating(true);
+        Seconds(2.1f);
+        for (int rise = 0; rise < 2; rise++)
+        {
+            for (int i = 0; i < 100 && (step.pointer.localEulerAngles.z < 60 || step.pointer.localEulerAngles.z > 180); i++)
+            {
+                Tap(new Vector3(0.5f, 0.5f, 0));
+            }
+            Seconds(1.5f);
+            Assert.True(step.Rainbow.activeSelf);
+            Seconds(1.5f);
+            Assert.False(step.Rainbow.activeSelf);
+        }
     }
 
     [Fact]

@@ -282,7 +282,9 @@ namespace icecreamrolls{
 			for(int i=0;i<5;i++)
 				m_rolls[i].SetActive(false);
 
-			deco.SetActive(false);
+			if (deco) {
+				deco.SetActive(false);
+			}
 
 			m_container.SetActive(false);
 		}
@@ -337,6 +339,7 @@ namespace icecreamrolls{
 		}
 		private void HideRrainbow()
 		{
+			hideRainbow=false;
 			Sequence tempSequence=DOTween.Sequence();
 
 			tempSequence.Append(Rainbow.transform.Find("7").GetComponent<SpriteRenderer>().DOFade(0,0.1f));
@@ -440,6 +443,7 @@ namespace icecreamrolls{
 				//结束技能转盘
 				ShiningStar.SetActive(false);
 				AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_Bells_Shake);
+				HideGoFaster ();
 
 				isEatOver=true;
 
