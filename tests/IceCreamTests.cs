@@ -439,6 +439,12 @@ public class IceCreamTests : LevelTest
         Assert.False(step.scrollView.activeSelf);
 
         Tap(step.m_machineBtn.transform.position);
+        Seconds(2f);
+        Tap(step.m_machineBtn.transform.position);
+        Assert.Equal("machine/on.png", Url(step.m_machineBtn));
+        Seconds(4f);
+        Assert.Empty(heard);
+        Tap(step.m_machineBtn.transform.position);
         Seconds(4.5f);
         Assert.Empty(heard);
         Seconds(1f);

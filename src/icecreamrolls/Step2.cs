@@ -480,7 +480,7 @@ namespace icecreamrolls
 			if(m_isIceShow)
 			{
 				// Starts a new coroutine on every frame while m_isIceShow is true. m_iceShowCount
-				// keeps the body to a single run.
+				// keeps the body to a single run per switch-on.
 				StartCoroutine("showIce");
 			}
 		}
@@ -517,6 +517,10 @@ namespace icecreamrolls
 				m_machineBtn.GetComponent<DynamicAsset> ().url = "machine/on.png";
 				m_isSwitchOn=false;
 				m_isIceShow=false;
+				// Switching off stops the freeze, so switching on again freezes for the full time.
+				StopCoroutine ("showIce");
+				m_iceShowCount=0;
+				m_iceShow.transform.GetComponent<SpriteRenderer> ().DOKill (false);
 
 	
 			}
