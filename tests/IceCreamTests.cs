@@ -733,6 +733,7 @@ public class IceCreamTests : LevelTest
             Assert.Equal(0, step.m_choSpawn.transform.childCount);
             Assert.Equal(-1, data.m_cho);
             Seconds(0.5f);
+            Assert.Equal(1f, step.m_chPen.transform.localScale.x);
         }
     }
 

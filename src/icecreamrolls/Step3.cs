@@ -51,7 +51,7 @@ namespace icecreamrolls
 
 		/// <summary>
 		/// Set to 1 once the pen's looping squeeze tween has started, so one stroke never stacks a
-		/// second loop; dropping the pen resets it to 0.
+		/// second loop; dropping the pen ends the loop and resets it to 0.
 		/// </summary>
 		private int m_scale = 0;
 		/// <summary>
@@ -108,6 +108,9 @@ namespace icecreamrolls
 			m_painter.GetComponent<RenderTexturePainter> ().ResetCanvas ();
 			m_painter.GetComponent<PaintCompleteChecker> ().Reset ();
 			m_scale = 0;
+			// The squeeze loop ends with the stroke, and the pen goes back to its own size.
+			DOTween.Rewind ("penSqueeze");
+			DOTween.Kill ("penSqueeze");
 			ed.transform.GetComponent<BaseObject> ().flag = 0;
 			m_chPen.transform.eulerAngles = new Vector3 (0, 0, 0);
 			AudioManager.Instance.StopMusicByPath (SoundConfig.Sound_squeeze_chocolate_syrup);
@@ -231,7 +234,7 @@ namespace icecreamrolls
 			}
 			if (m_scale == 0) {
 				m_scale++;
-				m_chPen.transform.DOScaleX (0.6f,0.3f).SetEase (Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
+				m_chPen.transform.DOScaleX (0.6f,0.3f).SetEase (Ease.InOutSine).SetLoops(-1, LoopType.Yoyo).SetId ("penSqueeze");
 			}
 			if (m_isFinished) {
 				ice_count++;

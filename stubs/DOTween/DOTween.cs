@@ -87,6 +87,18 @@ namespace DG.Tweening
             return count;
         }
 
+        // Sends the tweens whose id or target is targetOrId back to their start, paused.
+        public static int Rewind(object targetOrId, bool includeDelay = true)
+        {
+            int count = 0;
+            foreach (Tween t in Filter(targetOrId))
+            {
+                t.Rewind(includeDelay);
+                count++;
+            }
+            return count;
+        }
+
         internal static TweenerCore<T1, T2, TPlugOptions> ApplyTo<T1, T2, TPlugOptions>(ABSTweenPlugin<T1, T2, TPlugOptions> plugin, DOGetter<T1> getter, DOSetter<T1> setter, T2 endValue, float duration, TPlugOptions options) where TPlugOptions : struct
         {
             TweenerCore<T1, T2, TPlugOptions> t = new TweenerCore<T1, T2, TPlugOptions>();

@@ -145,6 +145,20 @@ namespace DG.Tweening
             }
         }
 
+        // Back to the start of the first loop (and of the delay, if includeDelay), paused.
+        internal virtual void Rewind(bool includeDelay)
+        {
+            if (includeDelay)
+            {
+                m_elapsedDelay = 0f;
+            }
+            if (m_started)
+            {
+                Goto(0f, UpdateMode.Goto);
+            }
+            m_playing = false;
+        }
+
         internal void DoKill()
         {
             if (!m_active)
@@ -426,6 +440,12 @@ namespace DG.Tweening
                 }
             }
             return true;
+        }
+
+        internal override void Rewind(bool includeDelay)
+        {
+            base.Rewind(includeDelay);
+            m_loop = 0;
         }
 
         internal override void Deactivate()
