@@ -81,6 +81,9 @@ namespace icecreamrolls
             // The list is emptied before loading, so switching decorations never mixes sprites of
             // two sets.
             dropSprinkleSprites.RemoveAll(spr => true);
+            // An index of 0 or below means no sprinkle is chosen, so there is nothing to load.
+            if (_displayIndex <= 0)
+                return;
             // Example: _displayIndex 4 reads sprinkleCount[3], which is 3, and loads sprites _1,
             // _2 and _3.
             for (int i = 0; i < sprinkleCount[_displayIndex - 1]; i++)
