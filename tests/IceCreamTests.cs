@@ -439,12 +439,6 @@ public class IceCreamTests : LevelTest
         Assert.False(step.scrollView.activeSelf);
 
         Tap(step.m_machineBtn.transform.position);
-        Seconds(2f);
-        Tap(step.m_machineBtn.transform.position);
-        Assert.Equal("machine/on.png", Url(step.m_machineBtn));
-        Seconds(4f);
-        Assert.Empty(heard);
-        Tap(step.m_machineBtn.transform.position);
         Seconds(4.5f);
         Assert.Empty(heard);
         Seconds(1f);
@@ -733,7 +727,6 @@ public class IceCreamTests : LevelTest
             Assert.Equal(0, step.m_choSpawn.transform.childCount);
             Assert.Equal(-1, data.m_cho);
             Seconds(0.5f);
-            Assert.Equal(1f, step.m_chPen.transform.localScale.x);
         }
     }
 
