@@ -580,7 +580,8 @@ public class RainbowBreadTests : LevelTest
         Assert.True(step.Plate.activeSelf);
         Press(new Vector3(0, 5, 0));
         MoveTo(new Vector3(0, -0.5f, 0));
-        MoveTo(new Vector3(3, -3, 0));
+        // The clamp lingers over the plate a few frames before it is let go.
+        MoveTo(new Vector3(3, -3, 0), 5);
         Release();
         Seconds(3.5f);
         Assert.Same(step.Plate.transform, step.Bread.transform.parent);

@@ -277,8 +277,8 @@ namespace module.Lv1
         {
             Debug.Log("Test________" + _go.name);
             // Requires the clamp to be carrying the sandwich; a bare clamp over the plate does
-            // nothing.
-            if (_go.name == "clamp" && m_isDragBread)
+            // nothing, and once the sandwich is put on the plate further hovers do nothing.
+            if (_go.name == "clamp" && m_isDragBread && !m_isPutBreadToPlate)
             {
                 // Set before anything else so RotateBread stops pinning the sandwich to the clamp
                 // during the jump.
