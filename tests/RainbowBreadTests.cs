@@ -548,6 +548,8 @@ public class RainbowBreadTests : LevelTest
             step.Oven_up1.SetActive(false);
             step.Gas = Picture("Gas", Vector3.zero);
             step.indicatelight = new GameObject("light");
+            step.switchOn = new GameObject("on");
+            step.switchOff = new GameObject("off");
             step.Bread = Tool("Bread", new Vector3(-3, -3, 0));
             step.Bread.AddComponent<PourLogic>();
             Picture("1", new Vector3(-3, -3, 0), step.Bread);
@@ -559,11 +561,17 @@ public class RainbowBreadTests : LevelTest
             step.particle = Effect("particle");
         });
         Seconds(1f);
+        // The switch does nothing until the sandwich is in and the lid is closed.
+        step.TurnOn();
+        Seconds(11f);
+        Assert.False(step.Clamp.activeSelf);
         Drag(new Vector3(-3, -3, 0), new Vector3(0, -1, 0));
         Seconds(0.6f);
         AssertNear(new Vector3(0, -0.5f, 0), step.Bread.transform.position);
 
         step.Cover();
+        step.TurnOn();
+        Assert.True(step.switchOn.activeSelf);
         Seconds(5f);
         Assert.False(step.Bread.activeSelf);
         Seconds(6f);

@@ -382,6 +382,12 @@ namespace module.Lv1
             {
                 return;
             }
+            // Bakes only with the sandwich in and the lid closed; Cover closes it only once the
+            // sandwich is in.
+            if (!m_isCover)
+            {
+                return;
+            }
             if (progressSlider && (!progressSlider.activeSelf))
             {
                 progressSlider.SetActive(true);
