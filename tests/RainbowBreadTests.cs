@@ -426,8 +426,11 @@ public class RainbowBreadTests : LevelTest
             colour = Child(step.ColorScroll, "3", typeof(RectTransform));
             colour.transform.position = new Vector3(-3, 4, 0);
             Child(colour, "ok").SetActive(false);
+            Child(Child(step.ColorScroll, "9", typeof(RectTransform)), "ok").SetActive(false);
         });
         Frames(1);
+        // A palette item past the eight bottles is only ticked, and the next colour still comes.
+        step.SelectMold(step.ColorScroll.transform.Find("9").gameObject);
         step.SelectMold(colour);
         Seconds(1.2f);
         Vector3 bottle = step.ColorBottle.transform.position;

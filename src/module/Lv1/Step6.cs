@@ -172,12 +172,12 @@ namespace module.Lv1
             }
             AudioManager.Instance.PlaySoundEffect(SoundConfig.LoadingSound());
             m_isSelectMold = true;
-            m_isBottleJump = true;
             // The palette item's name must be a number; int.Parse throws otherwise. Only 1 to 8
             // launch the bottle, but any parsed name still becomes the marked selection below.
             m_selectColor = int.Parse(go.name);
             if (m_selectColor > 0 && m_selectColor <= 8)
             {
+                m_isBottleJump = true;
                 m_currentvMold = go;
                 ColorBottle.GetComponent<MySpriteDrag>().enabled = false; //关闭拖动    
                 ColorBottle.transform.Find("top").gameObject.SetActive(true);
