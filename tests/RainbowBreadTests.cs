@@ -717,9 +717,12 @@ public class RainbowBreadTests : LevelTest
         Assert.Equal(1, Heard(GameUIManager.EVENT_SHOW_NEXT_BTN));
         Tap(new Vector3(0.5f, -1, 0));
         Assert.Equal("decorations/candy/3.png", step.deco.transform.GetChild(0).GetComponent<DynamicAsset>().url);
+        step.SelectSyrup(step.syrupScroll.transform.Find("content/2").gameObject);
         Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_RESET_BTN);
         Frames(1);
         Assert.Equal(0, step.deco.transform.childCount);
+
+        // The syrup picked before the reset can be picked again.
 
         step.SelectSyrup(step.syrupScroll.transform.Find("content/2").gameObject);
         Assert.Equal("Lv1_Step9/syrup/2.png", step.syrup.GetComponent<DynamicAsset>().url);

@@ -139,6 +139,11 @@ namespace module.Lv1 {
 			m_isFirstCreateSprincle = true;
 			m_isFirstSelectSyrup = true;
 			m_SelectSyrup = -1;
+			// The cleared syrup is no longer chosen, so picking it again applies it.
+			if (m_prevSyrup != null) {
+				m_prevSyrup.transform.Find ("ok").gameObject.SetActive (false);
+				m_prevSyrup = null;
+			}
 		}
 
 		//摔煎饼
