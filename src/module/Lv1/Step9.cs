@@ -139,6 +139,8 @@ namespace module.Lv1 {
 			m_isFirstCreateSprincle = true;
 			m_isFirstSelectSyrup = true;
 			m_SelectSyrup = -1;
+			// The next pick marks the ingredient done again.
+			m_isNextReady = false;
 			// The cleared syrup is no longer chosen, so picking it again applies it.
 			if (m_prevSyrup != null) {
 				m_prevSyrup.transform.Find ("ok").gameObject.SetActive (false);
@@ -454,8 +456,8 @@ namespace module.Lv1 {
 				m_touchGuide = true;
 			}
 
-			// The first pick in any category completes the step once: it marks the ingredient
-			// done, shows reset and calls StepEnd. Reset does not clear m_isNextReady.
+			// The first pick in any category, and the first after a reset, completes the step: it
+			// marks the ingredient done, shows reset and calls StepEnd.
 			if (m_isNextReady == false) {
 				if (menuLayer) {
 					menuLayer.MakeFinish (MenuLayer.decorations50g);
