@@ -110,9 +110,12 @@ namespace module.Lv1
             yield return new WaitForEndOfFrame();
             // Slides to the point at angle zero on the circle, then hands over to the rotation, so
             // entry and orbit meet.
-            ingredientsList[index].transform.DOMove(new Vector3(m_center.x+m_radius,m_center.y,m_center.z), 1).OnComplete(() => {
-                ingredientsList[index].GetComponent<EnterRotation>().Play();
-            });
+            // With no ingredients there is nothing to slide in, and the start button still shows.
+            if (index < ingredientsList.Count) {
+                ingredientsList[index].transform.DOMove(new Vector3(m_center.x+m_radius,m_center.y,m_center.z), 1).OnComplete(() => {
+                    ingredientsList[index].GetComponent<EnterRotation>().Play();
+                });
+            }
             
             yield return new WaitForSeconds(m_interval);
             Debug.Log("WaitForSeconds (m_interval)========="+ m_interval);
