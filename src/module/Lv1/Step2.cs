@@ -53,6 +53,8 @@ namespace module.Lv1
                 seqPeelLine.Append(cutLine.DOFade(1, 0.3f).SetEase(Ease.Linear));
                 seqPeelLine.Append(cutLine.DOFade(0.5f, 0.3f).SetEase(Ease.Linear));
                 seqPeelLine.SetLoops(-1, LoopType.Restart);
+                // Has the line as its id, so the DOKill on the first cut stops the loop too.
+                seqPeelLine.SetId(cutLine);
             }
 
             _nextButtonClick += nextButtonClick;
