@@ -802,6 +802,38 @@ public class RainbowBreadTests : LevelTest
         Assert.Equal(2, Rewards(step).Count);
     }
 
+    [Fact]
+    public void ARewardStillInTheAirWhenTheFoodIsEatenUpGoesBackToThePoolOnce()
+    {
+        MakeCamera();
+        Step10 step = null;
+        Engine.Build(() =>
+        {
+            step = EatingStep(true, 18f);
+        });
+        Frames(1);
+        TapEat();
+        Frames(1);
+        // The bites are drawn small to keep the test quick; they are measured at the size taken
+        // when eating began, so bites at two places eat the food up.
+        step.finalFood.GetComponent<RenderTexturePainter>().brushScale = 1f;
+        for (int i = 0; i < 10; i++)
+        {
+            Tap(new Vector3(0, 0.5f, 0));
+        }
+        Tap(new Vector3(0, -0.5f, 0));
+        Assert.Equal(1, Heard(GameUIManager.EVENT_SHOW_EATAGAIN_BTN));
+        Seconds(3f);
+        Assert.Empty(Rewards(step));
+
+        Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_EATAGAIN_BTN);
+        for (int i = 0; i < 20; i++)
+        {
+            Tap(new Vector3(0, 0.5f, 0));
+        }
+        Assert.Equal(2, Rewards(step).Count);
+    }
+
     static List<SpriteRenderer> Rewards(Step10 step)
     {
         return new List<SpriteRenderer>(step.finalFood.transform.parent.GetComponentsInChildren<SpriteRenderer>()).FindAll(r => r.sortingOrder == 500);
