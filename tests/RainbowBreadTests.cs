@@ -426,8 +426,11 @@ public class RainbowBreadTests : LevelTest
             colour = Child(step.ColorScroll, "3", typeof(RectTransform));
             colour.transform.position = new Vector3(-3, 4, 0);
             Child(colour, "ok").SetActive(false);
+            Child(Child(step.ColorScroll, "9", typeof(RectTransform)), "ok").SetActive(false);
         });
         Frames(1);
+        // A palette item past the eight bottles is only ticked, and the next colour still comes.
+        step.SelectMold(step.ColorScroll.transform.Find("9").gameObject);
         step.SelectMold(colour);
         Seconds(1.2f);
         Vector3 bottle = step.ColorBottle.transform.position;
@@ -548,6 +551,8 @@ public class RainbowBreadTests : LevelTest
             step.Oven_up1.SetActive(false);
             step.Gas = Picture("Gas", Vector3.zero);
             step.indicatelight = new GameObject("light");
+            step.switchOn = new GameObject("on");
+            step.switchOff = new GameObject("off");
             step.Bread = Tool("Bread", new Vector3(-3, -3, 0));
             step.Bread.AddComponent<PourLogic>();
             Picture("1", new Vector3(-3, -3, 0), step.Bread);
@@ -559,11 +564,17 @@ public class RainbowBreadTests : LevelTest
             step.particle = Effect("particle");
         });
         Seconds(1f);
+        // The switch does nothing until the sandwich is in and the lid is closed.
+        step.TurnOn();
+        Seconds(11f);
+        Assert.False(step.Clamp.activeSelf);
         Drag(new Vector3(-3, -3, 0), new Vector3(0, -1, 0));
         Seconds(0.6f);
         AssertNear(new Vector3(0, -0.5f, 0), step.Bread.transform.position);
 
         step.Cover();
+        step.TurnOn();
+        Assert.True(step.switchOn.activeSelf);
         Seconds(5f);
         Assert.False(step.Bread.activeSelf);
         Seconds(6f);
@@ -580,7 +591,8 @@ public class RainbowBreadTests : LevelTest
         Assert.True(step.Plate.activeSelf);
         Press(new Vector3(0, 5, 0));
         MoveTo(new Vector3(0, -0.5f, 0));
-        MoveTo(new Vector3(3, -3, 0));
+        // The clamp lingers over the plate a few frames before it is let go.
+        MoveTo(new Vector3(3, -3, 0), 5);
         Release();
         Seconds(3.5f);
         Assert.Same(step.Plate.transform, step.Bread.transform.parent);
@@ -705,9 +717,12 @@ public class RainbowBreadTests : LevelTest
         Assert.Equal(1, Heard(GameUIManager.EVENT_SHOW_NEXT_BTN));
         Tap(new Vector3(0.5f, -1, 0));
         Assert.Equal("decorations/candy/3.png", step.deco.transform.GetChild(0).GetComponent<DynamicAsset>().url);
+        step.SelectSyrup(step.syrupScroll.transform.Find("content/2").gameObject);
         Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_RESET_BTN);
         Frames(1);
         Assert.Equal(0, step.deco.transform.childCount);
+
+        // The syrup picked before the reset can be picked again.
 
         step.SelectSyrup(step.syrupScroll.transform.Find("content/2").gameObject);
         Assert.Equal("Lv1_Step9/syrup/2.png", step.syrup.GetComponent<DynamicAsset>().url);
@@ -783,6 +798,38 @@ public class RainbowBreadTests : LevelTest
         for (int i = 0; i < 20; i++)
         {
             Tap(new Vector3(0.5f, 0.5f, 0));
+        }
+        Assert.Equal(2, Rewards(step).Count);
+    }
+
+    [Fact]
+    public void ARewardStillInTheAirWhenTheFoodIsEatenUpGoesBackToThePoolOnce()
+    {
+        MakeCamera();
+        Step10 step = null;
+        Engine.Build(() =>
+        {
+            step = EatingStep(true, 18f);
+        });
+        Frames(1);
+        TapEat();
+        Frames(1);
+        // The bites are drawn small to keep the test quick; they are measured at the size taken
+        // when eating began, so bites at two places eat the food up.
+        step.finalFood.GetComponent<RenderTexturePainter>().brushScale = 1f;
+        for (int i = 0; i < 10; i++)
+        {
+            Tap(new Vector3(0, 0.5f, 0));
+        }
+        Tap(new Vector3(0, -0.5f, 0));
+        Assert.Equal(1, Heard(GameUIManager.EVENT_SHOW_EATAGAIN_BTN));
+        Seconds(3f);
+        Assert.Empty(Rewards(step));
+
+        Messenger.DispatchEvent(GameUIManager.EVENT_CLICK_EATAGAIN_BTN);
+        for (int i = 0; i < 20; i++)
+        {
+            Tap(new Vector3(0, 0.5f, 0));
         }
         Assert.Equal(2, Rewards(step).Count);
     }
