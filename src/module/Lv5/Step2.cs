@@ -83,7 +83,7 @@ namespace module.Lv5
 				
 				// Runs after the scroll is built; a non-zero m_NewAddJuiceId means a machine was
 				// just unlocked and must be scrolled to the cup.
-				MachineScroll.GetComponent<ScrollRectExtends>().OnInitEndCallBack += ()=>{
+				MachineScroll.GetComponent<ScrollRectExtends>().OnInitEndCallBack = ()=>{
 					
 					if(m_NewAddJuiceId!=0){
 						MachineMask.SetActive(true);
