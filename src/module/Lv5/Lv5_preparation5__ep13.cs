@@ -135,9 +135,9 @@ namespace module.Lv5
                 // world positions, so they sink with the drink and get the mask material below.
                 Deco.transform.position = Cup.transform.position;
 
-                foreach (Transform t in Deco.transform)
+                while (Deco.transform.childCount > 0)
                 {
-                    t.transform.SetParent(AllFood.transform, true);
+                    Deco.transform.GetChild(0).SetParent(AllFood.transform, true);
                 }
                 Deco.SetActive(false);
             }
