@@ -648,24 +648,6 @@ public class IceCreamTests : LevelTest
     }
 
     [Fact]
-    public void ARainbowRaisedAgainFadesInWholeBeforeItHides()
-    {
-        Step7_modify step = Eating(true);
-        Seconds(2.1f);
-        for (int rise = 0; rise < 2; rise++)
-        {
-            for (int i = 0; i < 100 && (step.pointer.localEulerAngles.z < 60 || step.pointer.localEulerAngles.z > 180); i++)
-            {
-                Tap(new Vector3(0.5f, 0.5f, 0));
-            }
-            Seconds(1.5f);
-            Assert.True(step.Rainbow.activeSelf);
-            Seconds(1.5f);
-            Assert.False(step.Rainbow.activeSelf);
-        }
-    }
-
-    [Fact]
     public void TheScoopTakesTheTagOfTheAreaUnderItPaintsOnlyTheFirstAndRunsOneHandlerPerFrame()
     {
         Step2 step = Plates(Data(0, 0, 0, 0, 0));

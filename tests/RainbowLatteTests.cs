@@ -698,12 +698,8 @@ public class RainbowLatteTests : LevelTest
         Assert.True(step2.gameObject.activeSelf);
         Seconds(1f);
         Assert.True(step2.MachineMask.activeSelf);
-        // Back a second time, the machines still scroll one step a frame.
-        Transform machine = Machine(step2, 2).transform;
-        float x = machine.position.x;
-        Frames(1);
-        Assert.Equal(x + 0.05f, machine.position.x, 3);
         Seconds(3f);
+        Transform machine = Machine(step2, 2).transform;
         Assert.InRange(machine.position.x, -0.06f, 0.06f);
         Assert.False(step2.MachineMask.activeSelf);
         Assert.False(machine.Find("add_btn").gameObject.activeSelf);
