@@ -88,12 +88,12 @@ namespace DG.Tweening
         }
 
         // Sends the tweens whose id or target is targetOrId back to their start, paused.
-        public static int Rewind(object targetOrId, bool includeDelay = true)
+        public static int Rewind(object targetOrId)
         {
             int count = 0;
             foreach (Tween t in Filter(targetOrId))
             {
-                t.Rewind(includeDelay);
+                t.Rewind();
                 count++;
             }
             return count;

@@ -145,13 +145,10 @@ namespace DG.Tweening
             }
         }
 
-        // Back to the start of the first loop (and of the delay, if includeDelay), paused.
-        internal virtual void Rewind(bool includeDelay)
+        // Back to the start of the delay and of the first loop, paused.
+        internal void Rewind()
         {
-            if (includeDelay)
-            {
-                m_elapsedDelay = 0f;
-            }
+            m_elapsedDelay = 0f;
             if (m_started)
             {
                 Goto(0f, UpdateMode.Goto);
@@ -440,12 +437,6 @@ namespace DG.Tweening
                 }
             }
             return true;
-        }
-
-        internal override void Rewind(bool includeDelay)
-        {
-            base.Rewind(includeDelay);
-            m_loop = 0;
         }
 
         internal override void Deactivate()
