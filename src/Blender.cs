@@ -137,15 +137,15 @@ public class Blender : MonoBehaviour
         LayerMask layer = -1;
 
         // A zero-length ray at a point returns every 2D collider overlapping that point.
-        var rs = Physics2D.RaycastAll(pos, Vector2.zero, 0f, layer);
+        var hits = Physics2D.RaycastAll(pos, Vector2.zero, 0f, layer);
 
-        if(rs != null && rs.Length > 0)
+        if(hits != null && hits.Length > 0)
         {
-            foreach(var i in rs)
+            foreach(var hit in hits)
             {
                 foreach(Collider2D c in colliders)
                 {
-                    if(c.gameObject == i.collider.gameObject)
+                    if(c.gameObject == hit.collider.gameObject)
                         return true;
                 }
             }
@@ -229,9 +229,9 @@ public class Blender : MonoBehaviour
 
         int step = m_speed;
 
-        // Stage reached and progress within it; with m_speed 100, tick 150 gives num 1 and t 50.
-        int num = m_crashCount / step;
-        int t = m_crashCount % step;
+        // Stage reached and ticks into it; with m_speed 100, tick 150 gives stage 1 and tick 50.
+        int stage = m_crashCount / step;
+        int stageTick = m_crashCount % step;
 
 
         var color = m_Coconut.GetComponent<SpriteRenderer>().color;
@@ -245,11 +245,11 @@ public class Blender : MonoBehaviour
 
 
         // Image swaps and the completion check run only on exact stage boundaries.
-        if(t == 0)
+        if(stageTick == 0)
         {
 
             float dt = 1;
-            if(num == 1)
+            if(stage == 1)
             {
 
                 container.PourFood(true, dt * 2);
@@ -259,7 +259,7 @@ public class Blender : MonoBehaviour
                     container.AddFood(m_pathPre + "crushed_fruit" + selectFruit + ".png", Resources.Load("Material/BlenderCup") as Material, isMulOnly: true, isMask: false, dt / 2);
 
             }
-            else if(num == 2)
+            else if(stage == 2)
             {
                 container.PourFood(true, dt);
                 if(m_blenderType == 1)
@@ -274,7 +274,7 @@ public class Blender : MonoBehaviour
 
             // Handlers are removed before the callbacks run so further move events cannot count
             // past completion.
-            if(num == m_crushNum)
+            if(stage == m_crushNum)
             {
                 TouchManager.Instance.onFirstTouchBegan -= OnTouchStart;
                 TouchManager.Instance.onFirstTouchMoved -= OnTouchMoved;
