@@ -200,7 +200,6 @@ public class Blender : MonoBehaviour
 
         var container = m_cup.GetComponent<Container>();
 
-        var posFruit = container.foodRoot.transform.position;
 
         Sequence s = DOTween.Sequence();
 
@@ -227,17 +226,15 @@ public class Blender : MonoBehaviour
 
         m_crashCount++;
 
-        int step = m_speed;
-
         // Stage reached and ticks into it; with m_speed 100, tick 150 gives stage 1 and tick 50.
-        int stage = m_crashCount / step;
-        int stageTick = m_crashCount % step;
+        int stage = m_crashCount / m_speed;
+        int stageTick = m_crashCount % m_speed;
 
 
         var color = m_Coconut.GetComponent<SpriteRenderer>().color;
         // Fades the fruit over three stages' worth of ticks: at tick 150 with m_speed 100 alpha is
         // 0.5, and alpha goes below zero past tick 300.
-        m_Coconut.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1 - (float)m_crashCount / step / 3);
+        m_Coconut.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1 - (float)m_crashCount / m_speed / 3);
 
 
         if(onCrashingCallback != null)
@@ -399,7 +396,6 @@ public class Blender : MonoBehaviour
 
         var container = m_cup.GetComponent<Container>();
 
-        var posFruit = container.foodRoot.transform.position;
         // Knife rest position, captured once so each loop swings relative to the same point.
         var posKnife = m_cup.GetComponent<BlenderCup>().m_knife.transform.localPosition;
         Sequence s = DOTween.Sequence();
