@@ -177,8 +177,7 @@ public class GameData
 	public string getOriVideoSavePath(){
 		// Always uses .avi, whatever the platform; getVideoSavePath switches to .mp4 on iOS and
 		// Android.
-		string videoPath = instance.getVideoSaveDir () + getVideoName () + ".avi";
-		return videoPath;
+		return instance.getVideoSaveDir () + getVideoName () + ".avi";
 	}
 
 	public string getVideoSavePath(){
@@ -302,8 +301,7 @@ public class GameData
 		float x = float.Parse (vector3stringArray [0], CultureInfo.InvariantCulture);
 		float y = float.Parse (vector3stringArray [1], CultureInfo.InvariantCulture);
 		float z = float.Parse (vector3stringArray [2], CultureInfo.InvariantCulture);
-		Vector3 vector3 = new Vector3 (x, y, z);
-		return vector3;
+		return new Vector3 (x, y, z);
 	}
 	
 	public SupriseEffectInfo getSupriseEffectInfo (int index)
