@@ -8,7 +8,7 @@ public static class ConfirmPopUpController
     public static PopupLayer CreateAlert()
     {
         var preb = Resources.Load<RectTransform>("Prefab/ConfirmLayer");
-        var layer = Object.Instantiate(preb) as RectTransform;
+        var layer = Object.Instantiate(preb);
         layer.SetParent(GameObject.Find("/Canvas").transform, false);
         layer.localScale = Vector3.one;
         layer.localPosition = Vector3.zero;

@@ -42,7 +42,7 @@ public class ExitPopUp : MonoBehaviour
     public static ExitPopUp CreateAlert()
     {
         var preb = Resources.Load<RectTransform>("Prefab/ExitLayer");
-        var layer = Instantiate(preb) as RectTransform;
+        var layer = Instantiate(preb);
         layer.SetParent(GameObject.Find("/Canvas").transform, false);
         layer.localScale = Vector3.one;
         layer.localPosition = Vector3.zero;

@@ -15,7 +15,7 @@ public class GameIndicator : MonoBehaviour
         if (m_fingerIndicator == null)
         {
             var preb = Resources.Load<Transform>("FingerIndicator");
-            m_fingerIndicator = Instantiate(preb) as Transform;
+            m_fingerIndicator = Instantiate(preb);
             // SetParent keeps the world position by default; the position is then set explicitly
             // in world space.
             m_fingerIndicator.SetParent(transform);
