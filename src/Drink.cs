@@ -101,7 +101,6 @@ public class Drink:MonoBehaviour {
 		objJuiceBack.transform.SetParent(m_juice.transform,false);
 		objJuiceBack.transform.localPosition = new Vector3(0,m_maxY,0);
 		
-		SpriteRenderer spBack = objJuiceBack.GetComponent<SpriteRenderer>();
 		
 		GameObject objJuiceFront = new GameObject("front");
 		var sp2 = objJuiceFront.AddComponent<SpriteRenderer>();
@@ -131,7 +130,6 @@ public class Drink:MonoBehaviour {
 					objJuiceBack.transform.SetParent(m_juice.transform,false);
 					objJuiceBack.transform.localPosition = new Vector3(0,m_minY,0);
 				
-					SpriteRenderer spBack = objJuiceBack.GetComponent<SpriteRenderer>();
 
 					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (flavorIndex+1) + ".png",objJuiceBack,()=> { 
 						if(m_addJuice)
@@ -161,8 +159,7 @@ public class Drink:MonoBehaviour {
 
 
 					//back 再换成flavorIndex的颜色
-					GameObject objJuice2 = transBack.gameObject;
-					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (flavorIndex+1) + ".png",objJuice2));
+					StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, m_pathPre + "juice" + (flavorIndex+1) + ".png",transBack.gameObject));
 
 
 				}
