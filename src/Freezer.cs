@@ -158,8 +158,8 @@ public class Freezer : MonoBehaviour {
 		
 
 		//ice glass 2
-		Tween tween1  = m_glass2.GetComponent<SpriteRenderer>().DOFade(1,m_freezeBadDuration + m_freezeOKDuration).SetId("glass2").SetEase(Ease.Linear);
-		Tween tween2  = m_badIce.GetComponent<SpriteRenderer>().DOFade(1,m_freezeBadDuration).SetDelay(m_freezeOKDuration).SetId("m_badIce").SetEase(Ease.Linear);
+		m_glass2.GetComponent<SpriteRenderer>().DOFade(1,m_freezeBadDuration + m_freezeOKDuration).SetId("glass2").SetEase(Ease.Linear);
+		m_badIce.GetComponent<SpriteRenderer>().DOFade(1,m_freezeBadDuration).SetDelay(m_freezeOKDuration).SetId("m_badIce").SetEase(Ease.Linear);
 		
 		//clock
 		Sequence seqFreezeBad = DOTween.Sequence();
