@@ -35,18 +35,18 @@ public abstract class GamePageManager : BasePageManager
 	/// realtimeSinceStartup ignores timeScale. Showing at 100s and removing at 112.5s leaves
 	/// gameTime at 12.5.
 	/// </summary>
-	private void OnAdsShowHandler(AdType at)
+	private void OnAdsShowHandler(AdType adType)
 	{
-		if( at == AdType.ONREINSTALL )
+		if( adType == AdType.ONREINSTALL )
 		{
 			gameTime = Time.realtimeSinceStartup;
 			Debug.Log( "广告开始加载，TimeScale变成0=======================" );
 		}
 	}
 
-	private void OnAdsRemoveHandler(AdType at)
+	private void OnAdsRemoveHandler(AdType adType)
 	{
-		if( at == AdType.ONREINSTALL )
+		if( adType == AdType.ONREINSTALL )
 		{
 			gameTime = Time.realtimeSinceStartup - gameTime;
 

@@ -35,8 +35,8 @@ public class ItemEffect : ItemEffectBase
         base.BeginEffect();
         if(!m_transform)
             return;
-        Sequence AT = DOTween.Sequence();
-        AT.AppendCallback(() =>
+        Sequence sound = DOTween.Sequence();
+        sound.AppendCallback(() =>
         {
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_open_glass_cover);
         });

@@ -15,11 +15,11 @@ public class Knife : MonoBehaviour {
 				myLinRenderer = GetComponent<LineRenderer> ();
 		}
 		private void addline () {
-				Vector3 mousepos1 = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 1));
+				Vector3 mouseWorldPos = Camera.main.ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 1));
 				// A point is added every 0.3 s while held; on the fifth the trail is cleared, so
 				// at most four show.
 				myLinRenderer.SetVertexCount (count+=1);
-				myLinRenderer.SetPosition (count - 1, mousepos1);
+				myLinRenderer.SetPosition (count - 1, mouseWorldPos);
 				if (count == 5)
 						myLinRenderer.SetVertexCount (count = 0);
 		}

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class LogicBase : MonoBehaviour
 {
-    private GameObject m_go;
+    private GameObject m_hovered;
 	// Use this for initialization
 	private void Start ()
 	{
@@ -30,7 +30,7 @@ public class LogicBase : MonoBehaviour
 		{
 		    // Only remembered when someone listens, so hover-out with no listener leaves the tag
 		    // as it is.
-		    m_go = go;
+		    m_hovered = go;
 		    // Both objects must carry BaseObject; otherwise this line throws before the event is
 		    // raised.
 		    go.GetComponent<BaseObject>().tag = GetComponent<BaseObject>().tag;
@@ -44,9 +44,9 @@ public class LogicBase : MonoBehaviour
 		{
 			OnHoverOutEvent(gameObject);
 		    // Resets the tag to -1 after listeners run, once a hover with a listener has copied it.
-		    if (m_go != null)
+		    if (m_hovered != null)
 		    {
-		        m_go.GetComponent<BaseObject>().tag = -1;
+		        m_hovered.GetComponent<BaseObject>().tag = -1;
 		    }
 		}
 	}
