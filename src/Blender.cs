@@ -137,15 +137,15 @@ public class Blender : MonoBehaviour
         LayerMask layer = -1;
 
         // A zero-length ray at a point returns every 2D collider overlapping that point.
-        var rs = Physics2D.RaycastAll(pos, Vector2.zero, 0f, layer);
+        var hits = Physics2D.RaycastAll(pos, Vector2.zero, 0f, layer);
 
-        if(rs != null && rs.Length > 0)
+        if(hits != null && hits.Length > 0)
         {
-            foreach(var i in rs)
+            foreach(var hit in hits)
             {
                 foreach(Collider2D c in colliders)
                 {
-                    if(c.gameObject == i.collider.gameObject)
+                    if(c.gameObject == hit.collider.gameObject)
                         return true;
                 }
             }
@@ -200,7 +200,6 @@ public class Blender : MonoBehaviour
 
         var container = m_cup.GetComponent<Container>();
 
-        var posFruit = container.foodRoot.transform.position;
 
         Sequence s = DOTween.Sequence();
 
@@ -227,17 +226,15 @@ public class Blender : MonoBehaviour
 
         m_crashCount++;
 
-        int step = m_speed;
-
-        // Stage reached and progress within it; with m_speed 100, tick 150 gives num 1 and t 50.
-        int num = m_crashCount / step;
-        int t = m_crashCount % step;
+        // Stage reached and ticks into it; with m_speed 100, tick 150 gives stage 1 and tick 50.
+        int stage = m_crashCount / m_speed;
+        int stageTick = m_crashCount % m_speed;
 
 
         var color = m_Coconut.GetComponent<SpriteRenderer>().color;
         // Fades the fruit over three stages' worth of ticks: at tick 150 with m_speed 100 alpha is
         // 0.5, and alpha goes below zero past tick 300.
-        m_Coconut.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1 - (float)m_crashCount / step / 3);
+        m_Coconut.GetComponent<SpriteRenderer>().color = new Color(color.r, color.g, color.b, 1 - (float)m_crashCount / m_speed / 3);
 
 
         if(onCrashingCallback != null)
@@ -245,11 +242,11 @@ public class Blender : MonoBehaviour
 
 
         // Image swaps and the completion check run only on exact stage boundaries.
-        if(t == 0)
+        if(stageTick == 0)
         {
 
             float dt = 1;
-            if(num == 1)
+            if(stage == 1)
             {
 
                 container.PourFood(true, dt * 2);
@@ -259,7 +256,7 @@ public class Blender : MonoBehaviour
                     container.AddFood(m_pathPre + "crushed_fruit" + selectFruit + ".png", Resources.Load("Material/BlenderCup") as Material, isMulOnly: true, isMask: false, dt / 2);
 
             }
-            else if(num == 2)
+            else if(stage == 2)
             {
                 container.PourFood(true, dt);
                 if(m_blenderType == 1)
@@ -274,7 +271,7 @@ public class Blender : MonoBehaviour
 
             // Handlers are removed before the callbacks run so further move events cannot count
             // past completion.
-            if(num == m_crushNum)
+            if(stage == m_crushNum)
             {
                 TouchManager.Instance.onFirstTouchBegan -= OnTouchStart;
                 TouchManager.Instance.onFirstTouchMoved -= OnTouchMoved;
@@ -399,7 +396,6 @@ public class Blender : MonoBehaviour
 
         var container = m_cup.GetComponent<Container>();
 
-        var posFruit = container.foodRoot.transform.position;
         // Knife rest position, captured once so each loop swings relative to the same point.
         var posKnife = m_cup.GetComponent<BlenderCup>().m_knife.transform.localPosition;
         Sequence s = DOTween.Sequence();
