@@ -49,11 +49,11 @@ public class RainbowBreadController : ModuleBase {
         // Find is called again on the next line; the check only guards that second lookup.
         if (GameObject.Find("LaunchPic") != null)
         {
-            LaunchPic l_a = GameObject.Find("LaunchPic").GetComponent<LaunchPic>();
-            l_a.ShowPicWithNoAds();
-            if (l_a.pic.activeSelf)
+            LaunchPic launchPic = GameObject.Find("LaunchPic").GetComponent<LaunchPic>();
+            launchPic.ShowPicWithNoAds();
+            if (launchPic.pic.activeSelf)
             {
-                StartCoroutine(l_a.HideLuanchPic());
+                StartCoroutine(launchPic.HideLuanchPic());
             }
         }
 
