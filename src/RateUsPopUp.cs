@@ -54,9 +54,9 @@ public class RateUsPopUp : MonoBehaviour
         PopupLayer alerpop = ConfirmPopUpController.CreateAlert();
         alerpop.UpdateTexte("Your suggestion and comments will be taken into consideration for our next app.");
         alerpop.UpdateSize(new Vector2(500, 450));
-        alerpop.OnCallBack += (obj) => {
+        alerpop.OnCallBack += (isYes) => {
             Debug.Log("====================confirm=========");
-            if (obj)
+            if (isYes)
             {
                 UnlockManager.instance.SaveRateused();
                 PluginManager.Instance.internalSDk.rateUs();
@@ -81,7 +81,7 @@ public class RateUsPopUp : MonoBehaviour
         var preb = Resources.Load<RectTransform>("Prefab/RateusLayer");
         if (preb)
         {
-            var layer = Instantiate(preb) as RectTransform;
+            var layer = Instantiate(preb);
             // Placed at the centre of the root canvas at scale 1.
             layer.SetParent(GameObject.Find("/Canvas").transform, false);
             layer.localScale = Vector3.one;
