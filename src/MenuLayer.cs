@@ -173,7 +173,7 @@ public class MenuLayer : MonoBehaviour
         var preb = MenuLayer.MenuPopup;
         if (preb)
         {
-            var layer = UnityEngine.Object.Instantiate(preb) as RectTransform;
+            var layer = UnityEngine.Object.Instantiate(preb);
             // Passing false keeps the prefab's local layout instead of its world position under
             // the canvas.
             layer.SetParent(GameObject.Find("/Canvas").transform, false);

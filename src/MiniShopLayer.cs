@@ -90,7 +90,7 @@ public class MiniShopLayer : ShopPopUpController
         else if (tag == 3)
         {
             var preb = UnityEngine.Resources.Load("Prefab/ShopLayer") as GameObject;
-            var layer = UnityEngine.Object.Instantiate(preb) as GameObject;
+            var layer = UnityEngine.Object.Instantiate(preb);
             layer.transform.SetParent(this.transform.parent, false);
         }
         else if (tag == 0)
