@@ -37,31 +37,31 @@ public class SelectController : MonoBehaviour
         // a drag is not taken as a level tap.
         itemScroll.GetComponent<ScrollRectExtends>().OnInitBeginCallBack = delegate ()
         {
-            foreach (Button tempBtn in itemScroll.GetComponentsInChildren<Button>())
+            foreach (Button button in itemScroll.GetComponentsInChildren<Button>())
             {
-                tempBtn.enabled = false;
+                button.enabled = false;
             }
         };
         itemScroll.GetComponent<ScrollRectExtends>().OnInitEndCallBack = delegate ()
         {
-            foreach (Button tempBtn in itemScroll.GetComponentsInChildren<Button>())
+            foreach (Button button in itemScroll.GetComponentsInChildren<Button>())
             {
-                tempBtn.enabled = true;
+                button.enabled = true;
             }
         };
         itemScroll.GetComponent<ScrollRectExtends>().OnBeginDragCallBack = delegate ()
         {
             GuideManager.Instance.RemoveAllGuides();
-            foreach (Button tempBtn in itemScroll.GetComponentsInChildren<Button>())
+            foreach (Button button in itemScroll.GetComponentsInChildren<Button>())
             {
-                tempBtn.enabled = false;
+                button.enabled = false;
             }
         };
         itemScroll.GetComponent<ScrollRectExtends>().OnEndDragCallBack = delegate ()
         {
-            foreach (Button tempBtn in itemScroll.GetComponentsInChildren<Button>())
+            foreach (Button button in itemScroll.GetComponentsInChildren<Button>())
             {
-                tempBtn.enabled = true;
+                button.enabled = true;
             }
         };
         if (bglight)
@@ -217,10 +217,10 @@ public class SelectController : MonoBehaviour
     public void EnterScene(GameObject go)
     {
         Debug.Log("======OnClickCallback");
-        RewardManager tempScript = itemScroll.GetComponent<RewardManager>();
-        if (tempScript != null)
+        RewardManager rewardManager = itemScroll.GetComponent<RewardManager>();
+        if (rewardManager != null)
         {
-            bool result = tempScript.Requeset(go);
+            bool result = rewardManager.Requeset(go);
             Debug.Log("======request===" + result);
             if (result)
                 return;
@@ -249,13 +249,13 @@ public class SelectController : MonoBehaviour
 
         
 
-        Sequence sequence1 = DOTween.Sequence();
-        sequence1.AppendCallback(()=>{
+        Sequence sequence = DOTween.Sequence();
+        sequence.AppendCallback(()=>{
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_sparkle_pop_bonus);
             });
-        sequence1.AppendInterval(0.5f);
+        sequence.AppendInterval(0.5f);
         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_sparkle_pop_bonus);
-        sequence1.AppendCallback(() =>
+        sequence.AppendCallback(() =>
         {
 
             // Names map to scenes: cheese→Level1, cotton→Level2, icecream→Level3,
