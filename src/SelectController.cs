@@ -267,52 +267,52 @@ public class SelectController : MonoBehaviour
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_rainbow_grilled_cheese);
                     // The particle is parented to the tapped entry and sorted on the UI layer at
                     // order 100, so it draws above the map.
-                    GameObject obj = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-                    obj.transform.SetParent(go.transform);
-                    obj.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    obj.GetComponent<Particle2DSystem>().sortingOrder = 100;
-                    obj.GetComponent<Particle2DSystem>().Play();
-                    obj.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+                    GameObject cheeseEffect = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+                    cheeseEffect.transform.SetParent(go.transform);
+                    cheeseEffect.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    cheeseEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+                    cheeseEffect.GetComponent<Particle2DSystem>().Play();
+                    cheeseEffect.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
                     MySceneManager.Instance.ReplaceScene("Level1", 0);
                     break;
                 case "lette":
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_rainbow_latte);
-                    GameObject obj1 = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-                    obj1.transform.SetParent(go.transform);
-                    obj1.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    obj1.GetComponent<Particle2DSystem>().sortingOrder = 100;
-                    obj1.GetComponent<Particle2DSystem>().Play();
-                    obj1.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+                    GameObject latteEffect = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+                    latteEffect.transform.SetParent(go.transform);
+                    latteEffect.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    latteEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+                    latteEffect.GetComponent<Particle2DSystem>().Play();
+                    latteEffect.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
                     MySceneManager.Instance.ReplaceScene("Level5", 0);
                     break;
                 case "icecream":
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_rainbow_ice_cream_rolls);
-                    GameObject obj2 = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-                    obj2.transform.SetParent(go.transform);
-                    obj2.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    obj2.GetComponent<Particle2DSystem>().sortingOrder = 100;
-                    obj2.GetComponent<Particle2DSystem>().Play();
-                    obj2.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+                    GameObject iceCreamEffect = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+                    iceCreamEffect.transform.SetParent(go.transform);
+                    iceCreamEffect.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    iceCreamEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+                    iceCreamEffect.GetComponent<Particle2DSystem>().Play();
+                    iceCreamEffect.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
                     MySceneManager.Instance.ReplaceScene("Level3", 0);
                     break;
                 case "cotton":
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_unicorn_cotton_candy);
-                    GameObject obj3 = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-                    obj3.transform.SetParent(go.transform);
-                    obj3.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    obj3.GetComponent<Particle2DSystem>().sortingOrder = 100;
-                    obj3.GetComponent<Particle2DSystem>().Play();
-                    obj3.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+                    GameObject cottonEffect = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+                    cottonEffect.transform.SetParent(go.transform);
+                    cottonEffect.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    cottonEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+                    cottonEffect.GetComponent<Particle2DSystem>().Play();
+                    cottonEffect.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
                     MySceneManager.Instance.ReplaceScene("Level2", 0);
                     break;
                 case "marshmallow":
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_magic_marshmallow_wands);
-                    GameObject obj4 = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-                    obj4.transform.SetParent(go.transform);
-                    obj4.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
-                    obj4.GetComponent<Particle2DSystem>().sortingOrder = 100;
-                    obj4.GetComponent<Particle2DSystem>().Play();
-                    obj4.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
+                    GameObject marshmallowEffect = Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+                    marshmallowEffect.transform.SetParent(go.transform);
+                    marshmallowEffect.GetComponent<Particle2DSystem>().sortingLayerName = "UI";
+                    marshmallowEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+                    marshmallowEffect.GetComponent<Particle2DSystem>().Play();
+                    marshmallowEffect.GetComponent<Particle2DSystem>().transform.localPosition = Vector3.zero;
                     MySceneManager.Instance.ReplaceScene("Level4", 0);
                     break;
                 default:
