@@ -238,11 +238,11 @@ public class RenderTexturePainter : MonoBehaviour
         {
             for (int x = xMin; x <= xMax; x++)
             {
-                float a = PenAlpha(pen, size, x + 0.5f - center.x, y + 0.5f - center.y);
-                if (a > 0f)
+                float alpha = PenAlpha(pen, size, x + 0.5f - center.x, y + 0.5f - center.y);
+                if (alpha > 0f)
                 {
                     Color target = isEraser ? Color.clear : m_source[y * width + x];
-                    m_canvas.SetPixel(x, y, Color.Lerp(m_canvas.GetPixel(x, y), target, a));
+                    m_canvas.SetPixel(x, y, Color.Lerp(m_canvas.GetPixel(x, y), target, alpha));
                 }
             }
         }
