@@ -217,10 +217,10 @@ public class SelectController : MonoBehaviour
     public void EnterScene(GameObject go)
     {
         Debug.Log("======OnClickCallback");
-        RewardManager rewardManager = itemScroll.GetComponent<RewardManager>();
-        if (rewardManager != null)
+        RewardManager tempScript = itemScroll.GetComponent<RewardManager>();
+        if (tempScript != null)
         {
-            bool result = rewardManager.Requeset(go);
+            bool result = tempScript.Requeset(go);
             Debug.Log("======request===" + result);
             if (result)
                 return;
