@@ -44,7 +44,7 @@ public class Step1 : StepBase {
 		if (m_isSelectMold)
 			return;
 
-		GameObject cottonStar = Instantiate (Resources.Load ("Prefab/CottonStar") as GameObject) as GameObject;
+		GameObject cottonStar = Instantiate (Resources.Load ("Prefab/CottonStar") as GameObject);
 
 		cottonStar.transform.SetParent(go.transform);
 		
