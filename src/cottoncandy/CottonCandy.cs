@@ -34,10 +34,10 @@ namespace cottoncandy {
 			// GameObject.Find is called twice; the launch picture is hidden only if it is still
 			// showing.
 			if (GameObject.Find ("LaunchPic") != null) {
-				var temp = GameObject.Find ("LaunchPic").GetComponent<LaunchPic> ();
-				temp.ShowPicWithNoAds ();
-				if (temp.pic.activeSelf) {
-					StartCoroutine (temp.HideLuanchPic ());
+				var launchPic = GameObject.Find ("LaunchPic").GetComponent<LaunchPic> ();
+				launchPic.ShowPicWithNoAds ();
+				if (launchPic.pic.activeSelf) {
+					StartCoroutine (launchPic.HideLuanchPic ());
 				}
 			}
             GameData.instance.isShowAd = true;
