@@ -333,13 +333,13 @@ namespace cottoncandy
                     // particle created in DargPourSugar be found by name here.
                     if (GameObject.Find("RedSugar(Clone)") != null)
                     {
-                        GameObject m_particle = GameObject.Find("RedSugar(Clone)").gameObject;
-                        if (m_particle)
+                        GameObject particle = GameObject.Find("RedSugar(Clone)").gameObject;
+                        if (particle)
                         {
-                            m_particle.SetActive(false);
+                            particle.SetActive(false);
                             // The object stays in the scene inactive, so DargPourSugar reactivates
                             // it rather than instantiating a second one.
-                            m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                            particle.GetComponent<Particle2DSystem>().enabled = false;
                         }
                     }
                     break;
@@ -348,11 +348,11 @@ namespace cottoncandy
                     m_isPourSugar = false;
                     if (GameObject.Find("PinkSugar(Clone)") != null)
                     {
-                        GameObject m_particle = GameObject.Find("PinkSugar(Clone)").gameObject;
-                        if (m_particle)
+                        GameObject particle = GameObject.Find("PinkSugar(Clone)").gameObject;
+                        if (particle)
                         {
-                            m_particle.SetActive(false);
-                            m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                            particle.SetActive(false);
+                            particle.GetComponent<Particle2DSystem>().enabled = false;
 
                         }
                     }
@@ -362,11 +362,11 @@ namespace cottoncandy
                     m_isPourSugar = false;
                     if (GameObject.Find("YellowSugar(Clone)") != null)
                     {
-                        GameObject m_particle = GameObject.Find("YellowSugar(Clone)").gameObject;
-                        if (m_particle)
+                        GameObject particle = GameObject.Find("YellowSugar(Clone)").gameObject;
+                        if (particle)
                         {
-                            m_particle.SetActive(false);
-                            m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                            particle.SetActive(false);
+                            particle.GetComponent<Particle2DSystem>().enabled = false;
                         }
                     }
                     break;
@@ -375,11 +375,11 @@ namespace cottoncandy
                     m_isPourSugar = false;
                     if (GameObject.Find("BlueSugar(Clone)") != null)
                     {
-                        GameObject m_particle = GameObject.Find("BlueSugar(Clone)").gameObject;
-                        if (m_particle)
+                        GameObject particle = GameObject.Find("BlueSugar(Clone)").gameObject;
+                        if (particle)
                         {
-                            m_particle.SetActive(false);
-                            m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                            particle.SetActive(false);
+                            particle.GetComponent<Particle2DSystem>().enabled = false;
                         }
                     }
                     break;
@@ -388,11 +388,11 @@ namespace cottoncandy
                     m_isPourSugar = false;
                     if (GameObject.Find("PurpleSugar(Clone)") != null)
                     {
-                        GameObject m_particle = GameObject.Find("PurpleSugar(Clone)").gameObject;
-                        if (m_particle)
+                        GameObject particle = GameObject.Find("PurpleSugar(Clone)").gameObject;
+                        if (particle)
                         {
-                            m_particle.SetActive(false);
-                            m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                            particle.SetActive(false);
+                            particle.GetComponent<Particle2DSystem>().enabled = false;
                         }
                     }
                     break;
@@ -1198,11 +1198,11 @@ namespace cottoncandy
             m_isPourSugar = false;
             if (GameObject.Find("RedSugar(Clone)") != null)
             {
-                GameObject m_particle = GameObject.Find("RedSugar(Clone)").gameObject;
-                if (m_particle)
+                GameObject particle = GameObject.Find("RedSugar(Clone)").gameObject;
+                if (particle)
                 {
-                    m_particle.SetActive(false);
-                    m_particle.GetComponent<Particle2DSystem>().enabled = false;
+                    particle.SetActive(false);
+                    particle.GetComponent<Particle2DSystem>().enabled = false;
                 }
             }
         }
