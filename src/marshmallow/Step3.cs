@@ -354,7 +354,7 @@ namespace marshmallow
             yield return new WaitForSeconds(timeValue);
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_water_drop);
             GameObject go =
-           (GameObject)Instantiate(Resources.Load("Prefab/color")) as GameObject;
+           Instantiate(Resources.Load("Prefab/color")) as GameObject;
 
           
 
