@@ -399,12 +399,12 @@ namespace marshmallow
                 GameObject food = bowl.GetComponent<Container>().AddFood(path);
                 food.GetComponent<SpriteRenderer>().sortingOrder = 100;
 
-                var seNa4 = transform.parent.Find("Step3");
-                var goGo = seNa4.Find("Bowl");
+                var step3 = transform.parent.Find("Step3");
+                var step3Bowl = step3.Find("Bowl");
                 // Also saves the layer's path, at position zero, in the "Bowl" under the sibling
                 // "Step3" object.
-                goGo.GetComponent<Container>().m_foodTextureArr.Add(path);
-                goGo.GetComponent<Container>().m_foodTexturePos.Add(Vector2.zero);
+                step3Bowl.GetComponent<Container>().m_foodTextureArr.Add(path);
+                step3Bowl.GetComponent<Container>().m_foodTexturePos.Add(Vector2.zero);
              
             });
 
