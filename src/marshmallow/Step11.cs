@@ -235,11 +235,11 @@ namespace marshmallow
                     GameObject go;
                     if (UnityEngine.Random.Range(0, 3) >= 1)
                     {
-                        go = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<GameObject>("Prefab/"+"bonus_coin"), new Vector3(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y, -5), Quaternion.identity) as GameObject;
+                        go = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<GameObject>("Prefab/"+"bonus_coin"), new Vector3(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y, -5), Quaternion.identity);
                     }
                     else
                     {
-                        go = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<GameObject>("Prefab/" + "bonus_jewel"), new Vector3(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y, -5), Quaternion.identity) as GameObject;
+                        go = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<GameObject>("Prefab/" + "bonus_jewel"), new Vector3(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y, -5), Quaternion.identity);
 
                     }
 
