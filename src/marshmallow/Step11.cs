@@ -229,8 +229,8 @@ namespace marshmallow
 
                 // Range(0,10) returns 0..9, so only 9 passes: a 10% chance of a bonus. Inside
                 // that, Range(0,3) >= 1 gives a coin 2/3 of the time and a jewel 1/3 of the time.
-                int i = UnityEngine.Random.Range(0, 10);
-                if (i > 8)
+                int randomNum = UnityEngine.Random.Range(0, 10);
+                if (randomNum > 8)
                 {
                     GameObject go;
                     if (UnityEngine.Random.Range(0, 3) >= 1)
