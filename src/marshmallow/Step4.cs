@@ -607,7 +607,7 @@ namespace marshmallow
 
         /// <summary>
         /// On completion the bar is removed and both mixers are locked against dragging and slide
-        /// off to x = 10 over 0.8 s. Each exit tween destroys its mixer and then calls om.
+        /// off to x = 10 over 0.8 s. Each exit tween destroys its mixer and then calls EndStepAfterExit.
         /// </summary>
         protected override void StepEnd()
         {
@@ -624,7 +624,7 @@ namespace marshmallow
                 }
                 normalBlender.GetComponent<MySpriteDrag>().enabled = false;
                 normalBlender.transform.DOMoveX(10f, 0.800f).SetEase(Ease.InOutBack).OnComplete(
-                () => { Destroy(normalBlender); om(); });
+                () => { Destroy(normalBlender); EndStepAfterExit(); });
 
             }
             if (elecBlender != null)
@@ -637,7 +637,7 @@ namespace marshmallow
                 m_isMixing = false;
                 elecBlender.GetComponent<MySpriteDrag>().enabled = false;
                 elecBlender.transform.DOMoveX(10f, 0.800f).SetEase(Ease.InOutBack).OnComplete(
-                () => { Destroy(elecBlender); om(); });
+                () => { Destroy(elecBlender); EndStepAfterExit(); });
             }
 
         }
@@ -693,7 +693,7 @@ namespace marshmallow
         /// <summary>
         /// This passes to the base StepEnd only after a mixer's exit tween has finished.
         /// </summary>
-        void om()
+        void EndStepAfterExit()
         {
             base.StepEnd();
         }
