@@ -272,31 +272,31 @@ namespace marshmallow
         }
 
         /// <summary>
-        /// index must be 1 to 4. Any other value leaves temp null and the tweens below throw.
+        /// index must be 1 to 4. Any other value leaves front null and the tweens below throw.
         /// </summary>
         void PourMix(GameObject go, int index = 1)
         {
-            GameObject temp = null;
-            GameObject temp_marsh = null;
+            GameObject front = null;
+            GameObject marsh = null;
             if (index == 1)
             {
-                temp = front1;
-                temp_marsh = marsh1;
+                front = front1;
+                marsh = marsh1;
             }
             else if (index == 2)
             {
-                temp = front2;
-                temp_marsh = marsh2;
+                front = front2;
+                marsh = marsh2;
             }
             else if (index == 3)
             {
-                temp = front3;
-                temp_marsh = marsh3;
+                front = front3;
+                marsh = marsh3;
             }
             else if (index == 4)
             {
-                temp = front4;
-                temp_marsh = marsh4;
+                front = front4;
+                marsh = marsh4;
             }
 
             // Only one pour runs at a time. A hover during a running pour is dropped.
@@ -330,7 +330,7 @@ namespace marshmallow
                 spoon_mixture.GetComponent<SpriteRenderer>().DOFade(1, 0.1f);
                 isPourMix = false;
             });
-            seq.Append(temp.GetComponent<SpriteRenderer>().DOFade(0, 4f)).OnComplete(() =>
+            seq.Append(front.GetComponent<SpriteRenderer>().DOFade(0, 4f)).OnComplete(() =>
             {
 
                 spoon.GetComponent<MySpriteDrag>().dragChangeRotate = 60f;
@@ -344,9 +344,9 @@ namespace marshmallow
                 // 0.6 s later, so the same slot isn't counted twice.
                 m_hoverCount += 1;
                 isPourMix = false;
-                StartCoroutine(CancelCollider(temp.transform.parent.gameObject));
-                temp = null;
-                temp_marsh = null;
+                StartCoroutine(CancelCollider(front.transform.parent.gameObject));
+                front = null;
+                marsh = null;
             });
 
             Sequence seq2 = DOTween.Sequence();
@@ -354,9 +354,9 @@ namespace marshmallow
             // running in parallel with the spoon animation.
             seq2.AppendInterval(2f).OnComplete(() =>
             {
-                temp.SetActive(true);
+                front.SetActive(true);
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_pouring_sauce);
-                temp_marsh.GetComponent<SpriteRenderer>().DOFade(1, 5f).OnComplete(() =>
+                marsh.GetComponent<SpriteRenderer>().DOFade(1, 5f).OnComplete(() =>
                 {
                     spoon.GetComponent<MySpriteDrag>().enabled = true;
                 });
