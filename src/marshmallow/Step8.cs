@@ -128,21 +128,21 @@ namespace marshmallow
 
         private void Update()
         {
-            Transform temp = null;
+            Transform emptyContainer = null;
             // Only the first empty container is removed per frame, because the list cannot be
             // changed while the foreach runs.
             foreach (var item in dropChocolateContainers)
             {
                 if (item.childCount == 0)
                 {
-                    temp = item;
+                    emptyContainer = item;
                     break;
                 }
             }
-            if (temp != null)
+            if (emptyContainer != null)
             {
-                dropChocolateContainers.Remove(temp);
-                GameObject.Destroy(temp.gameObject);
+                dropChocolateContainers.Remove(emptyContainer);
+                GameObject.Destroy(emptyContainer.gameObject);
             }
 
             // BlenderProgress only advances while the spoon hovers over the pot, so it can run
@@ -289,15 +289,15 @@ namespace marshmallow
             Debug.Log("chocolateCount         " + chocolateCount);
             Sequence s1 = DOTween.Sequence();
             // The paths are captured in locals so the delayed callback uses this break's number.
-            string s = "4MarshmallowWands/8/cut/chocolate" + m_selectChocholateNum + "_chunk" + (chocolateCount + 1) + ".png";
-            string t = "4MarshmallowWands/8/mix/chocolate" + m_selectChocholateNum + "_" + chocolateCount + ".png";
+            string chunkPath = "4MarshmallowWands/8/cut/chocolate" + m_selectChocholateNum + "_chunk" + (chocolateCount + 1) + ".png";
+            string mixPath = "4MarshmallowWands/8/mix/chocolate" + m_selectChocholateNum + "_" + chocolateCount + ".png";
             s1.AppendCallback(() =>
             {
-                chocolate.GetComponent<DynamicAsset>().url = s;
-                pot.GetComponent<Container>().AddFood(t, null, true, false, 0.5f);
+                chocolate.GetComponent<DynamicAsset>().url = chunkPath;
+                pot.GetComponent<Container>().AddFood(mixPath, null, true, false, 0.5f);
                 if (chocolateCount == 4)
                 {
-                    Transform oneJoystick = transform.parent.Find("Step8").Find("Pot");
+                    Transform potTransform = transform.parent.Find("Step8").Find("Pot");
                 }
             });
             // Another break is accepted only after this one-second pause, when m_isCrack is
@@ -340,21 +340,21 @@ namespace marshmallow
         //掉落巧克力块
         private void dropChocolate()
         {
-            string s = "4MarshmallowWands/8/cut/chocolate" + m_selectChocholateNum + "_chunk.png";
-            Transform t = Resources.Load<Transform>("Prefab/DropChocolateContainer");
-            Transform n = Instantiate(t);
+            string chunkPath = "4MarshmallowWands/8/cut/chocolate" + m_selectChocholateNum + "_chunk.png";
+            Transform containerPrefab = Resources.Load<Transform>("Prefab/DropChocolateContainer");
+            Transform container = Instantiate(containerPrefab);
             // The container is put under the same parent at this step's local position, so falling
             // chunks start from the step's origin.
-            n.parent = transform.parent;
-            n.localPosition = transform.localPosition;
-            dropChocolateContainers.Add(n);
-            for (int i = 0; i < n.childCount; i++)
+            container.parent = transform.parent;
+            container.localPosition = transform.localPosition;
+            dropChocolateContainers.Add(container);
+            for (int i = 0; i < container.childCount; i++)
             {
-                Transform tSpriteTran = n.GetChild(i);
+                Transform tSpriteTran = container.GetChild(i);
                 // Chunks draw on the front sorting layer so they appear over the pot while they
                 // fall.
                 tSpriteTran.GetComponent<SpriteRenderer>().sortingLayerName = frontsortingLayerName;
-                StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, s, tSpriteTran.gameObject));
+                StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, chunkPath, tSpriteTran.gameObject));
             }
         }
         #region 烹饪相关函数
