@@ -32,7 +32,7 @@ namespace marshmallow
         // 是否已经蘸过巧克力
         private bool m_isDipMarshmallow = false;
         //记录工具开始拖拽的坐标
-        private Vector3 tempPos;
+        private Vector3 m_dragStartPos;
         private List<string> mixerList = new List<string>();
         private GameObject triggerAnimtation;
         [Tooltip("需要搅拌时间")]
@@ -128,7 +128,7 @@ namespace marshmallow
             {
                 case "MashmallowToll":
                     GuideManager.Instance.RemoveGuideMove();
-                    tempPos = marshmallowTool.transform.position;
+                    m_dragStartPos = marshmallowTool.transform.position;
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_drag_corn);
                     break;
                 default:
@@ -153,7 +153,7 @@ namespace marshmallow
                     calculateTime = false;
                     // Releasing the tool puts it back where the drag began and stops the flow
                     // animation.
-                    marshmallowTool.transform.position = tempPos;
+                    marshmallowTool.transform.position = m_dragStartPos;
                     triggerAnimtation.GetComponent<DynamicAsset>().url = string.Empty;
                     triggerAnimtation.GetComponent<AnimationHelp>().enabled = false;
                     triggerAnimtation.GetComponent<AnimationHelp>().StopAnimation(true);
