@@ -59,9 +59,9 @@ namespace marshmallow
 			// Step11 must be a sibling of this object, or Find returns null and this line throws.
 			// The indices are copied so Step11 shows the same treat.
 			GameObject StepObj = transform.parent.Find("Step11").gameObject;
-			((Step11)StepObj.GetComponent<Step11>()).stickCountIndex = stickCountIndex;
-			((Step11)StepObj.GetComponent<Step11>()).chocolateIndex = chocolateIndex;
-			((Step11)StepObj.GetComponent<Step11>()).mouldIndex = mouldIndex;
+			StepObj.GetComponent<Step11>().stickCountIndex = stickCountIndex;
+			StepObj.GetComponent<Step11>().chocolateIndex = chocolateIndex;
+			StepObj.GetComponent<Step11>().mouldIndex = mouldIndex;
 			if (food)
 			{
 				food.GetComponent<DynamicAsset>().url = "4MarshmallowWands/8/" + mouldIndex + "/chocolate" + chocolateIndex+".png";
