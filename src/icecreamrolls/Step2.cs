@@ -225,9 +225,7 @@ namespace icecreamrolls
 				{
 						Vector3 mousepos=go.transform.Find("trigger").transform.position;
 
-						Camera camerasss= Camera.main;
-
-						mousepos=camerasss.WorldToScreenPoint(mousepos);
+						mousepos=Camera.main.WorldToScreenPoint(mousepos);
 
 						m_painter.GetComponent<RenderTexturePainter>().Drawing(mousepos,null,false);
 
