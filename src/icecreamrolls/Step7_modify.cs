@@ -490,9 +490,9 @@ namespace icecreamrolls{
 			SpriteRenderer[] rs=ShiningStar.GetComponentsInChildren<SpriteRenderer>();
 			for (int i = 0; i < rs.Length; i++) {
 
-				var s3 = rs[i];
-				s3.DOFade(0, 0.4f).OnComplete(() => {
-					s3.DOKill();
+				var starRenderer = rs[i];
+				starRenderer.DOFade(0, 0.4f).OnComplete(() => {
+					starRenderer.DOKill();
 				});
 
 			}
