@@ -84,7 +84,7 @@ namespace icecreamrolls
                 GameObject.Destroy(item.gameObject);
             }
             // Items are destroyed first, then the whole list is emptied.
-            dropItems.RemoveAll((Transform_) => { return true; });
+            dropItems.RemoveAll((item) => { return true; });
         }
     }
 }

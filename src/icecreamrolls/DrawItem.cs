@@ -76,7 +76,7 @@ namespace icecreamrolls
                 GameObject.Destroy(item.gameObject);
             }
             // Clears the list after every tracked sticker is destroyed.
-            dropItems.RemoveAll((Transform_) => { return true; });
+            dropItems.RemoveAll((item) => { return true; });
         }
     }
 }

@@ -160,7 +160,7 @@ namespace icecreamrolls
                 Destroy(dropItem.gameObject);
 
             // Clearing after the loop avoids changing the list while it is being walked.
-            dropSprinkles.RemoveAll( Transform=> true);
+            dropSprinkles.RemoveAll( dropItem=> true);
         }
 
         /// <summary>
