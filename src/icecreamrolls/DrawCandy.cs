@@ -45,7 +45,6 @@ namespace icecreamrolls
                 return;
             }
 
-            Transform pa = container;
             if (dropItems.Count >= maxCount)
             {
                 removeFrontItem();
@@ -53,12 +52,12 @@ namespace icecreamrolls
 
             var prefabCandy = Resources.Load<Transform>("Candy");
             Transform candy = GameObject.Instantiate<Transform>(prefabCandy);
-            candy.parent = pa;
+            candy.parent = container;
             candy.localScale = Vector3.zero;
             candy.GetComponent<SpriteRenderer>().sortingOrder = 10;
             Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-            pos.z = pa.position.z;
+            pos.z = container.position.z;
             candy.position = pos;
             candy.DOScale(Vector3.one, 0.5f);
             dropItems.Add(candy);

@@ -40,18 +40,17 @@ namespace icecreamrolls
             {
                 return;
             }
-            Transform pa = container;
             if (dropItems.Count >= maxCount)
             {
                 removeFrontItem();
             }
             var prefabCandy = Resources.Load<Transform>(prefabName);
             Transform sticker = GameObject.Instantiate<Transform>(prefabCandy);
-            sticker.parent = pa;
+            sticker.parent = container;
             sticker.localScale = Vector3.zero;
             sticker.GetComponent<SpriteRenderer>().sortingOrder = 10;
             Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            pos.z = pa.position.z;
+            pos.z = container.position.z;
             sticker.position = pos;
             sticker.DOScale(Vector3.one, 0.5f);
             dropItems.Add(sticker);
