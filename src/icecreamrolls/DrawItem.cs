@@ -44,8 +44,8 @@ namespace icecreamrolls
             {
                 removeFrontItem();
             }
-            var prefabCandy = Resources.Load<Transform>(prefabName);
-            Transform sticker = GameObject.Instantiate<Transform>(prefabCandy);
+            var prefab = Resources.Load<Transform>(prefabName);
+            Transform sticker = GameObject.Instantiate<Transform>(prefab);
             sticker.parent = container;
             sticker.localScale = Vector3.zero;
             sticker.GetComponent<SpriteRenderer>().sortingOrder = 10;
