@@ -28,10 +28,10 @@ namespace icecreamrolls
         {
             if (GameObject.Find("LaunchPic") != null)
             {
-                LaunchPic l = GameObject.Find("LaunchPic").GetComponent<LaunchPic>();
-                l.ShowPicWithNoAds();
-                if (l.pic.activeSelf == true) {
-                    StartCoroutine(l.HideLuanchPic());
+                LaunchPic launchPic = GameObject.Find("LaunchPic").GetComponent<LaunchPic>();
+                launchPic.ShowPicWithNoAds();
+                if (launchPic.pic.activeSelf == true) {
+                    StartCoroutine(launchPic.HideLuanchPic());
                 }
             }
 
