@@ -20,10 +20,10 @@ namespace icecreamrolls
             {
                 // Each slot must exist in the content; pen index i uses sprite i + 1 and stores i
                 // as its tag.
-                Transform transTemp = transContent.transform.Find("ice" + (i + 1));
+                Transform slot = transContent.transform.Find("ice" + (i + 1));
                 var go = GameObject.Instantiate(Resources.Load("Prefab/IcePen")) as GameObject;
                 go.GetComponent<BaseObject>().tag = i;
-                go.transform.SetParent(transTemp, false);
+                go.transform.SetParent(slot, false);
                 go.name = "icePen";
                 go.transform.localPosition = new Vector3(0, 0, 0);
                 go.transform.localScale = new Vector3(m_iceScale, m_iceScale, m_iceScale);

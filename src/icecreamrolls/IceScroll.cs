@@ -34,12 +34,12 @@ namespace icecreamrolls
             for (int i = 0; i < 8; i++)
             {
                 // 创建冰淇淋碗
-                var pos = iceScrollView.transform.Find("ice" + i);
+                var slot = iceScrollView.transform.Find("ice" + i);
 
                 GameObject go = (GameObject)Instantiate(Resources.Load("Prefab/IceCreamLiquid"));
                 // The tag holds the bowl index, which OnClick reads back to report the bowl.
                 go.GetComponent<BaseObject>().tag = i;
-                go.transform.SetParent(pos, false);
+                go.transform.SetParent(slot, false);
                 go.name = "iceCream";
                 go.transform.localPosition = new Vector3(0, 0, 0);
                 go.transform.localScale = new Vector3(m_iceScale, m_iceScale, m_iceScale);
