@@ -28,7 +28,6 @@ namespace icecreamrolls
         {
             m_iceItems = new List<GameObject>();
             GameObject iceScrollView = m_iceCupScrollView.GetComponent<UnityEngine.UI.PageView>().content.gameObject;
-            List<GameObject> iceCreamBowls = new List<GameObject>();
             // The content must contain children named "ice0" to "ice7"; one bowl is made under
             // each.
             for (int i = 0; i < 8; i++)
