@@ -169,8 +169,7 @@ namespace icecreamrolls
 				// One tap drops 7 sprinkles, each offset up to 0.8 units in x and y from the tap,
 				// so a batch covers about a 1.6 by 1.6 square.
 				for (int t = 0; t < 7; t++) {
-					GameObject clone = null;
-					clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
+					GameObject clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
 					clone.transform.SetParent(deco.transform);
 					clone.transform.localScale = Vector3.one;
 					clone.GetComponent<DecoTool>().isAutoFall = true;
@@ -217,8 +216,7 @@ namespace icecreamrolls
 				}
 				AudioManager.Instance.PlaySoundEffect(SoundConfig.LoadingSound(), 1f, 0f);
 				m_CreateCandyTime = Time.realtimeSinceStartup;
-				GameObject clone = null;
-				clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
+				GameObject clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
 				clone.transform.SetParent(deco.transform);
 				clone.transform.localScale = Vector3.one;
 				Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -260,8 +258,7 @@ namespace icecreamrolls
 				}
 				AudioManager.Instance.PlaySoundEffect(SoundConfig.LoadingSound(), 1f, 0f);
 				m_CreateFruitsTime = Time.realtimeSinceStartup;
-				GameObject clone = null;
-				clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
+				GameObject clone = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
 				clone.transform.SetParent(deco.transform);
 				clone.transform.localScale = new Vector3(0.6f,0.6f,0.6f);
 				Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
