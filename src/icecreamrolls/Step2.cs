@@ -119,7 +119,7 @@ namespace icecreamrolls
 
 			m_isAllPaintCount = 0;
 
-		   // The -4 passed here belongs to the scroll view setup; its meaning is not stated.
+		   // All the flavours slide in together from 4 world units to the left.
 		   scrollView.GetComponent<ScrollRectExtends>().InitAllReverse(-4);
 
 
