@@ -139,7 +139,7 @@ namespace module.Lv5
         private void onStartButtonClick()
         {
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_sparkle_pop_bonus);
-            GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Start") as GameObject) as GameObject;
+            GameObject go = GameObject.Instantiate(Resources.Load("Prefab/Start") as GameObject);
             go.transform.SetParent(canvas.transform.Find("GameUILayer/Btn_Play").transform);
 
            go.GetComponent<Particle2DSystem>().sortingLayerName = "FrontUI";

@@ -33,7 +33,7 @@ namespace module.Lv5
 			// this object after it is destroyed on leaving.
 			gameObject.SetActive (false);
 			
-			GameObject go = Instantiate (gameObject) as GameObject;
+			GameObject go = Instantiate (gameObject);
 			
 			gameObject.SetActive (true);
 			

@@ -34,7 +34,7 @@ namespace module.Lv5
 			// Deactivating first means the clone is created inactive, so its Awake and Start do
 			// not run until something activates it.
 			this.gameObject.SetActive(false);
-            GameObject newstep = GameObject.Instantiate(this.gameObject) as GameObject;
+            GameObject newstep = GameObject.Instantiate(this.gameObject);
             this.gameObject.SetActive(true);
             newstep.transform.parent = this.transform.parent;
             newstep.transform.localScale = Vector3.one;

@@ -23,7 +23,7 @@ namespace module.Lv5
         {
             // The step clones itself as in Step4, but here in Start rather than Awake.
             this.gameObject.SetActive(false);
-            GameObject newstep = GameObject.Instantiate(this.gameObject) as GameObject;
+            GameObject newstep = GameObject.Instantiate(this.gameObject);
             this.gameObject.SetActive(true);
             newstep.transform.parent = this.transform.parent;
             newstep.transform.localScale = Vector3.one;

@@ -22,7 +22,7 @@ namespace module.Lv5
 		private void Awake()
 		{
 			this.gameObject.SetActive(false);
-			GameObject newstep = GameObject.Instantiate(this.gameObject) as GameObject;
+			GameObject newstep = GameObject.Instantiate(this.gameObject);
 			this.gameObject.SetActive(true);
 			newstep.transform.parent = this.transform.parent;
 			newstep.transform.localScale = Vector3.one;
@@ -175,7 +175,7 @@ namespace module.Lv5
 		/// </summary>
 		private void nextButtonClick()
         {
-			((Step2)transform.parent.Find ("Step2").GetComponent<Step2> ()).AddToUnlockedMachineList (selectFruit);
+			transform.parent.Find ("Step2").GetComponent<Step2> ().AddToUnlockedMachineList (selectFruit);
 
 			goStep (2);
             GameObject.Destroy(this.gameObject);
