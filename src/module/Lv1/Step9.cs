@@ -199,7 +199,7 @@ namespace module.Lv1 {
 			if (Input.GetMouseButtonDown (0)) {
 				Collider2D[] temp = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
 				if (temp != null && temp.Length>0) {
 					// Only the topmost overlapped collider counts. Sprinkles accept the waffle or
 					// area; candy and fruit accept only the waffle.
@@ -250,7 +250,7 @@ namespace module.Lv1 {
 			if (Input.GetMouseButtonDown (0)) {
 				Collider2D[] temp = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
 				if (temp != null && temp.Length>0) {
 					if (temp [0].gameObject == waffle) {
 						ok = true;
@@ -285,7 +285,7 @@ namespace module.Lv1 {
 			if (Input.GetMouseButtonDown (0)) {
 				Collider2D[] temp = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
 				if (temp != null && temp.Length>0) {
 					if (temp [0].gameObject == waffle) {
 						ok = true;
