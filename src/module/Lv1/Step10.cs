@@ -112,11 +112,9 @@ namespace module.Lv1 {
                 {
                     syrup.SetActive(true);
                     syrup1.SetActive(true);
-                    string mat = "Lv1_Step9/syrup/" + SelectSyrup + ".png";
-                    string mat1 = "Lv1_Step9/syrup/" + SelectSyrup + "_1.png";
 
-                    syrup.GetComponent<DynamicAsset>().url = mat;
-                    syrup1.GetComponent<DynamicAsset>().url = mat1;
+                    syrup.GetComponent<DynamicAsset>().url = "Lv1_Step9/syrup/" + SelectSyrup + ".png";
+                    syrup1.GetComponent<DynamicAsset>().url = "Lv1_Step9/syrup/" + SelectSyrup + "_1.png";
                 }
                 else
                 {
@@ -509,8 +507,7 @@ namespace module.Lv1 {
             // Rounded to 5 decimals. Example: a draw of 0.5 gives 0.5 * 7 - 3.5 = 0.
             float x = (float)(Math.Round(ran.NextDouble() * (m_MaxX - m_MinX) + m_MinX, 5));
             float y = (float)(Math.Round(ran.NextDouble() * (m_MaxY - m_MinY) + m_MinY, 5));
-            Vector3 vector = new Vector3(x, y, 0);
-            return vector;
+            return new Vector3(x, y, 0);
         }
 
         GameObject RandomEatReward() {

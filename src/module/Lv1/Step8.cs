@@ -238,8 +238,7 @@ namespace module.Lv1
                     {
                         // Image is swapped while the sandwich is edge-on, so the change is hidden
                         // mid-flip.
-                        string url = "Lv1_Step8/" + selectMold + ".png";
-                        Bread.transform.Find("2").GetComponent<DynamicAsset>().url = url;
+                        Bread.transform.Find("2").GetComponent<DynamicAsset>().url = "Lv1_Step8/" + selectMold + ".png";
                     });
                     sequence.Append(Bread.transform.DOMove(m_OvenBreadPos, 1));
                     sequence.Join(Bread.transform.DORotateQuaternion(angle1, 1));
