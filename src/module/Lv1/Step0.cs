@@ -135,12 +135,12 @@ namespace module.Lv1
 
         void onStartButtonClick() {
             AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_sparkle_pop_bonus);
-            GameObject m_starEffect = GameObject.Instantiate(Resources.Load("Prefab/Start")) as GameObject;
-            m_starEffect.transform.SetParent(canvas.transform.Find("GameUILayer/Btn_Play").transform);            
-            m_starEffect.GetComponent<Particle2DSystem>().sortingLayerName = "FrontUI";
-            m_starEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
-            m_starEffect.GetComponent<Particle2DSystem>().Play();
-            m_starEffect.GetComponent<Particle2DSystem>().transform.localPosition = new Vector3(0,0,0);
+            GameObject starEffect = GameObject.Instantiate(Resources.Load("Prefab/Start")) as GameObject;
+            starEffect.transform.SetParent(canvas.transform.Find("GameUILayer/Btn_Play").transform);            
+            starEffect.GetComponent<Particle2DSystem>().sortingLayerName = "FrontUI";
+            starEffect.GetComponent<Particle2DSystem>().sortingOrder = 100;
+            starEffect.GetComponent<Particle2DSystem>().Play();
+            starEffect.GetComponent<Particle2DSystem>().transform.localPosition = new Vector3(0,0,0);
             // Stops the sparkle toggle, which leaves it in whatever state it last had.
             m_isFlickr = false;
             // Leaves one second for the particle effect before the step changes.

@@ -265,8 +265,8 @@ namespace module.Lv1
                     {
                         m_isDragBread = true;
 
-                        Vector3 m_ClampPos = Clamp.transform.position;
-                        Bread.transform.position = new Vector3(m_ClampPos.x - 0.5f, m_ClampPos.y - 0.5f, 0);
+                        Vector3 clampPos = Clamp.transform.position;
+                        Bread.transform.position = new Vector3(clampPos.x - 0.5f, clampPos.y - 0.5f, 0);
                     }
                 }
             }
@@ -296,11 +296,11 @@ namespace module.Lv1
                     Bread.GetComponent<MySpriteDrag>().enabled = false;
                 }
 
-                Vector3 m_EndPos = new Vector3(Plate.transform.position.x, Plate.transform.position.y + 0.5f, 0);
+                Vector3 endPos = new Vector3(Plate.transform.position.x, Plate.transform.position.y + 0.5f, 0);
 
                 Sequence _DownSequence = DOTween.Sequence();
 
-                _DownSequence.Append(Bread.transform.DOJump(m_EndPos, 1, 1, 1.5f));
+                _DownSequence.Append(Bread.transform.DOJump(endPos, 1, 1, 1.5f));
                 SpriteRenderer[] renderer = Bread.GetComponentsInChildren<SpriteRenderer>();
                 foreach (SpriteRenderer spr in renderer)
                 {
