@@ -58,12 +58,12 @@ namespace module.Lv1
         /// Seconds for one bake pass; each of the two passes fills the slider over this time.
         /// </summary>
         private float m_BakeTotalTime = 10.0f;
-        private float m_mixPicTimer;
+        private float m_blinkTimer;
         /// <summary>
         /// Indicator light toggles every 0.1 s while baking, so a full blink (on and off) takes 0.2
         /// s.
         /// </summary>
-        private float m_mixPicTotalTime = 0.1f;
+        private float m_blinkInterval = 0.1f;
         private bool m_isBreadReady;
         private bool m_isPutBreadToPlate;
 
@@ -229,11 +229,11 @@ namespace module.Lv1
 
                     // The flip lifts the sandwich 2 units while turning it 90° about X (edge-on),
                     // then lowers it back while turning to 0°.
-                    Quaternion angle = Quaternion.AngleAxis(90, new Vector3(1, 0, 0));
-                    Quaternion angle1 = Quaternion.AngleAxis(0, new Vector3(1, 0, 0));
+                    Quaternion edgeOn = Quaternion.AngleAxis(90, new Vector3(1, 0, 0));
+                    Quaternion flat = Quaternion.AngleAxis(0, new Vector3(1, 0, 0));
                     Sequence sequence = DOTween.Sequence();
                     sequence.Append(Bread.transform.DOMoveY(Bread.transform.position.y + 2, 1));
-                    sequence.Join(Bread.transform.DORotateQuaternion(angle, 1));
+                    sequence.Join(Bread.transform.DORotateQuaternion(edgeOn, 1));
                     sequence.AppendCallback(() =>
                     {
                         // Image is swapped while the sandwich is edge-on, so the change is hidden
@@ -241,7 +241,7 @@ namespace module.Lv1
                         Bread.transform.Find("2").GetComponent<DynamicAsset>().url = "Lv1_Step8/" + selectMold + ".png";
                     });
                     sequence.Append(Bread.transform.DOMove(m_OvenBreadPos, 1));
-                    sequence.Join(Bread.transform.DORotateQuaternion(angle1, 1));
+                    sequence.Join(Bread.transform.DORotateQuaternion(flat, 1));
                     sequence.AppendCallback(() =>
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_beautiful);
@@ -468,7 +468,7 @@ namespace module.Lv1
                         m_isBakeFinishStep1 = true;
                         m_isOnBake = false;
                         m_BakeProcess = 0.0f;
-                        m_mixPicTimer = 0.0f;
+                        m_blinkTimer = 0.0f;
 
                         m_BakeTimer = 0;
                     }
@@ -506,9 +506,9 @@ namespace module.Lv1
                 {
                     // Light blinks while baking; the timers advance only on frames where the pass
                     // is not yet complete.
-                    if (m_mixPicTimer >= m_mixPicTotalTime)
+                    if (m_blinkTimer >= m_blinkInterval)
                     {
-                        m_mixPicTimer = 0.0f;
+                        m_blinkTimer = 0.0f;
                         if (indicatelight)
                         {
                             if (!indicatelight.activeSelf)
@@ -521,7 +521,7 @@ namespace module.Lv1
                             }
                         }
                     }
-                    m_mixPicTimer += Time.deltaTime;
+                    m_blinkTimer += Time.deltaTime;
                     m_BakeTimer += Time.deltaTime;
                 }
             }
