@@ -197,13 +197,13 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
 					// Only the topmost overlapped collider counts. Sprinkles accept the waffle or
 					// area; candy and fruit accept only the waffle.
-					if (temp [0].gameObject == waffle || temp [0].gameObject == area) {
+					if (hits [0].gameObject == waffle || hits [0].gameObject == area) {
 						ok = true;
 					}
 				}
@@ -248,11 +248,11 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
-					if (temp [0].gameObject == waffle) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
+					if (hits [0].gameObject == waffle) {
 						ok = true;
 					}
 				}
@@ -283,11 +283,11 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
-					if (temp [0].gameObject == waffle) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
+					if (hits [0].gameObject == waffle) {
 						ok = true;
 					}
 				}
@@ -420,13 +420,13 @@ namespace module.Lv1 {
 			}
 
 			Debug.Log ("======OnClickCallback");
-			RewardManager temp1 = candyScroll.GetComponent<RewardManager> ();
-			if (temp1 != null) {
+			RewardManager rewardManager = candyScroll.GetComponent<RewardManager> ();
+			if (rewardManager != null) {
 				// If the reward manager takes the tap (a true result), the pick stops here and
 				// nothing is selected.
-				var ret1 = temp1.Requeset (go);
-				Debug.Log ("======request==="+ret1);
-				if (ret1) {
+				var request = rewardManager.Requeset (go);
+				Debug.Log ("======request==="+request);
+				if (request) {
 					return;
 				}
 			}
@@ -476,11 +476,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager temp1 = syrupScroll.GetComponent<RewardManager> ();
-			if (temp1 != null) {
-				var ret1 = temp1.Requeset (go);
-				Debug.Log ("======request==="+ret1);
-				if (ret1) {
+			RewardManager rewardManager = syrupScroll.GetComponent<RewardManager> ();
+			if (rewardManager != null) {
+				var request = rewardManager.Requeset (go);
+				Debug.Log ("======request==="+request);
+				if (request) {
 					return;
 				}
 			}
@@ -529,11 +529,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager temp1 = fruitsScroll.GetComponent<RewardManager> ();
-			if (temp1 != null) {
-				var ret1 = temp1.Requeset (go);
-				Debug.Log ("======request==="+ret1);
-				if (ret1) {
+			RewardManager rewardManager = fruitsScroll.GetComponent<RewardManager> ();
+			if (rewardManager != null) {
+				var request = rewardManager.Requeset (go);
+				Debug.Log ("======request==="+request);
+				if (request) {
 					return;
 				}
 			}
@@ -579,11 +579,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager temp1 = sprincleScroll.GetComponent<RewardManager> ();
-			if (temp1 != null) {
-				var ret1 = temp1.Requeset (go);
-				Debug.Log ("======request==="+ret1);
-				if (ret1) {
+			RewardManager rewardManager = sprincleScroll.GetComponent<RewardManager> ();
+			if (rewardManager != null) {
+				var request = rewardManager.Requeset (go);
+				Debug.Log ("======request==="+request);
+				if (request) {
 					return;
 				}
 			}
