@@ -264,19 +264,19 @@ namespace module.Lv1
                 // The drop starts at a fixed offset from its parent, and its world position is
                 // saved so each of the three falls restarts at the same point.
                 Drop.transform.localPosition = new Vector3(-0.3f, 1f, 0);
-                Vector3 tempPos = Drop.transform.position;
+                Vector3 dropStartPos = Drop.transform.position;
                 Drop.GetComponent<DynamicAsset>().url = "Lv1_Step4/drop" + m_selectColor + ".png";
                 // The old cheese is made fully opaque and the finish layer fully transparent,
                 // keeping the finish layer's RGB, before the finish sprite is swapped to the new
                 // colour; this makes the fade a cross-fade from whatever colour the bowl had.
-                Color tempcolor = m_BowlCheeseFinish1.GetComponent<SpriteRenderer>().color;
-                m_BowlCheese1.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 1);
-                m_BowlCheeseFinish1.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 0);
+                Color finishColor = m_BowlCheeseFinish1.GetComponent<SpriteRenderer>().color;
+                m_BowlCheese1.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 1);
+                m_BowlCheeseFinish1.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 0);
                 m_BowlCheeseFinish1.GetComponent<DynamicAsset>().url = "Lv1_Step4/chheese" + m_selectColor + ".png";
                 // The three iterations run in order; each drop fall is joined with a cross-fade,
                 // so over 4.5 s the new colour reaches 0.99 alpha and the old falls to 0.
                 Sequence sequence = DOTween.Sequence();
-                int tempCount = 0;
+                int fallCount = 0;
                 // Alpha per step: finish goes 0.33, 0.66, 0.99 while the old cheese goes 0.66,
                 // 0.33, 0; the old layer ends fully hidden even though the new one stops just
                 // short of 1.
@@ -284,12 +284,12 @@ namespace module.Lv1
                 {
                     sequence.Append(Drop.transform.DOMoveY(m_Bowl1.transform.position.y, 1.5f).SetEase(Ease.InQuad).OnComplete(() => {
                         // The first two falls reset the drop to its start so it falls again; only
-                        // the third hides it and plays the closing cheer, so tempCount must stay
+                        // the third hides it and plays the closing cheer, so fallCount must stay
                         // below the loop count by one.
-                        if (tempCount < 2)
+                        if (fallCount < 2)
                         {
-                            Drop.transform.position = tempPos;
-                            tempCount++;
+                            Drop.transform.position = dropStartPos;
+                            fallCount++;
                         }                   
                         else
                         {
@@ -348,21 +348,21 @@ namespace module.Lv1
                 ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
                 Drop.SetActive(true);
                 Drop.transform.localPosition = new Vector3(-0.3f, 1f, 0);
-                Vector3 tempPos = Drop.transform.position;
+                Vector3 dropStartPos = Drop.transform.position;
                 Drop.GetComponent<DynamicAsset>().url = "Lv1_Step4/drop" + m_selectColor + ".png";
-                Color tempcolor = m_BowlCheeseFinish2.GetComponent<SpriteRenderer>().color;
-                m_BowlCheese2.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 1);
-                m_BowlCheeseFinish2.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 0);
+                Color finishColor = m_BowlCheeseFinish2.GetComponent<SpriteRenderer>().color;
+                m_BowlCheese2.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 1);
+                m_BowlCheeseFinish2.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 0);
                 m_BowlCheeseFinish2.GetComponent<DynamicAsset>().url = "Lv1_Step4/chheese" + m_selectColor + ".png";
                 Sequence sequence = DOTween.Sequence();
-                int tempCount = 0;
+                int fallCount = 0;
                 for (int i = 0; i < 3; i++)
                 {
                     sequence.Append(Drop.transform.DOMoveY(m_Bowl2.transform.position.y, 1.5f).SetEase(Ease.InQuad).OnComplete(() => {
-                        if (tempCount < 2)
+                        if (fallCount < 2)
                         {
-                            Drop.transform.position = tempPos;
-                            tempCount++;
+                            Drop.transform.position = dropStartPos;
+                            fallCount++;
                         }
                         else
                         {
@@ -409,21 +409,21 @@ namespace module.Lv1
                 ColorBottle.GetComponent<SpriteRenderer>().sortingOrder = 40;
                 Drop.SetActive(true);
                 Drop.transform.localPosition = new Vector3(-0.3f, 1f, 0);
-                Vector3 tempPos = Drop.transform.position;
+                Vector3 dropStartPos = Drop.transform.position;
                 Drop.GetComponent<DynamicAsset>().url = "Lv1_Step4/drop" + m_selectColor + ".png";
-                Color tempcolor = m_BowlCheeseFinish3.GetComponent<SpriteRenderer>().color;
-                m_BowlCheese3.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 1);
-                m_BowlCheeseFinish3.GetComponent<SpriteRenderer>().color = new Color(tempcolor.r, tempcolor.g, tempcolor.b, 0);
+                Color finishColor = m_BowlCheeseFinish3.GetComponent<SpriteRenderer>().color;
+                m_BowlCheese3.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 1);
+                m_BowlCheeseFinish3.GetComponent<SpriteRenderer>().color = new Color(finishColor.r, finishColor.g, finishColor.b, 0);
                 m_BowlCheeseFinish3.GetComponent<DynamicAsset>().url = "Lv1_Step4/chheese" + m_selectColor + ".png";
                 Sequence sequence = DOTween.Sequence();
-                int tempCount = 0;
+                int fallCount = 0;
                 for (int i = 0; i < 3; i++)
                 {
                     sequence.Append(Drop.transform.DOMoveY(m_Bowl3.transform.position.y, 1.5f).SetEase(Ease.InQuad).OnComplete(() => {
-                        if (tempCount < 2)
+                        if (fallCount < 2)
                         {
-                            Drop.transform.position = tempPos;
-                            tempCount++;
+                            Drop.transform.position = dropStartPos;
+                            fallCount++;
                         }
                         else
                         {
