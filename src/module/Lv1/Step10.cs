@@ -57,18 +57,18 @@ namespace module.Lv1 {
         private List<GameObject> m_RewardList = new List<GameObject>();
         private Stack<GameObject> m_RewardObjPool = new Stack<GameObject>();
         /// <summary>
-        /// Seconds the pointer must stay below 25 before "go faster" shows; m_tempInterval counts
+        /// Seconds the pointer must stay below 25 before "go faster" shows; m_alarmCountdown counts
         /// down and is reset to this value.
         /// </summary>
         float m_Interval = 5f;
-        float m_tempInterval = 5f;
+        float m_alarmCountdown = 5f;
 
         /// <summary>
         /// Least gap in seconds between rainbow voice lines. The counter starts at 6, above 5.5, so
         /// the first rainbow always plays the sound.
         /// </summary>
         float rainbowAudioTime = 5.5f;
-        float tempRainbowAudioTime = 6f;
+        float sinceRainbowAudio = 6f;
         private GameObject m_Pointer;
         private GameObject m_GoFaster1;
         private GameObject m_GoFaster2;
@@ -351,12 +351,12 @@ namespace module.Lv1 {
 
             if (m_Angle < 25 && !m_isEatFinish)
             {
-                m_tempInterval -= Time.deltaTime;
+                m_alarmCountdown -= Time.deltaTime;
                 // The alarm starts only after the pointer has stayed below 25 for the whole
                 // interval, and the timer resets each time the alarm shows.
-                if (m_tempInterval < 0 && !m_GoFaster1.activeSelf )
+                if (m_alarmCountdown < 0 && !m_GoFaster1.activeSelf )
                 {
-                    m_tempInterval = m_Interval;
+                    m_alarmCountdown = m_Interval;
 
                     m_GoFaster1.SetActive(true);
                     AudioManager.Instance.PlayMusic(SoundConfig.Sound_Digital_alarm_clock_warning, 1f, true, false);
@@ -376,7 +376,7 @@ namespace module.Lv1 {
             if (m_Angle >= 25 && !ShiningStar.activeSelf)
             {
                 Debug.Log("Test_____________________");
-                m_tempInterval = m_Interval;
+                m_alarmCountdown = m_Interval;
                 if(m_GoFaster1.activeSelf){
                     m_GoFaster1.SetActive(false);
                     AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_Digital_alarm_clock_warning);
@@ -384,15 +384,15 @@ namespace module.Lv1 {
                 ShiningStar.SetActive(true);
                 AudioManager.Instance.PlayMusic(SoundConfig.Sound_Bells_Shake, 1f, true, false);
                 if (!m_isFirstShining ){
-                    SpriteRenderer[] spriteRenderer1 = ShiningStar.GetComponentsInChildren<SpriteRenderer>();
-                    foreach (SpriteRenderer spriteRenderer in spriteRenderer1)
+                    SpriteRenderer[] spriteRenderers = ShiningStar.GetComponentsInChildren<SpriteRenderer>();
+                    foreach (SpriteRenderer spriteRenderer in spriteRenderers)
                     {
                         spriteRenderer.DOFade(0.5f, 1).SetLoops(-1, LoopType.Restart);
                         m_isFirstShining = true;
                     }
                 } 
             }
-            tempRainbowAudioTime += Time.deltaTime;
+            sinceRainbowAudio += Time.deltaTime;
             // Stars switch off as soon as the pointer falls below 25, the same threshold that
             // turns them on, so they follow the speed directly.
             if (ShiningStar.activeSelf && m_Angle < 25)
@@ -403,17 +403,17 @@ namespace module.Lv1 {
             //彩虹
             if (m_Angle > 80 && !Rainbow.activeSelf )
             {
-                m_tempInterval = m_Interval;
+                m_alarmCountdown = m_Interval;
                 if (m_GoFaster1.activeSelf )
                 {
                     m_GoFaster1.SetActive(false);
                 }
                 Rainbow.SetActive(true);
-                if (tempRainbowAudioTime > rainbowAudioTime)
+                if (sinceRainbowAudio > rainbowAudioTime)
                 {
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_Magic_swoosh, 1f, 0);
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_you_just_trriggered, 1f, 0);
-                    tempRainbowAudioTime = 0;
+                    sinceRainbowAudio = 0;
                 }
                 Sequence seqRainbow = DOTween.Sequence();
 
@@ -483,10 +483,10 @@ namespace module.Lv1 {
         private void JumpEatReward()
         {
             GameObject go = GetRewardFromPool();
-            Vector3 vector = RandomEatRewardPos();
+            Vector3 landingPos = RandomEatRewardPos();
             // Rewards jump to a random spot, wait 1.5 s and then fly to the box on their own if
             // nobody taps them.
-            go.transform.DOJump(vector, 5, 1, 1).OnComplete(() =>
+            go.transform.DOJump(landingPos, 5, 1, 1).OnComplete(() =>
             {
                 go.transform.DOMove(Box.transform.position, 0.4f).SetDelay(1.5f).OnComplete(() =>
                 {
