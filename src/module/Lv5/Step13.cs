@@ -45,7 +45,7 @@ namespace module.Lv5
         private List<GameObject> m_RewardList = new List<GameObject>();            // 奖励物体序列
         private Stack<GameObject> m_RewardObjPool = new Stack<GameObject>();       // 奖励对象缓存池
 
-        float tempTime = 3f;
+        float rewardCountdown = 3f;
 
         // 掉落时间的范围
         private double m_MaxTime = 1;
@@ -196,18 +196,18 @@ namespace module.Lv5
             if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
             {
                 Collider2D[] cols = null;
-                bool c = false;
+                bool onCup = false;
                 cols = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), FoodLayerMask);
                 if (cols != null && cols.Length > 0)
                 {
                     // Only the first overlapping collider is checked, so a press counts as
                     // drinking only when the topmost hit on FoodLayerMask is the cup or its straw.
                     if (cols[0].gameObject == Cup || cols[0].gameObject == Cup.transform.Find("straw").gameObject)
-                        c = true;
+                        onCup = true;
                 }
                 // A press anywhere else never moves the juice. Instead, a new press there sends
                 // every reward within reach of the pointer to the box.
-                if (c == false)
+                if (onCup == false)
                 {
                     if (Input.GetMouseButtonDown(0))
                     {
@@ -246,19 +246,19 @@ namespace module.Lv5
                     // and when the cup empties.
                     AudioManager.Instance.PlayMusic(SoundConfig.Sound_drink, 1f, true, false);
                     
-                    // tempTime counts down only while the cup or straw is held. It is not reset by
-                    // eat-again, so leftover time carries over into the next drink.
-                    tempTime -= Time.deltaTime;
+                    // rewardCountdown counts down only while the cup or straw is held. It is not reset
+                    // by eat-again, so leftover time carries over into the next drink.
+                    rewardCountdown -= Time.deltaTime;
 
 
                     // From a full 3 s, one reward pops out at 3 s and another at 6 s of holding
                     // within the 7 s drink.
-                    if(tempTime <= 0)
+                    if(rewardCountdown <= 0)
                     {
                         // 執行掉落
                         JumpEatReward();
                         AudioManager.Instance.PlayMusic(SoundConfig.Sound_monster_eat, 1f, false, false);
-                        tempTime = 3;
+                        rewardCountdown = 3;
                     }
 
                     AllFood.transform.localPosition += Vector3.down * m_drinkSpeed
@@ -433,15 +433,15 @@ namespace module.Lv5
                 return null;
             }
 
-            var eatEobj = Instantiate(Resources.Load(url)) as GameObject;
-            eatEobj.transform.SetParent(this.transform);
-            eatEobj.transform.position = Cup.transform.position;
+            var reward = Instantiate(Resources.Load(url)) as GameObject;
+            reward.transform.SetParent(this.transform);
+            reward.transform.position = Cup.transform.position;
             // Order 500 on the front sorting layer keeps rewards drawn over the cup contents,
             // whose ice sits at order 50.
-            eatEobj.GetComponent<SpriteRenderer>().sortingLayerName = frontsortingLayerName;
-            eatEobj.GetComponent<SpriteRenderer>().sortingOrder = 500;
-            m_RewardList.Add(eatEobj);
-            return eatEobj;
+            reward.GetComponent<SpriteRenderer>().sortingLayerName = frontsortingLayerName;
+            reward.GetComponent<SpriteRenderer>().sortingOrder = 500;
+            m_RewardList.Add(reward);
+            return reward;
         }
 
         bool IsClicked(GameObject _go)
