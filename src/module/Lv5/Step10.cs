@@ -170,15 +170,15 @@ namespace module.Lv5
             if (Input.GetMouseButtonDown(0))
             {
 
-                Collider2D[] col = null;
+                Collider2D[] hits = null;
                 bool isRaycastHit = false;
                 // Only the first collider on FoodLayerMask counts. If something else on that mask
                 // comes first, the tap is dropped.
-                col = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), FoodLayerMask);
-                if((col!=null)&&(col.Length>0))
+                hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), FoodLayerMask);
+                if((hits!=null)&&(hits.Length>0))
                 {
                     
-                    if(col[0].gameObject == Cup || col[0].gameObject == area)
+                    if(hits[0].gameObject == Cup || hits[0].gameObject == area)
                     {
                         isRaycastHit = true;
                     }
@@ -195,21 +195,21 @@ namespace module.Lv5
                 // Each tap spawns three pieces scattered up to 0.8 units around the tap point.
                 for (int i = 0; i < 3; i++)
                 {
-                    GameObject obj = null;
+                    GameObject sprinkle = null;
 
-                    obj = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
-                    obj.transform.SetParent(deco.transform);
-                    obj.transform.localScale = Vector3.one;
-                    obj.GetComponent<DecoTool>().isAutoFall = true;
+                    sprinkle = Instantiate(Resources.Load("Prefab/Deco")) as GameObject;
+                    sprinkle.transform.SetParent(deco.transform);
+                    sprinkle.transform.localScale = Vector3.one;
+                    sprinkle.GetComponent<DecoTool>().isAutoFall = true;
 
-                    var p = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    var tapPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-                    obj.transform.position = new Vector3(p.x + UnityEngine.Random.Range(-0.8f, 0.8f),
-                     p.y + UnityEngine.Random.Range(-0.8f, 0.8f),
+                    sprinkle.transform.position = new Vector3(tapPos.x + UnityEngine.Random.Range(-0.8f, 0.8f),
+                     tapPos.y + UnityEngine.Random.Range(-0.8f, 0.8f),
                      -deco.transform.childCount / 10000f);
-                    obj.GetComponent<DynamicAsset>().url = url;
-                    obj.GetComponent<SpriteRenderer>().sortingOrder = 50;
-                    obj.transform.localScale = new Vector3(1, 1, 1);
+                    sprinkle.GetComponent<DynamicAsset>().url = url;
+                    sprinkle.GetComponent<SpriteRenderer>().sortingOrder = 50;
+                    sprinkle.transform.localScale = new Vector3(1, 1, 1);
                 }
                 AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_sprinkles, 1, 0);
 
@@ -236,14 +236,14 @@ namespace module.Lv5
             }
 
             Debug.Log("======OnClickCallback");
-            RewardManager rw = sprincleScroll.GetComponent<RewardManager>();
-            if (rw != null)
+            RewardManager rewardManager = sprincleScroll.GetComponent<RewardManager>();
+            if (rewardManager != null)
             {
                 // If the reward manager accepts the request, for example a locked item, selection
                 // stops here.
-                bool reqes = rw.Requeset(go);
-                Debug.Log("======request===" + reqes);
-                if (reqes)
+                bool request = rewardManager.Requeset(go);
+                Debug.Log("======request===" + request);
+                if (request)
                 {
                     return;
                 }
