@@ -9,17 +9,17 @@ namespace module.Lv5
 
         public GameObject wz;
 
-        private BoxCollider2D col;
+        private BoxCollider2D fruitCollider;
 
         private GameObject scores;
 
-        Vector2[] vec = new Vector2[] { Vector2.left, Vector2.right };
+        Vector2[] directions = new Vector2[] { Vector2.left, Vector2.right };
 
         // Use this for initialization
         void Start()
         {
 
-            col = GetComponent<BoxCollider2D>();
+            fruitCollider = GetComponent<BoxCollider2D>();
 
             // These prefab assets are edited in place, so the url is shared by every fruit and the
             // last Start to run wins.
@@ -43,9 +43,9 @@ namespace module.Lv5
             // The prefab passed in is replaced by its spawned copy; halves fly apart and are
             // destroyed after 2 s.
             obj = Instantiate(obj, transform.position, Quaternion.AngleAxis(Random.Range(-30f, 30f), Vector3.back));
-            Rigidbody2D rg = obj.GetComponent<Rigidbody2D>();
+            Rigidbody2D body = obj.GetComponent<Rigidbody2D>();
             float speed = Random.Range(2f, 4f);
-            rg.velocity = vec[index] * speed;
+            body.velocity = directions[index] * speed;
             Destroy(obj, 2);
         }
 
@@ -64,7 +64,7 @@ namespace module.Lv5
             // the pointer touches.
             if (Input.GetMouseButton(0))
             {
-                if (col.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
+                if (fruitCollider.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
                 {
                     CreateHalf(obj1, 1);
                     CreateHalf(obj2, 0);
