@@ -52,7 +52,7 @@ namespace module.Lv5
 		private Vector3 startPos;
 		private Vector3 endPos;
 		private Vector3 dropOffset;
-		private GameObject go;
+		private GameObject m_flow;
 		private int m_currentJuiceId;
 		private int m_preJuiceId;
 		/// <summary>
@@ -174,15 +174,15 @@ namespace module.Lv5
 
 		public void ClickAddBtn(int id)
 		{
-			RewardManager rm=MachineScroll.GetComponent<RewardManager>();
+			RewardManager rewardManager=MachineScroll.GetComponent<RewardManager>();
 	
-			if (null != rm)
+			if (null != rewardManager)
 			{
 				// When the reward manager takes the request, this click ends here and the later
 				// steps are not configured.
-				bool ret = rm.Requeset(MachineScroll.GetComponent<ScrollRectExtends>().content.transform.Find (id.ToString()).gameObject, 0, true);
-				Debug.Log("======request==="+ret);
-				if (ret)
+				bool request = rewardManager.Requeset(MachineScroll.GetComponent<ScrollRectExtends>().content.transform.Find (id.ToString()).gameObject, 0, true);
+				Debug.Log("======request==="+request);
+				if (request)
 				{
 					return;
 				}
@@ -232,9 +232,9 @@ namespace module.Lv5
 		}
 
 		public void OnPressButton(GameObject _mold){
-			// go stays set from the press until the release tween destroys it, so a second press
+			// m_flow stays set from the press until the release tween destroys it, so a second press
 			// during that time is ignored.
-			if(go!=null){
+			if(m_flow!=null){
 				return;
 			}
 			AudioManager.Instance.PlaySoundEffect( SoundConfig.Sound_open_close_door, 1, 0f );
@@ -244,17 +244,17 @@ namespace module.Lv5
 			MachineScroll.GetComponent<ScrollRectExtends>().enabled=false;
 			Sequence pressSeq=DOTween.Sequence();
 			pressSeq.AppendCallback(()=>{
-				go = Instantiate (Resources.Load ("Prefab/juicedrop") )as GameObject;
+				m_flow = Instantiate (Resources.Load ("Prefab/juicedrop") )as GameObject;
 
-				go.transform.localScale = new Vector3 (1, 0, 1);
-				go.transform.position=_mold.transform.Find("press_btn").transform.position;
-				go.GetComponent<DynamicAsset>().url = "Lv5/Lv5_Step2/flow"+_mold.name+"_0.png";
-				go.GetComponent<AnimationHelp>().m_animationPath[0]="Lv5/Lv5_Step2/flow"+_mold.name+"_0.png";
-				go.GetComponent<AnimationHelp>().m_animationPath[1]="Lv5/Lv5_Step2/flow"+_mold.name+"_1.png";
-				go.GetComponent<AnimationHelp>().m_animationPath[2]="Lv5/Lv5_Step2/flow"+_mold.name+"_2.png";
+				m_flow.transform.localScale = new Vector3 (1, 0, 1);
+				m_flow.transform.position=_mold.transform.Find("press_btn").transform.position;
+				m_flow.GetComponent<DynamicAsset>().url = "Lv5/Lv5_Step2/flow"+_mold.name+"_0.png";
+				m_flow.GetComponent<AnimationHelp>().m_animationPath[0]="Lv5/Lv5_Step2/flow"+_mold.name+"_0.png";
+				m_flow.GetComponent<AnimationHelp>().m_animationPath[1]="Lv5/Lv5_Step2/flow"+_mold.name+"_1.png";
+				m_flow.GetComponent<AnimationHelp>().m_animationPath[2]="Lv5/Lv5_Step2/flow"+_mold.name+"_2.png";
 
 				dropOffset=Cup.transform.position-_mold.transform.position;
-				startPos=go.transform.position;
+				startPos=m_flow.transform.position;
 				// Moves 1.15 canvas units down, converted to world units via the canvas scale; at
 				// scale 0.01 that is 1.15.
 				endPos=startPos+new Vector3 (0,-1.15f/(referenceCanvas.transform.localScale.y*100f),0);
@@ -267,13 +267,13 @@ namespace module.Lv5
 					AddJuice(int.Parse(_mold.name));
 				}
 				
-				go.GetComponent<AnimationHelp>().PlayAnimation();
+				m_flow.GetComponent<AnimationHelp>().PlayAnimation();
 				AudioManager.Instance.PlayMusic( SoundConfig.Sound_Pouring_soda, 1 ,true, false);
 				
 				Sequence flowSeq=DOTween.Sequence();
 				
-				flowSeq.Append(go.transform.DOMoveY(endPos.y,1f));
-				flowSeq.Join(go.transform.DOScale(new Vector3(1.2f,1.4f*(referenceCanvas.GetComponent<RectTransform>().rect.height/referenceCanvas.referenceResolution.y/(referenceCanvas.transform.localScale.y*100f)),1),1f));
+				flowSeq.Append(m_flow.transform.DOMoveY(endPos.y,1f));
+				flowSeq.Join(m_flow.transform.DOScale(new Vector3(1.2f,1.4f*(referenceCanvas.GetComponent<RectTransform>().rect.height/referenceCanvas.referenceResolution.y/(referenceCanvas.transform.localScale.y*100f)),1),1f));
 				flowSeq.AppendCallback(()=>{
 				});
 			});
@@ -281,12 +281,12 @@ namespace module.Lv5
 		
 		public void OnUpButton(GameObject _mold){
 
-			if(go==null){
+			if(m_flow==null){
 				return; 
 			}
 			m_isPouringJuice=false;
 			MachineScroll.GetComponent<ScrollRectExtends>().enabled=true;
-			go.GetComponent<AnimationHelp>().StopAnimation(true);
+			m_flow.GetComponent<AnimationHelp>().StopAnimation(true);
 			AudioManager.Instance.StopMusicByPath( SoundConfig.Sound_Pouring_soda );		
 			
 			
@@ -299,13 +299,13 @@ namespace module.Lv5
 			Sequence backseq=DOTween.Sequence();
 			// The stream slides a further 1.2 canvas units down while shrinking to zero height,
 			// then is destroyed.
-			backseq.Append(go.transform.DOMove(endPos+new Vector3 (0,-1.2f/(referenceCanvas.transform.localScale.y*100f),0),0.5f));
+			backseq.Append(m_flow.transform.DOMove(endPos+new Vector3 (0,-1.2f/(referenceCanvas.transform.localScale.y*100f),0),0.5f));
 			
-			backseq.Join(go.transform.DOScale(new Vector3(1,0,1),0.5f));
+			backseq.Join(m_flow.transform.DOScale(new Vector3(1,0,1),0.5f));
 			backseq.AppendCallback(()=>{
 				_mold.transform.Find("press_btn").GetComponent <DynamicAsset>().url="Lv5/Lv5_Step2/1-3-1.png";
-				Destroy(go.gameObject);
-				go=null;
+				Destroy(m_flow.gameObject);
+				m_flow=null;
 			});
 		}
 
