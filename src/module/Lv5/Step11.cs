@@ -22,7 +22,7 @@ namespace module.Lv5
 
         public int selectShape = 1;
 
-        bool m_isBreadReady = false;
+        bool m_isCapReady = false;
 
         /// <summary>
         /// Target of the cap's jump, in world space: (0,0,0).
@@ -88,9 +88,9 @@ namespace module.Lv5
             Cap.GetComponent<MySpriteDrag>().OnBeginDragAction += new System.Action<MySpriteDrag>(OnBeginDragActionFood);
             Cap.GetComponent<MySpriteDrag>().OnEndDragAction += new System.Action<MySpriteDrag>(OnEndDragActionFood);
             // The guide arrow points down 1 unit to the left of the cap's start position.
-            Vector3 tempPos = new Vector3(Cap.transform.position.x - 1.0f, Cap.transform.position.y, 0);
+            Vector3 arrowPos = new Vector3(Cap.transform.position.x - 1.0f, Cap.transform.position.y, 0);
 
-            GuideManager.Instance.ShowGuideArrow(tempPos,GuideManager.Direction.down);
+            GuideManager.Instance.ShowGuideArrow(arrowPos,GuideManager.Direction.down);
 
             _nextButtonClick += nextButtonClick;
         }
@@ -101,8 +101,8 @@ namespace module.Lv5
         void MoveCap()
         {
             // A latch so that repeated hover events don't restart the jump or call StepEnd twice.
-            if (m_isBreadReady) return;
-            m_isBreadReady = true;
+            if (m_isCapReady) return;
+            m_isCapReady = true;
             if (Cap && Cap.GetComponent<MySpriteDrag>())
             {
                 // Auto-return is switched off and the drag component disabled before the tween, so
