@@ -26,17 +26,17 @@ namespace module.Lv1
         private bool m_isRaspCheese;
         private bool m_isRaspCheeseFinish;
 
-        private bool m_isBlender1Finish;
-        private bool m_isOnBlender1Mix;
-        private bool m_isBlender1Trigger;
+        private bool m_isGraterFinish;
+        private bool m_isOnGraterMix;
+        private bool m_isGraterTrigger;
 
-        private bool m_isBlender1Step0;
-        private bool m_isBlender1Step1;
-        private bool m_isBlender1Step2;
-        private bool m_isBlender1Step3;
-        private float m_Blender1Process;
-        private float m_Blender1Timer;
-        private float m_Blender1TotalTime = 10;
+        private bool m_isGraterStep0;
+        private bool m_isGraterStep1;
+        private bool m_isGraterStep2;
+        private bool m_isGraterStep3;
+        private float m_GraterProcess;
+        private float m_GraterTimer;
+        private float m_GraterTotalTime = 10;
         private int m_raspCheeseCount;
 
 
@@ -95,7 +95,7 @@ namespace module.Lv1
 		/// </summary>
 		void Update()
         {
-            Blender1Progress();
+            GraterProgress();
             
         }
 
@@ -109,7 +109,7 @@ namespace module.Lv1
             switch (spriteDrag.gameObject.name)
             {
                 case "Cheese":
-                    m_isOnBlender1Mix = false;
+                    m_isOnGraterMix = false;
                     AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rubbing);
                     break;
             }
@@ -134,37 +134,37 @@ namespace module.Lv1
             switch (go.name)
             {
                 case "Cheese":
-                    Blender1HoverOut();
+                    GraterHoverOut();
                     break;
                 default:
                     break;
             }
         }
 
-        void Blender1Progress()
+        void GraterProgress()
         {
-            if (m_isBlender1Finish)
+            if (m_isGraterFinish)
                 return;
 
-            if (m_isOnBlender1Mix)
+            if (m_isOnGraterMix)
             {
-                // Progress is the grating time over m_Blender1TotalTime, capped at 1; with 10
+                // Progress is the grating time over m_GraterTotalTime, capped at 1; with 10
                 // seconds, 2.5 s of rubbing gives 0.25 and 10 s or more gives 1. It is read before
                 // the timer grows, so it trails the timer by one frame.
-                m_Blender1Process = m_Blender1Timer / m_Blender1TotalTime >= 1 ? 1 : m_Blender1Timer / m_Blender1TotalTime;
-                Debug.Log("m_Blender1Process==============" + m_Blender1Process);
+                m_GraterProcess = m_GraterTimer / m_GraterTotalTime >= 1 ? 1 : m_GraterTimer / m_GraterTotalTime;
+                Debug.Log("m_GraterProcess==============" + m_GraterProcess);
                 // The timer only grows while the cheese is being rubbed on the grater, so lifting
                 // the cheese pauses the portion instead of resetting it.
-                m_Blender1Timer += Time.deltaTime;
+                m_GraterTimer += Time.deltaTime;
             }
         }
 
         /// <summary>
         /// Moving the cheese off the grater pauses in the same way as releasing it.
         /// </summary>
-        void Blender1HoverOut()
+        void GraterHoverOut()
         {
-            m_isOnBlender1Mix = false;
+            m_isOnGraterMix = false;
             AudioManager.Instance.StopMusicByPath(SoundConfig.Sound_rubbing);
         }
 
@@ -183,25 +183,25 @@ namespace module.Lv1
         /// </summary>
         private void RaspCheese()
         {
-            if (m_isBlender1Finish)
+            if (m_isGraterFinish)
                 return;
 
             Sequence sequence = DOTween.Sequence();
 
             // The first hover only arms the trigger and starts no timer. Rubbing sound and
             // progress begin from the second hover on.
-            if (!m_isBlender1Trigger)
+            if (!m_isGraterTrigger)
             {
-                m_isBlender1Trigger = true;
+                m_isGraterTrigger = true;
             }
             else
             {
                 AudioManager.Instance.PlayMusic(SoundConfig.Sound_rubbing, 1, true, false);
 
-                // Stages are tested from the highest down, and every stage sets m_isBlender1Step1.
+                // Stages are tested from the highest down, and every stage sets m_isGraterStep1.
                 // If the first check happens at 0.5 or more, crumb2 falls and crumb1 is skipped
                 // for good.
-                if (m_Blender1Process >= 1)
+                if (m_GraterProcess >= 1)
                 {
                     crumb4.SetActive(true);
                     crumb4.transform.DOMoveY(bowl.transform.position.y, 1).SetEase(Ease.InQuart).OnComplete(() =>
@@ -240,16 +240,16 @@ namespace module.Lv1
 
 
 
-                    m_isBlender1Step1 = true;
-                    // Setting the finish flag stops Blender1Progress and makes later hovers return
+                    m_isGraterStep1 = true;
+                    // Setting the finish flag stops GraterProgress and makes later hovers return
                     // early, so crumb4 falls and StepEnd runs only once.
-                    m_isBlender1Finish = true;
+                    m_isGraterFinish = true;
 
                     return;
                 }
                 // Each stage guards itself with its own flag, so a stage's crumbs fall once
                 // however often the cheese hovers.
-                if (m_Blender1Process >= 0.75f && !m_isBlender1Step3)
+                if (m_GraterProcess >= 0.75f && !m_isGraterStep3)
                 {
                     crumb3.SetActive(true);
                     crumb3.transform.DOMoveY(bowl.transform.position.y, 1).SetEase(Ease.InQuart).OnComplete(() =>
@@ -265,10 +265,10 @@ namespace module.Lv1
                         sr.DOFade(0, 3);
                     }
 
-                    m_isBlender1Step1 = true;
-                    m_isBlender1Step3 = true;
+                    m_isGraterStep1 = true;
+                    m_isGraterStep3 = true;
                 }
-                if (m_Blender1Process >= 0.5f && !m_isBlender1Step2)
+                if (m_GraterProcess >= 0.5f && !m_isGraterStep2)
                 {
                     crumb2.SetActive(true);
                     crumb2.transform.DOMoveY(bowl.transform.position.y, 1).SetEase(Ease.InQuart).OnComplete(() =>
@@ -284,10 +284,10 @@ namespace module.Lv1
                         sr.DOFade(0, 3);
                     }
 
-                    m_isBlender1Step1 = true;
-                    m_isBlender1Step2 = true;
+                    m_isGraterStep1 = true;
+                    m_isGraterStep2 = true;
                 }
-                if (m_Blender1Process >= 0.25f && !m_isBlender1Step1)
+                if (m_GraterProcess >= 0.25f && !m_isGraterStep1)
                 {
                     crumb1.SetActive(true);
                     crumb1.transform.DOMoveY(bowl.transform.position.y, 1).SetEase(Ease.InQuart).OnComplete(() =>
@@ -303,16 +303,16 @@ namespace module.Lv1
                         sr.DOFade(0, 3);
                     }
 
-                    m_isBlender1Step1 = true;
+                    m_isGraterStep1 = true;
                 }
                 // Progress is never negative, so this flag is set on the first rubbing hover.
-                if (m_Blender1Process >= 0 && !m_isBlender1Step0)
+                if (m_GraterProcess >= 0 && !m_isGraterStep0)
                 {
-                    m_isBlender1Step0 = true;
+                    m_isGraterStep0 = true;
                 }
 
                 // Set last, so the timer starts only after the hover that armed the trigger.
-                m_isOnBlender1Mix = true;
+                m_isOnGraterMix = true;
 
             }
 
