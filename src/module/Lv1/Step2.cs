@@ -49,12 +49,12 @@ namespace module.Lv1
             {
                 cutLine.gameObject.SetActive(true);
 
-                Sequence seqPeelLine = DOTween.Sequence();
-                seqPeelLine.Append(cutLine.DOFade(1, 0.3f).SetEase(Ease.Linear));
-                seqPeelLine.Append(cutLine.DOFade(0.5f, 0.3f).SetEase(Ease.Linear));
-                seqPeelLine.SetLoops(-1, LoopType.Restart);
+                Sequence seqCutLine = DOTween.Sequence();
+                seqCutLine.Append(cutLine.DOFade(1, 0.3f).SetEase(Ease.Linear));
+                seqCutLine.Append(cutLine.DOFade(0.5f, 0.3f).SetEase(Ease.Linear));
+                seqCutLine.SetLoops(-1, LoopType.Restart);
                 // Has the line as its id, so the DOKill on the first cut stops the loop too.
-                seqPeelLine.SetId(cutLine);
+                seqCutLine.SetId(cutLine);
             }
 
             _nextButtonClick += nextButtonClick;
@@ -156,7 +156,7 @@ namespace module.Lv1
             if (removedCount == cutPoints.Length)
             {
                 hideTransform(toolKnife.transform);
-                StartCoroutine(pourInBowl());
+                StartCoroutine(finishCutting());
             }
             else
             {
@@ -165,7 +165,7 @@ namespace module.Lv1
             }
         }
 
-        private IEnumerator pourInBowl()
+        private IEnumerator finishCutting()
         {
             if (menuLayer)
             {
