@@ -48,7 +48,7 @@ namespace module.Lv5
             {
                 bg.GetComponent<DynamicAsset>().url = "Lv5/bg/bg1.png";
             }
-            ShowBlender();
+            ShowIngredients();
             Movein(Coconut,0.8f, 10,Vector3.zero);
             Movein(m_bowl,0.8f, 10,Vector3.zero);
 
@@ -62,7 +62,7 @@ namespace module.Lv5
         }
 
         //展示水果bowl
-        private void ShowBlender()
+        private void ShowIngredients()
         {
             m_bowl.SetActive(true);
             Coconut.SetActive(true);	
