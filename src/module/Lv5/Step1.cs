@@ -132,7 +132,7 @@ namespace module.Lv5
           
                 // Later steps get the cup number only after the jump ends; m_isJump blocks new
                 // picks until then.
-                mySequence.AppendCallback(new TweenCallback(delegate {
+                mySequence.AppendCallback(delegate {
                     transform.parent.Find("Step2").GetComponent<Step2>().selectCup = m_selectCup;
                     transform.parent.Find("Step9").GetComponent<Step9>().selectCup = m_selectCup;
                     transform.parent.Find("Step10").GetComponent<Step10>().selectCup = m_selectCup;
@@ -140,7 +140,7 @@ namespace module.Lv5
                     transform.parent.Find("Step12").GetComponent<Step12>().selectCup = m_selectCup;
                     transform.parent.Find("Step13").GetComponent<Step13>().selectCup = m_selectCup;
                     m_isJump = false;
-                }));
+                });
             }
 
             if (m_prevMold != null)

@@ -84,9 +84,9 @@ namespace module.Lv5
             Cup.transform.Find("cup").GetComponent<DynamicAsset>().url = "Lv5/Lv5_Step1/cup" + selectCup + ".png";
 
             // OnCapHover fires whenever the cup reports a hover; MoveCap runs its work only once.
-            Cup.GetComponent<PourLogic>().OnHoverEvent += new System.Action<GameObject>(OnCapHover);
-            Cap.GetComponent<MySpriteDrag>().OnBeginDragAction += new System.Action<MySpriteDrag>(OnBeginDragActionFood);
-            Cap.GetComponent<MySpriteDrag>().OnEndDragAction += new System.Action<MySpriteDrag>(OnEndDragActionFood);
+            Cup.GetComponent<PourLogic>().OnHoverEvent += OnCapHover;
+            Cap.GetComponent<MySpriteDrag>().OnBeginDragAction += OnBeginDragActionFood;
+            Cap.GetComponent<MySpriteDrag>().OnEndDragAction += OnEndDragActionFood;
             // The guide arrow points down 1 unit to the left of the cap's start position.
             Vector3 arrowPos = new Vector3(Cap.transform.position.x - 1.0f, Cap.transform.position.y, 0);
 

@@ -84,11 +84,11 @@ namespace module.Lv5
             MySpriteDrag[] drags = Straws.GetComponentsInChildren<MySpriteDrag>();
             foreach (MySpriteDrag drag in drags)
             {
-                drag.OnBeginDragAction += new System.Action<MySpriteDrag>(OnBeginDragActionFood);
-                drag.OnEndDragAction += new System.Action<MySpriteDrag>(OnEndDragActionFood);
-                drag.OnTweenBackAction += new System.Action<MySpriteDrag>(OnTweenBackActionFood);
+                drag.OnBeginDragAction += OnBeginDragActionFood;
+                drag.OnEndDragAction += OnEndDragActionFood;
+                drag.OnTweenBackAction += OnTweenBackActionFood;
             }
-            Cup.GetComponent<PourLogic>().OnHoverEvent += new System.Action<GameObject>(OnTriggerEvent);
+            Cup.GetComponent<PourLogic>().OnHoverEvent += OnTriggerEvent;
             // The move guide shows only after the tray has slid in, so it points at the tray's
             // final position.
             _moveinEndAction += () =>
