@@ -122,38 +122,38 @@ namespace module.Lv5
                 modelContainer.SetSortLayer(defaultsortingLayerName);
                 for (int i = 0; i < 4; i++)
                 {
-                    GameObject items = GameObject.Instantiate<GameObject>(Resources.Load("Prefab/ice") as GameObject);
-                    items.GetComponent<DynamicAsset>().url = "Lv5/Lv5_Step6/ice" + selectShape + "_" + (i + 1).ToString() + ".png";
+                    GameObject ice = GameObject.Instantiate<GameObject>(Resources.Load("Prefab/ice") as GameObject);
+                    ice.GetComponent<DynamicAsset>().url = "Lv5/Lv5_Step6/ice" + selectShape + "_" + (i + 1).ToString() + ".png";
                     // Pieces are parented to the cup and start at the mould's position, so they
                     // appear to fall from it.
-                    items.transform.SetParent(m_cup.transform, false);
-                    items.transform.position = m_iceModel.transform.position;
-                    items.transform.localScale = Vector3.one * 0.5f;
-                    items.GetComponent<SpriteRenderer>().sortingOrder = 50;
-					items.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
+                    ice.transform.SetParent(m_cup.transform, false);
+                    ice.transform.position = m_iceModel.transform.position;
+                    ice.transform.localScale = Vector3.one * 0.5f;
+                    ice.GetComponent<SpriteRenderer>().sortingOrder = 50;
+					ice.GetComponent<SpriteRenderer>().sortingLayerName = itemsortingLayerName;
                     // Alpha 0.7 keeps the juice visible through the ice.
-                    items.GetComponent<SpriteRenderer>().color = new Color(items.GetComponent<SpriteRenderer>().color.r, items.GetComponent<SpriteRenderer>().color.g, items.GetComponent<SpriteRenderer>().color.b, 0.7f);
+                    ice.GetComponent<SpriteRenderer>().color = new Color(ice.GetComponent<SpriteRenderer>().color.r, ice.GetComponent<SpriteRenderer>().color.g, ice.GetComponent<SpriteRenderer>().color.b, 0.7f);
                     // Each piece's trigger gets its own corner offset, left and right, top and
                     // bottom, so the four pieces collide apart instead of stacking.
                     switch (i)
                     {
                         case 0:
-                            items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(-2f, 2f);
-                            Debug.Log("0:   "+items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
+                            ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(-2f, 2f);
+                            Debug.Log("0:   "+ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
                             break;
                         case 1:
-                            items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(2f, 2f);
-                            Debug.Log("1:   "+items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
+                            ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(2f, 2f);
+                            Debug.Log("1:   "+ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
 
                             break;
                         case 2:
-                            items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(-2f, 0f);
-                            Debug.Log("2:   "+items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
+                            ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(-2f, 0f);
+                            Debug.Log("2:   "+ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
 
                             break;
                         case 3:
-                            items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(2, 0);
-                            Debug.Log("3:   "+items.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
+                            ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset = new Vector2(2, 0);
+                            Debug.Log("3:   "+ice.transform.Find("Triggle").GetComponent<CircleCollider2D>().offset);
 
                             break;
                     }
