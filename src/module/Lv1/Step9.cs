@@ -420,13 +420,13 @@ namespace module.Lv1 {
 			}
 
 			Debug.Log ("======OnClickCallback");
-			RewardManager rewardManager = candyScroll.GetComponent<RewardManager> ();
-			if (rewardManager != null) {
+			RewardManager temp1 = candyScroll.GetComponent<RewardManager> ();
+			if (temp1 != null) {
 				// If the reward manager takes the tap (a true result), the pick stops here and
 				// nothing is selected.
-				var request = rewardManager.Requeset (go);
-				Debug.Log ("======request==="+request);
-				if (request) {
+				var ret1 = temp1.Requeset (go);
+				Debug.Log ("======request==="+ret1);
+				if (ret1) {
 					return;
 				}
 			}
@@ -476,11 +476,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager rewardManager = syrupScroll.GetComponent<RewardManager> ();
-			if (rewardManager != null) {
-				var request = rewardManager.Requeset (go);
-				Debug.Log ("======request==="+request);
-				if (request) {
+			RewardManager temp1 = syrupScroll.GetComponent<RewardManager> ();
+			if (temp1 != null) {
+				var ret1 = temp1.Requeset (go);
+				Debug.Log ("======request==="+ret1);
+				if (ret1) {
 					return;
 				}
 			}
@@ -529,11 +529,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager rewardManager = fruitsScroll.GetComponent<RewardManager> ();
-			if (rewardManager != null) {
-				var request = rewardManager.Requeset (go);
-				Debug.Log ("======request==="+request);
-				if (request) {
+			RewardManager temp1 = fruitsScroll.GetComponent<RewardManager> ();
+			if (temp1 != null) {
+				var ret1 = temp1.Requeset (go);
+				Debug.Log ("======request==="+ret1);
+				if (ret1) {
 					return;
 				}
 			}
@@ -579,11 +579,11 @@ namespace module.Lv1 {
 				}
 			}
 			Debug.Log ("======OnClickCallback");
-			RewardManager rewardManager = sprincleScroll.GetComponent<RewardManager> ();
-			if (rewardManager != null) {
-				var request = rewardManager.Requeset (go);
-				Debug.Log ("======request==="+request);
-				if (request) {
+			RewardManager temp1 = sprincleScroll.GetComponent<RewardManager> ();
+			if (temp1 != null) {
+				var ret1 = temp1.Requeset (go);
+				Debug.Log ("======request==="+ret1);
+				if (ret1) {
 					return;
 				}
 			}

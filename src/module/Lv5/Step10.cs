@@ -236,14 +236,14 @@ namespace module.Lv5
             }
 
             Debug.Log("======OnClickCallback");
-            RewardManager rewardManager = sprincleScroll.GetComponent<RewardManager>();
-            if (rewardManager != null)
+            RewardManager rw = sprincleScroll.GetComponent<RewardManager>();
+            if (rw != null)
             {
                 // If the reward manager accepts the request, for example a locked item, selection
                 // stops here.
-                bool request = rewardManager.Requeset(go);
-                Debug.Log("======request===" + request);
-                if (request)
+                bool reqes = rw.Requeset(go);
+                Debug.Log("======request===" + reqes);
+                if (reqes)
                 {
                     return;
                 }

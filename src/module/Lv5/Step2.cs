@@ -174,15 +174,15 @@ namespace module.Lv5
 
 		public void ClickAddBtn(int id)
 		{
-			RewardManager rewardManager=MachineScroll.GetComponent<RewardManager>();
+			RewardManager rm=MachineScroll.GetComponent<RewardManager>();
 	
-			if (null != rewardManager)
+			if (null != rm)
 			{
 				// When the reward manager takes the request, this click ends here and the later
 				// steps are not configured.
-				bool request = rewardManager.Requeset(MachineScroll.GetComponent<ScrollRectExtends>().content.transform.Find (id.ToString()).gameObject, 0, true);
-				Debug.Log("======request==="+request);
-				if (request)
+				bool ret = rm.Requeset(MachineScroll.GetComponent<ScrollRectExtends>().content.transform.Find (id.ToString()).gameObject, 0, true);
+				Debug.Log("======request==="+ret);
+				if (ret)
 				{
 					return;
 				}

@@ -61,12 +61,12 @@ namespace module.Lv5
 				return;
 			Debug.Log ("======OnClickCallback");
 
-			RewardManager rewardManager = IceShapeScroll.GetComponent<RewardManager> ();
+			RewardManager reward = IceShapeScroll.GetComponent<RewardManager> ();
 			// When the reward check returns true the tap is consumed and no mould is selected.
-			if (rewardManager != null) {
-				bool request = rewardManager.Requeset (go,0,true);
-				Debug.Log ("======request==="+request);
-				if (request)
+			if (reward != null) {
+				bool req = reward.Requeset (go,0,true);
+				Debug.Log ("======request==="+req);
+				if (req)
 					return;
 			}
 
