@@ -197,13 +197,13 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
 					// Only the topmost overlapped collider counts. Sprinkles accept the waffle or
 					// area; candy and fruit accept only the waffle.
-					if (temp [0].gameObject == waffle || temp [0].gameObject == area) {
+					if (hits [0].gameObject == waffle || hits [0].gameObject == area) {
 						ok = true;
 					}
 				}
@@ -248,11 +248,11 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
-					if (temp [0].gameObject == waffle) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
+					if (hits [0].gameObject == waffle) {
 						ok = true;
 					}
 				}
@@ -283,11 +283,11 @@ namespace module.Lv1 {
 				return;
 			}
 			if (Input.GetMouseButtonDown (0)) {
-				Collider2D[] temp = null;
+				Collider2D[] hits = null;
 				bool ok = false;
-				temp = Physics2D.OverlapPointAll((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
-				if (temp != null && temp.Length>0) {
-					if (temp [0].gameObject == waffle) {
+				hits = Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition),FoodLayerMask);
+				if (hits != null && hits.Length>0) {
+					if (hits [0].gameObject == waffle) {
 						ok = true;
 					}
 				}

@@ -34,7 +34,7 @@ namespace module.Lv5
 			// Deactivating first means the clone is created inactive, so its Awake and Start do
 			// not run until something activates it.
 			this.gameObject.SetActive(false);
-            GameObject newstep = GameObject.Instantiate(this.gameObject) as GameObject;
+            GameObject newstep = GameObject.Instantiate(this.gameObject);
             this.gameObject.SetActive(true);
             newstep.transform.parent = this.transform.parent;
             newstep.transform.localScale = Vector3.one;
@@ -48,7 +48,7 @@ namespace module.Lv5
             {
                 bg.GetComponent<DynamicAsset>().url = "Lv5/bg/bg1.png";
             }
-            ShowBlender();
+            ShowIngredients();
             Movein(Coconut,0.8f, 10,Vector3.zero);
             Movein(m_bowl,0.8f, 10,Vector3.zero);
 
@@ -62,7 +62,7 @@ namespace module.Lv5
         }
 
         //展示水果bowl
-        private void ShowBlender()
+        private void ShowIngredients()
         {
             m_bowl.SetActive(true);
             Coconut.SetActive(true);	
