@@ -43,7 +43,7 @@ namespace cottoncandy
         public List<GameObject> starLists;
         private bool showRainbow = true;
         private float rainbowAudioTime = 5.5f;
-        private float tempRainbowAudioTime = 6f;
+        private float sinceRainbowAudio = 6f;
         private bool m_isFirstShining;
         private bool m_isShowGoFaster;
         public GameObject wallet;
@@ -100,7 +100,7 @@ namespace cottoncandy
         }
 
         bool isEatOver = false;
-        private float isCauculateTime = 0;
+        private float eatingTime = 0;
         private bool hideRainbow = false;
 
         // Update is called once per frame
@@ -108,7 +108,7 @@ namespace cottoncandy
         {
             EatFood();
 
-            tempRainbowAudioTime += Time.deltaTime;
+            sinceRainbowAudio += Time.deltaTime;
             #region 旋转指针
 
             RectTransform trans = pointer.GetComponent<RectTransform>();
@@ -137,17 +137,17 @@ namespace cottoncandy
             if (m_EatAgainButtonClick)
             {
                 HideGoFaster();
-                isCauculateTime = 0;
+                eatingTime = 0;
                 m_EatAgainButtonClick = false;
                 m_isFirstShining = false;
                 m_isShowGoFaster = false;
                 isEatOver = false;
             }
 
-            isCauculateTime += Time.deltaTime;
+            eatingTime += Time.deltaTime;
             // The "go faster" warning waits 5 seconds after start or after eating again, then
             // shows only once while the pointer sits in the low zone.
-            if (isCauculateTime > 5)
+            if (eatingTime > 5)
             {
                 if ((pointer.GetComponent<RectTransform>().eulerAngles.z >= 300 && pointer.GetComponent<RectTransform>().eulerAngles.z < 360) || (pointer.GetComponent<RectTransform>().eulerAngles.z > 0 && pointer.GetComponent<RectTransform>().eulerAngles.z < 15))
                 {
@@ -201,11 +201,11 @@ namespace cottoncandy
                 {
                     showRainbow = false;
                     //showRainbow是为了防止指针连续旋转使播放多次动画
-                    if (tempRainbowAudioTime > rainbowAudioTime)
+                    if (sinceRainbowAudio > rainbowAudioTime)
                     {
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_Magic_swoosh);//线条旋转到最高点，就播放下面两个音效
                         AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_you_just_trriggered);
-                        tempRainbowAudioTime = 0;
+                        sinceRainbowAudio = 0;
                     }
                     ShowRainbow();
                 }

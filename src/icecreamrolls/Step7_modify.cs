@@ -59,12 +59,12 @@ namespace icecreamrolls{
 
 		private bool m_isShowRainBowMusic;
 
-		private float isCauculateTime;
+		private float eatingTime;
 
 		private bool hideRainbow;
 
 		private float rainbowAudioTime=5.5f;
-		private float tempRainbowAudioTime=6;
+		private float sinceRainbowAudio=6;
 
 		#region 技能转盘
 
@@ -96,7 +96,7 @@ namespace icecreamrolls{
 		{
 			EatFood();
 
-			tempRainbowAudioTime+=Time.deltaTime;
+			sinceRainbowAudio+=Time.deltaTime;
 			RectTransform rect=pointer.GetComponent<RectTransform>();
 			// The pointer loses 10 degrees per second, so the player must keep tapping to hold it
 			// up.
@@ -127,17 +127,17 @@ namespace icecreamrolls{
 				HideGoFaster ();
 
 
-				isCauculateTime=0;
+				eatingTime=0;
 				m_EatAgainButtonClick = false;
 				m_isFirstShining = false;
 				m_isShowGoFaster = false;
 				isEatOver=false;
 			}
 
-			isCauculateTime+=Time.deltaTime;
+			eatingTime+=Time.deltaTime;
 			// The go-faster warning appears only after 5 s of eating, when the pointer sits near
 			// the bottom, and shows once until eat-again resets it.
-			if(isCauculateTime>5f)
+			if(eatingTime>5f)
 			{
 				if(pointer.GetComponent<RectTransform>().eulerAngles.z>=300&&pointer.GetComponent<RectTransform>().eulerAngles.z<360
 					||pointer.GetComponent<RectTransform>().eulerAngles.z>0&&pointer.GetComponent<RectTransform>().eulerAngles.z<15)
@@ -194,12 +194,12 @@ namespace icecreamrolls{
 
 						// The rainbow sound plays at most once every 5.5 s; the counter starts at
 						// 6 so the first rainbow gets it.
-						if(tempRainbowAudioTime > rainbowAudioTime)
+						if(sinceRainbowAudio > rainbowAudioTime)
 						{
 							
 							AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_Magic_swoosh);
 							AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_you_just_trriggered);
-							tempRainbowAudioTime=0;
+							sinceRainbowAudio=0;
 
 						}
 							

@@ -18,7 +18,7 @@ namespace marshmallow
         public GameObject area;
         public GameObject bg;
         private float rainbowAudioTime = 5.5f;
-        private float tempRainbowAudioTime = 6;
+        private float sinceRainbowAudio = 6;
         private bool showRainbow = true;
         public RectTransform pointer;
 
@@ -40,7 +40,7 @@ namespace marshmallow
         public GameObject wallet;
         private bool m_isShowRainBowMusic = false;
         private bool isEatOver;
-        private float isCauculateTime = 0;
+        private float eatingTime = 0;
         private bool hideRainbow;
         void Start()
         {
@@ -66,7 +66,7 @@ namespace marshmallow
         void Update()
         {
             EatFood();
-            tempRainbowAudioTime += Time.deltaTime;
+            sinceRainbowAudio += Time.deltaTime;
 
             // Every frame the dial pointer sinks back 10 degrees per second, so the player has to
             // keep tapping to hold it up. At 60 fps that is about 0.17 degrees per frame.
@@ -91,19 +91,19 @@ namespace marshmallow
             if (m_EatAgainButtonClick)
             {
                 HideGoFaster();
-                isCauculateTime = 0;
+                eatingTime = 0;
                 m_EatAgainButtonClick = false;
                 m_isFirstShining = false;
                 m_isShowGoFaster = false;
                 isEatOver = false;
             }
 
-            isCauculateTime += Time.deltaTime;
+            eatingTime += Time.deltaTime;
 
             // After more than 5 seconds with the pointer near the bottom (300..360 or 0..15), the
             // "go faster" prompt is shown once. Once eating is over, the rest of Update is skipped
             // for this frame.
-            if (isCauculateTime > 5)
+            if (eatingTime > 5)
             {
                 if ((pointer.GetComponent<RectTransform>().eulerAngles.z >= 300 && pointer.GetComponent<RectTransform>().eulerAngles.z < 360) || (pointer.GetComponent<RectTransform>().eulerAngles.z > 0 && pointer.GetComponent<RectTransform>().eulerAngles.z < 15))
                 {
@@ -152,11 +152,11 @@ namespace marshmallow
             {
                 showRainbow = false;
 
-                if (tempRainbowAudioTime > rainbowAudioTime)
+                if (sinceRainbowAudio > rainbowAudioTime)
                 {
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Sound_Magic_swoosh, 1, 0);
                     AudioManager.Instance.PlaySoundEffect(SoundConfig.Vo_you_just_trriggered, 1, 0);
-                    tempRainbowAudioTime = 0;
+                    sinceRainbowAudio = 0;
                 }
 
                 ShowRainbow();
